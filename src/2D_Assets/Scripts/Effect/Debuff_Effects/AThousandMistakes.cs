@@ -1,0 +1,27 @@
+using Unity.Netcode;
+using UnityEngine;
+
+
+public class AThousandMistakes : EffectScript
+{
+    int value = 8;
+    public override void Initialize()
+    {
+        target = ReturnTarget();
+        if (!IsServer) return;
+
+        target.incomingDamageIncrease.Value += value;
+        base.Initialize();
+    }
+
+    public override string GetEffectEffect()
+    {
+        return $"<color=#FF0000>Increases Incoming Damage by {value}%.</color>";
+    }
+
+    public override void DoBeforeDestroy()
+    {
+        target.incomingDamageIncrease.Value -= value;
+    }
+
+}

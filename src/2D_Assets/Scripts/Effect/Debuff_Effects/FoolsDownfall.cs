@@ -1,0 +1,76 @@
+using Unity.Netcode;
+using UnityEngine;
+
+public class FoolsDownfall : EffectScript
+{
+    //Does damage once at specific amount of times
+    private float timer;
+    private int ticksRemaining;
+    public float CritChance;
+    public float CritMulti;
+
+    public float tickInterval = 1f;
+    public int totalTicks = 10;
+
+    float damageCalc;
+
+    public override void Initialize()
+    {
+        target = ReturnTarget();
+        if (!IsServer) return;
+
+        base.Initialize();
+        timer = tickInterval;
+        ticksRemaining = totalTicks;
+        remainingDuration.Value = (ticksRemaining * tickInterval);
+
+        CritChance = source.GetCritChance();
+        CritMulti = source.GetCritMulti();
+
+        damageCalc = Mathf.Round(source.GetDamage() * (source.GetOutgoingDamage() / 100) * 1.5f);
+    }
+
+    public override void Update()
+    {
+        if (!initialized.Value || !IsServer) return;
+
+        if (transform.parent == null)
+        {
+            Destroy(gameObject);
+        }
+
+        timer -= Time.deltaTime;
+        remainingDuration.Value -= Time.deltaTime;
+
+        if (timer <= 0f)
+        {
+            if ((ticksRemaining > 0))
+            {
+
+                if (Random.Range(0f, 1f) < CritChance)
+                {
+                    var damage = Mathf.Ceil(damageCalc * CritMulti);
+                    target.TakeDamage((int)damage, source);
+                }
+                else
+                {
+                    var damage = Mathf.Ceil(damageCalc);
+                    target.TakeDamage((int)damage, source);
+                }
+
+                timer = tickInterval;
+                ticksRemaining--;
+            }
+        }
+
+        if (ticksRemaining == 0)
+        {
+            RemoveEffect();
+        }
+    }
+
+    public override string GetEffectEffect()
+    {
+        return $"<color=#FF0000>Deals {damageCalc} Damage every {tickInterval} second for {(totalTicks * tickInterval)} seconds.</color>";
+    }
+}

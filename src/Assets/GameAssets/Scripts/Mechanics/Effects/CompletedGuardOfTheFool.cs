@@ -1,0 +1,31 @@
+using System.Collections;
+using System.Collections.Generic;
+using Unity.Netcode;
+using UnityEngine;
+
+public class CompletedGuardOfTheFool : EffectScript
+{
+    PlayerCombatSwordmaster combatSwordmaster;
+
+
+
+    public override void Initialize()
+    {
+
+        combatSwordmaster = GetComponentInParent<PlayerCombatSwordmaster>();
+        StartCoroutine(UseLater());
+    }
+    IEnumerator UseLater()
+    {
+        yield return new WaitForSeconds(0.02f);
+        combatSwordmaster.skillAbleToPlay = PlayerCombatSwordmaster.AbleToPlaySkills.TheFoolsGambit;
+    }
+    public override string GetEffectEffect()
+    {
+        return "<color=#FFFFFF>You are able to play the Fool's Gambit.</color>";
+    }
+    public override void OnDestroy()
+    {
+        combatSwordmaster.skillAbleToPlay = PlayerCombatSwordmaster.AbleToPlaySkills.None;
+    }
+}

@@ -1,0 +1,376 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Unity.Netcode;
+using UnityEngine;
+
+public class PlayerSkillManager : NetworkBehaviour
+{
+    public List<Skill> acquiredSkills = new List<Skill>();
+    public List<ActiveSkillClass> activeSkills = new List<ActiveSkillClass>();
+    public SkillDatabase skillDatabase;
+    private Player player;
+    private CharacterStatsBaseClass characterStats;
+    private QuickslotManager quickslotManager;
+    private TraitPointsInLines traitsInLines;
+    private PlayerLevel playerLevel;
+
+    public NetworkVariable<bool> isCCed = new NetworkVariable<bool>(false);
+    public NetworkVariable<bool> initialized = new NetworkVariable<bool>(false);
+    Coroutine startCoroutine;
+    private CharacterEffectManager characterEffectManager;
+    public bool IsInAttack() => quickslotManager.IsAnySkillExecuting();
+
+    public void Start()
+    {
+        player = GetComponent<Player>();
+        characterStats = GetComponent<CharacterStatsBaseClass>();
+        characterEffectManager = GetComponent<CharacterEffectManager>();
+        quickslotManager = GetComponentInChildren<QuickslotManager>();
+        traitsInLines = GetComponentInChildren<TraitPointsInLines>(true);
+        playerLevel = GetComponent<PlayerLevel>();
+
+        SyncAllSkillsIntoList();
+
+        SetTraitProperties();
+        SetCombatProperties();
+
+        if (IsServer)
+        {
+            playerLevel.playerLevelChanged += CheckSkillsForRequirements;
+            traitsInLines.traitsChanged += CheckSkillsForRequirements;
+            CheckSkillsForRequirements(1);
+            characterEffectManager.EffectsChanged += CheckAllSkillsForUsability;
+        }
+        if (IsClient)
+        {
+            SetInitializedServerRpc();
+        }
+    }
+    [ServerRpc(RequireOwnership = false)]
+    public void SetInitializedServerRpc()
+    {
+        initialized.Value = true;
+    }
+    public void SyncAllSkillsIntoList()
+    {
+        foreach (SkillSO cachedSkill in skillDatabase.skills.Where(s => s.skill.SkillRequirement.playerClass == player.GetPlayerClass()))
+        {
+            if (!activeSkills.Any(s => s.skill.SkillID == cachedSkill.skill.SkillID))
+            {
+                activeSkills.Add(new ActiveSkillClass(cachedSkill.skill, 0));
+            }
+        }
+    }
+    private void SetTraitProperties()
+    {
+        TraitPointSpecScript traitSpecs = GetComponentInChildren<TraitPointSpecScript>(true);
+        traitSpecs.StartMethod();
+        TraitPointManager traitsInPlayer = GetComponentInChildren<TraitPointManager>();
+        traitsInPlayer.LoadGrid(TraitGrids.fighterTraits);
+    }
+    private void SetCombatProperties()
+    {
+        foreach (PlayerCombatClass playerCombatClass in GetComponents<PlayerCombatClass>())
+        {
+            playerCombatClass.StartMethod();
+        }
+    }
+
+    public void CheckAllSkillsForUsability(HashSet<(EffectData, int)> effects)
+    {
+        foreach (ActiveSkillClass skillUsable in activeSkills)
+        {
+            SetCanUseOfSkill(skillUsable.skill, skillUsable.MeetsRequirementsForSkillUsage(effects));
+        }
+    }
+
+    public void InitiateCooldowns()
+    {
+        if (!IsServer) return;
+        StartCoroutine(WaitUntilPlayerIDIsNotNull());
+    }
+    
+    
+    public IEnumerator WaitUntilPlayerIDIsNotNull()
+    {
+        yield return new WaitUntil(() => characterStats.BaseClassID != 0);
+        
+        foreach (ActiveSkillClass skillUsable in activeSkills)
+        {
+            SetCooldownForSkillClientRpc(characterStats.BaseClassID, skillUsable.skill.SkillID, skillUsable.cooldown);
+        }
+    }
+
+    public void CheckSkillsForRequirements(int id)
+    {
+        if (!IsServer) return;
+        startCoroutine ??= StartCoroutine(Wait());
+    }
+
+    public IEnumerator Wait()
+    {
+        yield return new WaitUntil(()=>initialized.Value);
+        acquiredSkills.Clear();
+        foreach (ActiveSkillClass skill in activeSkills)
+        {
+            if (MeetsStaticSkillRequirements(skill.skill.SkillRequirement))
+            {
+                if (!acquiredSkills.Any(s => s.SkillID == skill.skill.SkillID))
+                {
+                    AcquireSkill(skill.skill.SkillID);
+                }
+            }
+            else
+            {
+                GetSkillInstanceToSkill(skill.skill).SetRequirements(false);
+            }
+        }
+        CheckAllSkillsForUsability(characterEffectManager.activeEffects);
+    }
+    public void AcquireSkill(int skillToAcquire)
+    {
+        GetSkillInstanceToSkillID(skillToAcquire).SetRequirements(true);
+        acquiredSkills.Add(GetSkillByID(skillToAcquire));
+        AddSkillsToUseableSkillsClientRpc(characterStats.BaseClassID, skillToAcquire);
+    }
+    [ClientRpc]
+    public void AddSkillsToUseableSkillsClientRpc(int playerID, int skillID)
+    {
+        if (IsServer) return;
+        if (characterStats == null)
+        {
+            characterStats = GetComponent<CharacterStatsBaseClass>();
+        }
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        acquiredSkills.Add(GetSkillByID(skillID));
+        GetSkillInstanceToSkillID(skillID).SetRequirements(true);
+        
+        if (quickslotManager == null)
+        {
+            quickslotManager = GetComponentInChildren<QuickslotManager>(true);
+        }
+        quickslotManager.AddSkillIntoSkillbar(GetSkillInstanceToSkillID(skillID).skill);
+    }
+    public void RemoveSkill(int skillToRemove)
+    {
+        GetSkillInstanceToSkillID(skillToRemove).SetRequirements(false);
+        acquiredSkills.Remove(GetSkillByID(skillToRemove));
+        RemoveSkillsToUseableSkillsClientRpc(characterStats.BaseClassID, skillToRemove);
+    }
+    [ClientRpc]
+    public void RemoveSkillsToUseableSkillsClientRpc(int playerID, int skillID)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        acquiredSkills.Remove(GetSkillByID(skillID));
+        GetSkillInstanceToSkillID(skillID).SetRequirements(false);
+    }
+    public bool MeetsStaticSkillRequirements(SkillRequirements skill)
+    {
+        if (skill.playerClass != PlayerClass.None && skill.playerClass != player.GetPlayerClass()) return false;
+        if (skill.playerLevel > playerLevel.GetCurrentLevel()) return false;
+        if (skill.hasTraitRequirement) return false;
+        return true;
+    }
+
+    public float GetRemainingCooldown(Skill skill)
+    {
+        var cooldown = activeSkills.Find(s => s.skill.SkillID == skill.SkillID).cooldownReadyAt;
+        return cooldown - Time.time;
+    }
+    
+    public Skill GetSkillByID(int id)
+    {
+        return skillDatabase.skills.Find(skill => skill.skill.SkillID == id)?.skill;
+    }
+    public ActiveSkillClass GetSkillInstanceToSkill(Skill skill)
+    {
+        return activeSkills.Find(s => s.skill.SkillID == skill.SkillID);
+    }
+    public ActiveSkillClass GetSkillInstanceToSkillID(int skill)
+    {
+        return activeSkills.Find(s => s.skill.SkillID == skill);
+    }
+
+    
+    public float GetCooldownForSkill(Skill skill) 
+        => activeSkills.Find(activeSkill => activeSkill.skill.SkillID == skill.SkillID)?.GetCooldown() ?? 0;
+
+    public void SetCooldownForSkill(Skill skill, float cooldown)
+    {
+        if (!IsServer) return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).cooldown = cooldown;
+        SetCooldownForSkillClientRpc(characterStats.BaseClassID, skill.SkillID, cooldown);
+    }
+    [ClientRpc]
+    public void SetCooldownForSkillClientRpc(int playerID, int skillID, float cooldown)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).cooldown = cooldown;
+    }
+
+    public void SetRemainingCooldown(Skill assignedSkill)
+    {
+        float cooldown = GetCooldownForSkill(assignedSkill);
+        activeSkills.Find(s => s.skill.SkillID == assignedSkill.SkillID).cooldownReadyAt = cooldown + Time.time;
+        SetRemainingCooldownForSkillClientRpc(characterStats.BaseClassID, assignedSkill.SkillID, cooldown);
+    }
+    
+    [ClientRpc]
+    public void SetRemainingCooldownForSkillClientRpc(int playerID, int skillID, float cooldown)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).cooldownReadyAt = cooldown + Time.time;
+    }
+
+    public void AddRemainingCooldown(Skill skill, float amount)
+    {
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).cooldownReadyAt < Time.time)
+            return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).cooldownReadyAt += amount;
+        AddRemainingCooldownClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+    }
+    [ClientRpc]
+    public void AddRemainingCooldownClientRpc(int playerID, int skillID, float amount)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).cooldownReadyAt += amount;
+    }
+    
+    public void SetIsExecuting(Skill skill, bool amount)
+    {
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting == amount)
+            return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting = amount;
+        
+        SetIsExecutingClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+    }
+    [ClientRpc]
+    public void SetIsExecutingClientRpc(int playerID, int skillID, bool amount)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).isExecuting = amount;
+    }
+    
+    public void SetIsQueued(Skill skill, bool amount)
+    {
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued == amount)
+            return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued = amount;
+
+        SetIsQueuedClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+    }
+    [ClientRpc]
+    public void SetIsQueuedClientRpc(int playerID, int skillID, bool amount)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).isQueued = amount;
+    }
+    public void SetIsToggled(Skill skill, bool amount)
+    {
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn == amount)
+            return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn = amount;
+        
+        SetIsToggledClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+    }
+    [ClientRpc]
+    public void SetIsToggledClientRpc(int playerID, int skillID, bool amount)
+    {
+        if (IsServer) return;
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).ToggleOn = amount;
+    }
+
+    public void SetCanUseOfSkill(Skill skill, bool amount)
+    {
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse == amount)
+            return;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse = amount;
+
+        SetCanUseOfSkillClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+    }
+    [ClientRpc]
+    public void SetCanUseOfSkillClientRpc(int playerID, int skillID, bool amount)
+    {
+        if (IsServer) return;
+        if (characterStats == null)
+        {
+            characterStats = GetComponent<CharacterStatsBaseClass>();
+        }
+        if (playerID != characterStats.BaseClassID)
+        {
+            return;
+        }
+        activeSkills.Find(s => s.skill.SkillID == skillID).canUse = amount;
+    }
+    [ServerRpc(RequireOwnership = false)]
+    public void ExecuteFunctionServerRpc(int id)
+    {
+        UpdateCombatFunction( id);
+    }
+
+    public void UpdateCombatFunction( int skill)
+    {
+        if (!GetSkillInstanceToSkillID(skill).requirementsMet || !GetSkillInstanceToSkillID(skill).canUse) return;
+        if (skill == 0) return;
+        switch (player.GetPlayerClass())
+        {
+            case PlayerClass.Fighter:
+                player.GetComponent<PlayerCombatFighter>().ExecuteSkill(skill);
+                break;
+            case PlayerClass.Swordmaster:
+                player.GetComponent<PlayerCombatSwordmaster>().ExecuteSkill(skill);
+                break;
+            case PlayerClass.None:
+                break;
+            case PlayerClass.Skinchanger:
+                break;
+            case PlayerClass.Mage:
+                break;
+        }
+    }
+
+    public void Update()
+    {
+        if (!IsServer) return;
+        if (characterStats.combatState.Value == CombatStates.Null || characterStats.combatState.Value == CombatStates.Dazed || characterStats.combatState.Value == CombatStates.Feared)
+        {
+            isCCed.Value = true;
+        }
+        else
+        {
+            isCCed.Value = false;
+        }
+    }
+}

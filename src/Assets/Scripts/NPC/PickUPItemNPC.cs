@@ -1,0 +1,6 @@
+using Unity.Netcode;
+
+public abstract class PickUpItem : NetworkBehaviour
+{
+    public abstract void Interact(CharacterStatsBaseClass baseClass);
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+public static class Utility
+{
+    public static void Shuffle<T>(this IList<T> list)
+    {
+        int n = list.Count;
+        while (n > 1)
+        {
+            n--;
+            int k = UnityEngine.Random.Range(0, n + 1);
+            T value = list[k];
+            list[k] = list[n];
+            list[n] = value;
+        }
+    }
+
+    public static GameObject FindInChildren(GameObject gameObject, string name)
+    {
+        RectTransform[] componentsInChildren = gameObject.GetComponentsInChildren<RectTransform>();
+        foreach (RectTransform t in componentsInChildren)
+        {
+            if (t.name == name)
+                return t.gameObject;
+        }
+        return null;
+    }
+
+    public static Player FindPlayerScriptByID(int ID)
+    {
+        Player[] players = UnityEngine.Object.FindObjectsOfType<Player>();
+        foreach (Player player in players)
+        {
+            if(ID == player.characterStatsBaseClass.BaseClassID)
+            {
+                return player;
+            }
+        }
+        return null;
+    }
+    public static CharacterStatsBaseClass FindCharacterStatsBaseClassByID(int ID)
+    {
+        CharacterStatsBaseClass[] players = UnityEngine.Object.FindObjectsOfType<CharacterStatsBaseClass>();
+        foreach (CharacterStatsBaseClass player in players)
+        {
+            if(ID == player.BaseClassID)
+            {
+                return player;
+            }
+        }
+        return null;
+    }
+
+    public static Enemy FindEnemyScriptByID(int ID)
+    {
+        Enemy[] enemies = UnityEngine.Object.FindObjectsOfType<Enemy>();
+        foreach (Enemy enemy in enemies)
+        {
+            if (ID == enemy.BaseClassID)
+            {
+                return enemy;
+            }
+        }
+        return null;
+    }
+
+    public static void MoveGameobject(GameObject gameObject , GameObject parent)
+    {
+        gameObject.transform.parent = parent.transform;
+    }
+
+    public static List<CharacterStatsBaseClass> GetBaseClassesFromIntList(List<int> ids)
+    {
+        List<CharacterStatsBaseClass> characterStatsBaseClass = new List<CharacterStatsBaseClass>();
+        foreach (int id in ids)
+        {
+            characterStatsBaseClass.Add(FindCharacterStatsBaseClassByID(id));
+        };
+        return characterStatsBaseClass;
+    }
+    public static List<CharacterStatsBaseClass> GetBaseClassesFromIntArray(int[] ids)
+    {
+        List<CharacterStatsBaseClass> characterStatsBaseClass = new List<CharacterStatsBaseClass>();
+        foreach (int id in ids)
+        {
+            characterStatsBaseClass.Add(FindCharacterStatsBaseClassByID(id));
+        };
+        return characterStatsBaseClass;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InputManager : MonoBehaviour
+{
+    public bool inputFieldSelected = false;
+}

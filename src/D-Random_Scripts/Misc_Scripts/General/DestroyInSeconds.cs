@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyInSeconds : MonoBehaviour
+{
+	[SerializeField] private float secondsToDestroy = 0.4f;
+	
+	void Start()
+	{
+		Destroy(gameObject, secondsToDestroy);
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class DraggableUiPanelWithToggleMode : DraggableUIPanel
+{
+    public override void OnPointerDown(PointerEventData eventData)
+    {
+        if (GetComponentInParent<Player>().GetComponentInChildren<UiToggleMode>().UiMoveMode && rectTransform != null)
+        {
+            var rectTransformPosition = rectTransform.position;
+            Vector2 screenPos = rectTransformPosition;
+            offset = eventData.position - screenPos;
+        }
+    }
+    
+    public override void OnDrag(PointerEventData eventData)
+    {
+        if (GetComponentInParent<Player>().GetComponentInChildren<UiToggleMode>().UiMoveMode && rectTransform != null)
+        {
+            var newPos = eventData.position - offset;
+            newPos = EnsurePanelVisible(newPos);
+            rectTransform.position = newPos;
+        }
+    }
+}

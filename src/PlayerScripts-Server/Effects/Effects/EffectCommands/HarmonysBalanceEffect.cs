@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class HarmonysBalanceEffect : EffectScript
+{
+    public override void Initialize()
+    {
+        SetSource();
+
+        if(!IsServer){ return; }
+        target.AddIncomingDamageIncrease(-5);
+        base.Initialize();
+    }
+    public override void DoBeforeDestroy()
+    {
+        target.AddIncomingDamageIncrease(5);
+    }
+    public override string GetEffectEffect()
+    {
+        return "<color=#00FF00>Decreases Incoming Damage by 5%.</color>";
+    }
+}

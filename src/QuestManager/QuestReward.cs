@@ -1,0 +1,5 @@
+[System.Serializable]
+public class QuestReward
+{
+    public Item item;
+}

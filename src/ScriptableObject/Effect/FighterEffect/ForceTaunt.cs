@@ -1,0 +1,44 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "ForceTaunt", menuName = "Effect Scripts/OtherEffects/FocusEffect")]
+
+public class ForceTaunt : EffectScript
+{
+    static float baseDuration = 5;
+
+    public override string GetEffectEffect()
+    {
+        return "Forced attacks on " + Utility.FindPlayerScriptByID(sourceID.Value).characterStatsBaseClass.characterName + ".";
+    }
+
+    public override void DoBeforeDestroy()
+    {
+        (target as Enemy).AggroComponent.ForcedAggro = false;
+    }
+
+    public override void Initialize()
+    {
+        SetSource();
+        GetTarget();
+
+        if (!IsServer || initialized.Value)
+        {
+            return;
+        }
+
+        if (defaultEffectData.hasDuration)
+        {
+            duration.Value = baseDuration;
+
+            SetRemainingDuration();
+        }
+
+        Enemy e = target as Enemy;
+        e.enemyMovement.SetTarget(((PlayerMovement)source.GetComponentInChildren(typeof(PlayerMovement))).gameObject);
+        e.AggroComponent.ForcedAggro = true;
+        int highestAggro = (int)(e.AggroComponent.aggroPoints[source] * 1.5f);
+        e.AggroComponent.aggroPoints.Clear();
+        e.AggroComponent.aggroPoints.Add(source, highestAggro);
+        initialized.Value = true;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OptionsWindow : MonoBehaviour
+{
+    public GameObject optionsWindow;
+
+    public void Close()
+    {
+        optionsWindow.SetActive(false);
+    }
+}
