@@ -1,4 +1,3 @@
-using Unity.Services.Multiplay;
 using UnityEngine;
 
 public class CCImmunityEffectScript : EffectScript
@@ -33,7 +32,7 @@ public class CCImmunityEffectScript : EffectScript
         if (target.combatState.Value != CombatStates.None)
             target.combatState.Value = CombatStates.None;
 
-        if (target.CharacterType == CharacterTypes.Player)
+        if (target.CharacterType == CharacterType.Player)
         {
             if (generalCombat == null)
             {

@@ -76,7 +76,7 @@ public static class ItemScaling
         float scalingFactor = scalingFactorsPerArmourSlot.ContainsKey(slot) ? scalingFactorsPerArmourSlot[slot] : 1.0f;
 
         // Check if the slot is MainHand or Offhand and use weapon type scaling factor
-        if (slot == EquipmentSlot.MainHand || slot == EquipmentSlot.Offhand)
+        if (slot == EquipmentSlot.Mainhand || slot == EquipmentSlot.Offhand)
         {
             scalingFactor = weaponType.HasValue && scalingFactorsPerWeaponType.ContainsKey(weaponType.Value) ? scalingFactorsPerWeaponType[weaponType.Value] : 1.0f;
         }

@@ -1,7 +1,5 @@
-using Firebase.Database;
 using System;
 using System.Linq;
-using Unity.VisualScripting;
 using UnityEngine;
 
 public class Quest

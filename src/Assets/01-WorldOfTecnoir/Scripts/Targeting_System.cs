@@ -401,7 +401,7 @@ public class TargetSelection : NetworkBehaviour
         {
             selectedTarget.GetComponent<TraderBuy>().Interact(GetComponent<Player>());
         }
-        else if (selectedTarget.GetComponent<NPC>().npcType == NPCType.QuestGiver)
+        else if (selectedTarget.GetComponent<NPC>().npcType == NPCType.QuestNPC)
         {
             selectedTarget.GetComponent<QuestPoint>().Interact(playerMovement);
         }

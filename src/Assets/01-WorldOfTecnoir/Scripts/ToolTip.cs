@@ -1,4 +1,3 @@
-using Firebase.Database;
 using System.Collections;
 using Unity.Netcode;
 using UnityEngine;

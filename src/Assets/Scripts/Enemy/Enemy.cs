@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering;
 using Unity.Netcode;
 using System.Collections;
 using System.Linq;

@@ -51,7 +51,7 @@ public class InventoryDisplay : NetworkBehaviour
     public void UseItem(InventorySlot_UI slot)
     {
         if (slot != null && slot.AssignedInventorySlot.itemScript != null && slot.AssignedInventorySlot.itemScript.itemData != null
-            && slot.AssignedInventorySlot.itemScript.itemData.requiredClass != RequiredClass.none
+            && slot.AssignedInventorySlot.itemScript.itemData.requiredClass != PlayerClass.None
             && slot.AssignedInventorySlot.itemScript.itemData.requiredClass != player.GetPlayerClass())
         {
             return;
@@ -83,7 +83,7 @@ public class InventoryDisplay : NetworkBehaviour
     public void UseItem(InventorySlot slot)
     {
         if (slot != null && slot.itemScript != null && slot.itemScript.itemData != null
-            && slot.itemScript.itemData.requiredClass != RequiredClass.none
+            && slot.itemScript.itemData.requiredClass != PlayerClass.None
             && slot.itemScript.itemData.requiredClass != player.GetPlayerClass())
         {
             return;

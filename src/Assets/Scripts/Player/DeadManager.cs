@@ -65,7 +65,7 @@ public partial class DeadManager : NetworkBehaviour
             return;
         }
 
-        GameObject window = Instantiate(deadScreen, GetComponentInChildren<Canvas>().transform);
+        deadWindow = Instantiate(deadScreen, GetComponentInChildren<Canvas>().transform);
     }
 
     public void SetRevive(Player reviversPlayer, PlayerClass playerClass, Skill reviveSkillID)

@@ -48,7 +48,7 @@ public class QuestStepCondition {
     }
 
     public void IfEnemyKillQuest(List<CharacterStatsBaseClass> players, Areas areas, EnemyType enemyType, string enemyName, int entityID) {
-        if (type != QuestStepType.KillEnemy)
+        if (type != QuestStepType.KillEnemies)
             return;
         if (entityID != targetEntityID)
             return;

@@ -6,8 +6,6 @@ using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using System.Collections;
 using System.Collections.Generic;
-using Unity.Services.Core;
-using Unity.Services.Multiplay;
 
 public class TraitPointManager : NetworkBehaviour
 {

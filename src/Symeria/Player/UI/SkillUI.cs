@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections;
 using Unity.Netcode;
-using UnityEngine.Rendering;
 using System.Collections.Generic;
 
 

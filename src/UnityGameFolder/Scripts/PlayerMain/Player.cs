@@ -12,7 +12,6 @@ using UnityEngine.UI;
 
 using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
-using Unity.Services.Multiplay;
 
 public class Player : NetworkBehaviour
 {
@@ -132,6 +131,10 @@ public class Player : NetworkBehaviour
         {
             StartCoroutine(SetCharacterStatsWithDelay());
             SetGroupingManager();
+            if (DataManager.instance != null)
+            {
+                SetAccountAndPlayerNameServerRpc(DataManager.instance.accountName, DataManager.instance.playerName);
+            }
         }
 
         if (characterStatsBaseClass != null)
@@ -147,6 +150,13 @@ public class Player : NetworkBehaviour
         }
     }
 
+    [ServerRpc]
+    public void SetAccountAndPlayerNameServerRpc(FixedString128Bytes account, FixedString128Bytes character)
+    {
+        accountName.Value = account;
+        playerName.Value = character;
+    }
+
     public IEnumerator LoadPlayer()
     {
         // Wait until account name and player name are loaded
@@ -158,6 +168,7 @@ public class Player : NetworkBehaviour
             if (playerData != null)
             {
                 this.playerData = playerData;
+                SetPlayerClass(playerData.playerClass);
             }
             else
             {

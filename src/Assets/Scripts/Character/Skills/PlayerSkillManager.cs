@@ -364,7 +364,7 @@ public class PlayerSkillManager : NetworkBehaviour
     public void Update()
     {
         if (!IsServer) return;
-        if (characterStats.combatState.Value == CombatStates.Null || characterStats.combatState.Value == CombatStates.Dazed || characterStats.combatState.Value == CombatStates.Feared)
+        if (characterStats.combatState.Value == CombatStates.Stunned || characterStats.combatState.Value == CombatStates.Dazed || characterStats.combatState.Value == CombatStates.Feared)
         {
             isCCed.Value = true;
         }

@@ -2,7 +2,6 @@ using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 using static UnityEngine.Mathf;
-using Unity.VisualScripting;
 
 public class InventorySlot_UI : MonoBehaviour, IPointerClickHandler
 {

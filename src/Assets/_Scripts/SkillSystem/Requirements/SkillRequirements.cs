@@ -24,9 +24,3 @@ public struct SkillRequirements
     public bool hasTraitRequirement;
 }
 
-[System.Serializable]
-public struct TraitRequirement
-{
-    public int traitID;
-    public int traitPointsInTrait;
-}

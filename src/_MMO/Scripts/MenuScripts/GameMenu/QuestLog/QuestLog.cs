@@ -1,4 +1,3 @@
-using Newtonsoft.Json.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

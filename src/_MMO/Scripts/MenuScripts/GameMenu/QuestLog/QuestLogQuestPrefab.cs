@@ -1,6 +1,4 @@
-using ItemDataScripts;
 using System.Collections.Generic;
-using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
 

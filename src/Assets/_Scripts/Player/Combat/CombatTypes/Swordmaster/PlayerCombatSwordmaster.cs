@@ -3,13 +3,7 @@ using Unity.Netcode;
 using Unity.Collections;
 using System;
 using UnityEngine.EventSystems;
-using JetBrains.Annotations;
-using UI.Skills;
 using System.ComponentModel.Design;
-using Unity.VisualScripting;
-using InputActionTest;
-using PlayerManagement;
-using UI;
 
 public class PlayerCombatSwordmaster : PlayerCombatClass
 {
@@ -248,6 +242,11 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
         {
             InductionCompleted(GuardOfDaySkill, 102004);
         }
+    }
+
+    public void BreakInduction(CharacterStatsBaseClass target, CharacterStatsBaseClass source, float damage)
+    {
+        playerStats.BreakInduction(target);
     }
 
     public void OnPostureChange(PostureStances postureStance)

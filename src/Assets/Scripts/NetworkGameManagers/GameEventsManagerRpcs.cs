@@ -1,0 +1,10 @@
+using Unity.Netcode;
+
+public partial class GameEventsManager
+{
+    [ClientRpc]
+    public void EnemyDiedClientRpc(int[] playerIDs, Areas areas, EnemyType enemyType, string enemyName, int entityID)
+    {
+        onEnemyDead?.Invoke(Utility.GetBaseClassesFromIntArray(playerIDs), areas, enemyType, enemyName, entityID);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks the root of a character (required by CharacterStatsBaseClass).
+public class CharacterReferenceScript : MonoBehaviour
+{
+}
