@@ -72,7 +72,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
         public float speed { get; set; } = 1f;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) => parameters[name] = true;
         public void ResetTrigger(string name) => parameters[name] = false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;

@@ -90,8 +90,8 @@ namespace UnityEngine
         static object Create(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) is ConstructorInfo c
             ? c.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
 
-        // Unity leaves no serialized string, array, list or plain class null after loading; neither do we.
-        static void FillNulls(object o, int depth)
+        // Unity leaves no serialized string, array, list or plain class null after loading or AddComponent; neither do we.
+        internal static void FillNulls(object o, int depth)
         {
             if (depth > 10) return;
             foreach (var f in SerializedFields(o.GetType()))

@@ -50,6 +50,7 @@ namespace UnityEngine
                 if (!components.Exists(required.m_Type0.IsInstanceOfType)) AddComponent(required.m_Type0);
             }
             Component added = Attach((Component)Activator.CreateInstance(componentType, true));
+            if (added is MonoBehaviour) Resources.FillNulls(added, 0);
             (added as MonoBehaviour)?.Sync();
             return added;
         }

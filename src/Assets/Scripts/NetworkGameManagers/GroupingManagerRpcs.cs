@@ -26,7 +26,7 @@ public partial class GroupingManager
         {
             return;
         }
-        group.groupLeaderID = playerID;
+        serverGroup.groupLeaderID = playerID;
         SendGroupToMembers(serverGroup);
     }
 

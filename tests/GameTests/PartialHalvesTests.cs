@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using Unity.Netcode;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace GameTests
+{
+    // Server-side rules of the written partial halves: group roles and instance launch.
+    public class PartialHalvesTests : IDisposable
+    {
+        readonly List<GameObject> made = new List<GameObject>();
+        readonly NetworkManager network;
+
+        public PartialHalvesTests()
+        {
+            network = Make("NetworkManager").AddComponent<NetworkManager>();
+            network.StartServer();
+        }
+
+        public void Dispose()
+        {
+            network.Shutdown();
+            foreach (GameObject g in made)
+            {
+                Object.Destroy(g);
+            }
+            EngineLoop.Step();
+        }
+
+        GameObject Make(string name)
+        {
+            GameObject g = new GameObject(name);
+            made.Add(g);
+            return g;
+        }
+
+        Player MakePlayer(int id)
+        {
+            GameObject go = Make("Player" + id);
+            Player player = go.AddComponent<Player>();
+            player.characterStatsBaseClass = go.AddComponent<PlayerStats>();
+            player.characterStatsBaseClass.BaseClassID = id;
+            return player;
+        }
+
+        Instance MakeInstance(int instanceID)
+        {
+            GameObject go = Make("Instance" + instanceID);
+            go.AddComponent<NetworkObject>();
+            Instance instance = go.AddComponent<Instance>();
+            instance.instanceSO = ScriptableObject.CreateInstance<InstanceSO>();
+            instance.instanceSO.InstanceID = instanceID;
+            GameObject managerObject = new GameObject("InstanceManager" + instanceID);
+            managerObject.transform.SetParent(go.transform);
+            managerObject.AddComponent<InstanceManager>().instancePrefab = Make("Mobs" + instanceID);
+            go.GetComponent<NetworkObject>().Spawn();
+            return instance;
+        }
+
+        [Fact]
+        public void RolesSetFromTheOrgaPanelReachEveryMembersGroup()
+        {
+            GroupingManager groupingManager = Make("GroupingManager").AddComponent<GroupingManager>();
+            Player a = MakePlayer(5101), b = MakePlayer(5102), c = MakePlayer(5103);
+            groupingManager.OpenNewGroup(a, b);
+            groupingManager.InviteTargetPlayerToGroup(a, c);
+            // the client sends its own copy of the group
+            Group sent = new Group { groupID = a.currentGroup.Value.groupID };
+
+            groupingManager.SetPlayerAsGroupLeadServerRpc(sent, 5103);
+            groupingManager.SetPlayerAsGroupAssistServerRpc(sent, 5102);
+            groupingManager.SetPlayerAsTargetAssistServerRpc(sent, 5101);
+
+            foreach (Player member in new[] { a, b, c })
+            {
+                Assert.Equal(5103, member.currentGroup.Value.groupLeaderID);
+                Assert.Equal(5102, member.currentGroup.Value.groupHelperID);
+                Assert.Equal(5101, member.currentGroup.Value.targetAssistID);
+            }
+        }
+
+        [Fact]
+        public void AGroupLaunchesOnlyOneInstance()
+        {
+            GameObject managers = Make("Managers");
+            GroupingManager groupingManager = managers.AddComponent<GroupingManager>();
+            InstancingManager instancingManager = managers.AddComponent<InstancingManager>();
+            Group group = new Group { groupID = 515151, memberIDs = { 5201, 5202 }, groupLeaderID = 5201 };
+            groupingManager.groups.Add(group);
+            Instance first = MakeInstance(5301), second = MakeInstance(5302);
+
+            instancingManager.StartLaunchingProcessServerRpc(5301, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 5201, 10);
+            instancingManager.StartLaunchingProcessServerRpc(5302, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 5202, 10);
+
+            Assert.Same(first, instancingManager.instanceToGroup[515151]);
+            Assert.True(first.isUsed.Value);
+            Assert.False(second.isUsed.Value);
+        }
+    }
+}
