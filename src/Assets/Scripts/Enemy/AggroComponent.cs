@@ -4,16 +4,15 @@ using System.Linq;
 
 /// <summary>
 /// Threat table of an enemy: the character with the most aggro points is its target.
-/// While ForcedAggro is set (taunt), the current target is kept.
 /// </summary>
 public class AggroComponent
 {
     public Dictionary<CharacterStatsBaseClass, float> aggroPoints = new Dictionary<CharacterStatsBaseClass, float>();
-    public bool ForcedAggro = false;
     public event Action<CharacterStatsBaseClass> OnAggroTargetChanged;
 
     private CharacterStatsBaseClass owner;
     private CharacterStatsBaseClass currentTarget;
+    private bool forcedAggro = false;
 
     public CharacterStatsBaseClass ownerClass
     {
@@ -25,8 +24,22 @@ public class AggroComponent
         }
     }
 
+    // A taunt sets this and leaves only the taunter in the table, so he is the next target and keeps it while it is set.
+    public bool ForcedAggro
+    {
+        get { return forcedAggro; }
+        set
+        {
+            forcedAggro = value;
+            currentTarget = null;
+        }
+    }
+
     public void UpdateAggro(CharacterStatsBaseClass source, float amount)
     {
+        // The target of a taunt is settled before the new aggro counts
+        CheckAggroTarget();
+
         aggroPoints.TryGetValue(source, out float points);
         aggroPoints[source] = points + amount;
         CheckAggroTarget();
