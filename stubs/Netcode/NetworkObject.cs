@@ -16,24 +16,37 @@ namespace Unity.Netcode
         internal bool IsPlayerObject { get; set; }
         internal bool IsSceneObject { get; set; }
 
+        // Where an in-scene object sits in the scene, the same on every peer.
+        internal string m_SceneKey;
+        // The scripts this object carries, fixed when first asked for: an RPC or a value names one by its index.
+        private List<NetworkBehaviour> m_Behaviours;
+        internal List<NetworkBehaviour> Behaviours => m_Behaviours ??= ChildNetworkBehaviours();
+        // The parent last sent to the clients.
+        internal ulong m_SentParent;
+
         public void Spawn(bool destroyWithScene = false)
         {
             NetworkManager manager = NetworkManager.Singleton;
             if (manager == null || !manager.IsServer) throw new InvalidOperationException("Only the server can spawn " + name);
-            SpawnLocally(manager, manager.NextNetworkObjectId());
+            SpawnLocally(manager, manager.NextNetworkObjectId(), NetworkManager.ServerClientId, false);
+            manager.SendSpawn(this);
         }
 
         public void Despawn(bool destroy = true)
         {
-            if (IsSpawned) DespawnLocally(destroy);
+            if (!IsSpawned) return;
+            NetworkManager.Singleton?.SendDespawn(this, destroy);
+            DespawnLocally(destroy);
         }
 
-        internal void SpawnLocally(NetworkManager manager, ulong networkObjectId)
+        internal void SpawnLocally(NetworkManager manager, ulong networkObjectId, ulong ownerClientId, bool playerObject)
         {
             NetworkObjectId = networkObjectId;
+            OwnerClientId = ownerClientId;
+            IsPlayerObject = playerObject;
             IsSpawned = true;
             manager.SpawnedObjects[networkObjectId] = this;
-            foreach (NetworkBehaviour behaviour in ChildNetworkBehaviours())
+            foreach (NetworkBehaviour behaviour in Behaviours)
             {
                 try { behaviour.OnNetworkSpawn(); }
                 catch (Exception exception) { Debug.LogException(exception); }
@@ -43,7 +56,7 @@ namespace Unity.Netcode
         // OnNetworkDespawn runs while the object still counts as spawned, as in Netcode.
         internal void DespawnLocally(bool destroy)
         {
-            foreach (NetworkBehaviour behaviour in ChildNetworkBehaviours())
+            foreach (NetworkBehaviour behaviour in Behaviours)
             {
                 try { behaviour.OnNetworkDespawn(); }
                 catch (Exception exception) { Debug.LogException(exception); }
@@ -65,10 +78,12 @@ namespace Unity.Netcode
             return behaviours;
         }
 
-        // Destroying a spawned object despawns it.
+        // Destroying a spawned object despawns it; on the server, the clients destroy their copy.
         private void OnDestroy()
         {
-            if (IsSpawned) DespawnLocally(false);
+            if (!IsSpawned) return;
+            NetworkManager.Singleton?.SendDespawn(this, true);
+            DespawnLocally(false);
         }
     }
 }

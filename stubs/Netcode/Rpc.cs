@@ -1,4 +1,4 @@
-// Replacement for Netcode for GameObjects' RPC attributes and parameters; for now an RPC runs where it is called.
+// Replacement for Netcode for GameObjects' RPC attributes and parameters; NetworkBehaviour.__Rpc decides where an RPC runs.
 using System;
 
 namespace Unity.Netcode

@@ -18,6 +18,7 @@ public class CharacterTests : IDisposable
     public CharacterTests()
     {
         network = Make("NetworkManager").AddComponent<NetworkManager>();
+        NetworkManager.Port = 0;
         network.StartServer();
     }
 

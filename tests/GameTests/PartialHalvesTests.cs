@@ -16,6 +16,7 @@ namespace GameTests
         public PartialHalvesTests()
         {
             network = Make("NetworkManager").AddComponent<NetworkManager>();
+            NetworkManager.Port = 0;
             network.StartServer();
         }
 
