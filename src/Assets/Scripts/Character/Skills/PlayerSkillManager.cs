@@ -30,9 +30,15 @@ public class PlayerSkillManager : NetworkBehaviour
         traitsInLines = GetComponentInChildren<TraitPointsInLines>(true);
         playerLevel = GetComponent<PlayerLevel>();
 
-        SyncAllSkillsIntoList();
-
         SetTraitProperties();
+        StartCoroutine(StartWithClass());
+    }
+
+    // The class comes with the loaded character (S) or the server's value (C)
+    IEnumerator StartWithClass()
+    {
+        yield return new WaitUntil(() => player.GetPlayerClass() != PlayerClass.None);
+        SyncAllSkillsIntoList();
         SetCombatProperties();
 
         if (IsServer)
@@ -94,7 +100,7 @@ public class PlayerSkillManager : NetworkBehaviour
     
     public IEnumerator WaitUntilPlayerIDIsNotNull()
     {
-        yield return new WaitUntil(() => characterStats.BaseClassID != 0);
+        yield return new WaitUntil(() => characterStats.BaseClassID != 0 && initialized.Value);
         
         foreach (ActiveSkillClass skillUsable in activeSkills)
         {
@@ -205,7 +211,7 @@ public class PlayerSkillManager : NetworkBehaviour
 
     public void SetCooldownForSkill(Skill skill, float cooldown)
     {
-        if (!IsServer) return;
+        if (!IsServer || GetSkillInstanceToSkill(skill) == null) return;
         activeSkills.Find(s => s.skill.SkillID == skill.SkillID).cooldown = cooldown;
         SetCooldownForSkillClientRpc(characterStats.BaseClassID, skill.SkillID, cooldown);
     }
@@ -217,6 +223,7 @@ public class PlayerSkillManager : NetworkBehaviour
         {
             return;
         }
+        SyncAllSkillsIntoList(); // the class can come in the same batch as this call, while loading the character's traits
         activeSkills.Find(s => s.skill.SkillID == skillID).cooldown = cooldown;
     }
 
