@@ -1,0 +1,203 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace GameTests
+{
+    // Jobs A1-A4 through the start: the host's server and client as two processes driven by typed commands.
+    public class StartTests
+    {
+        // One running host program (server or client) with its own data folder.
+        sealed class Peer : IDisposable
+        {
+            readonly Process process;
+            readonly StringBuilder output = new StringBuilder();
+
+            public Peer(string arguments)
+            {
+                var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" {arguments}")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                };
+                process = Process.Start(info);
+                process.OutputDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
+                process.BeginOutputReadLine();
+            }
+
+            public string Output { get { lock (output) return output.ToString(); } }
+
+            public void Send(string commands) => process.StandardInput.Write(commands.Replace("\r", "") + "\n");
+
+            // True once the output holds text, false after the time is up.
+            public bool WaitFor(string text, int seconds = 30)
+            {
+                for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds; Thread.Sleep(100))
+                {
+                    if (Output.Contains(text)) return true;
+                }
+                return false;
+            }
+
+            // Waits for the program to end and returns all its output.
+            public string Ended(int seconds = 30)
+            {
+                Assert.True(process.WaitForExit(seconds * 1000), "the program did not end");
+                process.WaitForExit();
+                return Output;
+            }
+
+            public string Quit(int seconds = 30)
+            {
+                Send("quit");
+                return Ended(seconds);
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited) process.Kill();
+            }
+        }
+
+        static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid());
+
+        // The output of the nth run of the command (its echo "> command") up to the next command.
+        static string After(string output, string command, int nth = 0)
+        {
+            int at = -1;
+            for (int i = 0; i <= nth; i++) at = output.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
+            Assert.True(at >= 0, "no output of " + command);
+            int end = output.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+        }
+
+        const string CreateAria = @"wait 5.5
+type NameField Aria
+click CreateButton
+show CharacterList";
+
+        // A server on port, with its data folder.
+        static Peer Server(int port, string data)
+        {
+            var server = new Peer($"server --port {port} --data {data}");
+            Assert.True(server.WaitFor($"Server listening on 127.0.0.1:{port}"), server.Output);
+            return server;
+        }
+
+        [Fact]
+        public void A1_ServerListensAndClientConnects()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7891, data);
+            using var client = new Peer($"client --port 7891 --account a1 --data {data}");
+            client.Send(CreateAria + "\nclick PlayButton");
+            Assert.True(client.WaitFor("Connected to the server as client 1"), client.Output);
+            Assert.True(server.WaitFor("Client 1 connected"), server.Output);
+        }
+
+        [Fact]
+        public void A2_CharacterScreenCreatesListsAndDeletesCharacters()
+        {
+            using var client = new Peer($"client --account a2 --data {NewDataFolder()}");
+            client.Send(CreateAria + @"
+click SwordmasterButton
+type NameField Bob
+click CreateButton
+show CharacterList
+show SlotCount
+click FighterButton
+type NameField Aria
+click CreateButton
+show NameTakenWindow
+click NameTakenWindow/OkButton
+type NameField Al
+click CreateButton
+show NameTooShortWindow
+click CharacterRow(Clone)[1]
+click DeleteButton
+type DeleteNameField Bobb
+click ConfirmDeleteButton
+show DeletePanel
+show CharacterList
+type DeleteNameField Bob
+click ConfirmDeleteButton
+show CharacterList");
+            string output = client.Quit(60);
+
+            Assert.Contains("\"[1] Aria, Fighter\"", After(output, "show CharacterList", 1));
+            Assert.Contains("\"[1] Bob, Swordmaster\"", After(output, "show CharacterList", 1));
+            Assert.Contains("\"2/4 Characterslots used\"", After(output, "show SlotCount"));
+            Assert.Contains("already taken", After(output, "show NameTakenWindow"));
+            Assert.Contains("at least 3 letters", After(output, "show NameTooShortWindow"));
+            Assert.Contains("names do not match", After(output, "show DeletePanel"));
+            Assert.Contains("Bob", After(output, "show CharacterList", 2));
+            Assert.DoesNotContain("Bob", After(output, "show CharacterList", 3));
+            Assert.Contains("Aria", After(output, "show CharacterList", 3));
+        }
+    
+        [Fact]
+        public void A3_PlayLoadsAriaAndShowsHerHud()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7893, data);
+            using var client = new Peer($"client --port 7893 --account a3 --data {data}");
+            client.Send(CreateAria + @"
+click PlayButton
+wait 0.5
+show LoadingScreen
+wait 3
+show HUD");
+            Assert.True(client.WaitFor("> show HUD") && client.WaitFor("QuickBar"), client.Output);
+            server.Send("show Player(Clone)");
+            Assert.True(server.WaitFor("Player(Clone) at"), server.Output);
+            string output = client.Quit();
+
+            Assert.Matches("LoadingBar fill 0\\.[0-9]+", After(output, "show LoadingScreen"));
+            string hud = After(output, "show HUD");
+            Assert.Contains("PlayerName \"Aria\"", hud);
+            Assert.Contains("Level \"1\"", hud);
+            Assert.Matches("Value \"[0-9]+/[0-9]+\"", hud);
+            Assert.Matches("Quickslot1[^\n]*\n[^\n]*\n +Icon sprite \\w+", hud);
+            string saved = File.ReadAllText(Path.Combine(data, "players", "Aria.json"));
+            Assert.Contains("\"playerName\": \"Aria\"", saved);
+            Assert.Contains("\"traitSaveList\"", saved);
+        }
+
+        [Fact]
+        public void A4_EscMenuLogsOutPlaysAgainAndQuits()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7894, data);
+            using var client = new Peer($"client --port 7894 --account a4 --data {data}");
+            client.Send(CreateAria + @"
+click PlayButton
+wait 3
+key Escape
+show EscMenu
+click EscMenu/LogoutButton
+wait 1
+show CharacterList");
+            Assert.True(server.WaitFor("Client 1 disconnected"), server.Output);
+            Assert.True(client.WaitFor("> show CharacterList\n", 20) && client.WaitFor("Aria, Fighter"), client.Output);
+            server.Send("show Player(Clone)");
+            Assert.True(server.WaitFor("? no object Player(Clone)"), server.Output);
+
+            client.Send(@"wait 5.5
+click CharacterRow(Clone)
+click PlayButton
+wait 3
+show HUD
+key Escape
+click EscMenu/QuitButton");
+            string output = client.Ended(40);
+
+            Assert.Contains("LogoutButton", After(output, "show EscMenu"));
+            Assert.Contains("Connected to the server as client 2", output);
+            Assert.Contains("PlayerName \"Aria\"", After(output, "show HUD"));
+            Assert.True(server.WaitFor("Client 2 disconnected"), server.Output);
+        }
+    }
+}
