@@ -20,8 +20,9 @@ static class Commands
             case "click": Click(Find(Arg(1)), words.Length > 2 && words[2] == "right"); break;
             case "hover": EventSystem.current.Hover(Find(Arg(1))); break;
             case "drag": Drag(Find(Arg(1)), Find(Arg(2))); break;
-            case "key": Hold(Key(Arg(1)), 1); break;
-            case "hold": Hold(Key(Arg(1)), Seconds(Arg(2))); break;
+            case "key": Hold(1, Key(Arg(1))); break;
+            case "hold": Hold(Seconds(words[^1]), words[1..^1].Select(Key).ToArray()); break;
+            case "scroll": Input.SetAxis("Mouse ScrollWheel", float.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture)); Program.Frames(1); break;
             case "type": Find(Arg(1)).GetComponent<InputField>().text = string.Join(" ", words.Skip(2)); break;
             case "point": Point(Find(Arg(1))); break;
             case "show":
@@ -80,16 +81,21 @@ static class Commands
         EventSystem.current.Send(go, "click", right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left);
     }
 
-    // Press on from, move to to, release there; a frame for each step, with the mouse button held meanwhile.
+    // Press on from and hold a moment (the game's drags start after a hold), move to to (a world object: off the UI),
+    // release there; the mouse button held meanwhile.
     static void Drag(GameObject from, GameObject to)
     {
         Input.mousePosition = from.transform.position;
         EventSystem.current.Hover(from);
         Input.SetKey(KeyCode.Mouse0, true);
         EventSystem.current.Send(from, "down", PointerEventData.InputButton.Left);
-        Program.Frames(1);
-        Input.mousePosition = to.transform.position;
-        EventSystem.current.Hover(to);
+        Program.Frames(Seconds("0.3"));
+        if (to.transform is RectTransform)
+        {
+            Input.mousePosition = to.transform.position;
+            EventSystem.current.Hover(to);
+        }
+        else Point(to);
         EventSystem.current.Send(from, "drag", PointerEventData.InputButton.Left);
         Program.Frames(1);
         Input.SetKey(KeyCode.Mouse0, false);
@@ -97,11 +103,12 @@ static class Commands
         Program.Frames(1);
     }
 
-    static void Hold(KeyCode key, int frames)
+    // The keys held together for the frames.
+    static void Hold(int frames, params KeyCode[] keys)
     {
-        Input.SetKey(key, true);
+        foreach (KeyCode key in keys) Input.SetKey(key, true);
         Program.Frames(Math.Max(frames, 1));
-        Input.SetKey(key, false);
+        foreach (KeyCode key in keys) Input.SetKey(key, false);
         Program.Frames(1);
     }
 
@@ -122,13 +129,14 @@ static class Commands
         {
             if (c is Text text && text.text != "") shown.Add($"\"{text.text.Replace("\r", "").Replace("\n", " | ")}\"");
             if (c is InputField field) shown.Add($"field \"{field.text}\"");
+            if (c is TextMesh mesh && !string.IsNullOrEmpty(mesh.text)) shown.Add($"\"{mesh.text}\"");
             if (c is Image image && image.sprite != null) shown.Add("sprite " + image.sprite.name);
             if (c is Image bar && bar.fillAmount < 1) shown.Add($"fill {bar.fillAmount:F2}");
             if (c is Graphic g && !g.color.Equals(Color.white)) shown.Add("colour " + g.color);
             if (c is Toggle toggle) shown.Add(toggle.isOn ? "on" : "off");
             if (c is Selectable s && !s.interactable) shown.Add("not interactable");
         }
-        if (!(t is RectTransform)) shown.Add("at " + t.position);
+        if (!(t is RectTransform) || t.localPosition != Vector3.zero) shown.Add("at " + t.position); // UI: where it was moved
         Console.WriteLine(string.Join(" ", shown));
         foreach (Transform child in t) Show(child, indent + "  ");
     }

@@ -13,6 +13,7 @@ static class GameScene
 
     public static void Build()
     {
+        Combat.Effects();
         if (playerPrefab == null)
         {
             playerPrefab = EngineLoop.Prefab(PlayerPrefab.Build);
@@ -25,6 +26,7 @@ static class GameScene
         var ground = new GameObject("Ground").AddComponent<BoxCollider>();
         ground.size = new Vector3(1000, 1, 1000);
         ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.gameObject.layer = World.GroundLayer;
 
         var effects = Networked("EffectEventManager");
         effects.AddComponent<EffectEventManager>().effectDatabase = Resources.Load<EffectDatabase>("EffectDatabase");
@@ -34,7 +36,16 @@ static class GameScene
         var grouping = Networked("GroupingManager");
         grouping.AddComponent<GroupingManager>();
         grouping.AddComponent<InstancingManager>();
+        Groups.Managers(grouping);
         Networked("QuestManagerServer").AddComponent<QuestManagerServer>();
+        Items.Traders();
+        World.Build();
+        Ambience.Build();
+        Enemies.Build();
+        Dungeon.Build();
+        BossFight.Build();
+        Combat.Scene();
+        Quests.Givers();
 
         Transform canvas = Ui.Add<Canvas>("Canvas", null).transform;
         var netcodeUi = Ui.Add<TestingNetcodeUI>("TestingNetcodeUI", canvas);

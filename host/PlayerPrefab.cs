@@ -35,6 +35,12 @@ static class PlayerPrefab
         root.AddComponent<InputManager>();
         Body(root.transform);
         Canvas(root.transform, player, database);
+        World.PlayerBody(root);
+        Ambience.Player(root);
+        Enemies.Player(root);
+        Targeting.Build(root);
+        Combat.Player(root);
+        Interface.Build(root); // last: it wires every window
         return root;
     }
 
@@ -94,11 +100,14 @@ static class PlayerPrefab
         player.loadingBar = Ui.Image("LoadingBar", player.LoadingScreen.transform);
 
         var options = Ui.Add<OptionsWindow>("OptionsPanel", canvas);
-        options.optionsWindow = player.optionsPanel = Inactive(options.gameObject);
+        options.optionsWindow = player.optionsPanel = options.gameObject; // open in the prefab: its rows load the keys; the loading hides it
         Ui.Button("CloseButton", options.transform, "Close", options.Close);
 
         var escHandler = canvas.gameObject.AddComponent<HideShowEscMenu>();
         player.Traittree = TraitTree(canvas, escHandler);
+        Quests.Windows(canvas);
+        Items.Windows(root, canvas);
+        Groups.Windows(canvas);
         var esc = Ui.Add<EscMenu>("EscMenu", canvas);
         esc.escMenu = escHandler.escMenu = Inactive(esc.gameObject);
         esc.hideShowEscMenu = escHandler;
@@ -110,13 +119,14 @@ static class PlayerPrefab
         Ui.Button("QuitButton", esc.transform, "Quit", esc.Quit);
     }
 
-    // The trait tree: its manager gets the trait scripts and a slot per grid cell; its first child is the window, which
-    // the manager shows while the grid lays out and the N key toggles.
+    // The trait tree: its manager puts the trait scripts on the player (the server hides the canvas, and their Update must
+    // run there) and a slot per grid cell; its first child is the window, which the manager shows while the grid lays
+    // out and the N key toggles.
     static GameObject TraitTree(Transform canvas, HideShowEscMenu escHandler)
     {
         var manager = Ui.Add<TraitPointManager>("TraitTree", canvas);
         Transform window = Ui.Make("TraitWindow", manager.transform).transform;
-        manager.traitHolder = manager.gameObject;
+        manager.traitHolder = canvas.parent.gameObject;
         manager.acceptButton = Ui.Button("AcceptButton", window, "Accept", manager.AcceptButtonClicked);
         manager.traitTransform = Ui.Add<GridLayoutGroup>("TraitSlots", window).transform;
         manager.traitSlotPrefab = EngineLoop.Prefab(() =>
@@ -139,6 +149,7 @@ static class PlayerPrefab
                 GameScene.Set(spec, color + "Spec" + part, Ui.Text(color + part, spec.specSelection.transform));
             }
         }
+        Progression.SpecButtons(spec, window);
         var toggle = manager.gameObject.AddComponent<HideShowPanel>();
         toggle.panel = Inactive(window.gameObject);
         toggle.hideShowEscMenu = escHandler;

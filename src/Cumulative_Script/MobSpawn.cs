@@ -18,7 +18,7 @@ public class MobSpawn : MonoBehaviour
         }
 
         Instance instance = GetComponentInParent<Instance>();
-        spawnedMob = Instantiate(mobToSpawn, transform.position, transform.rotation);
+        spawnedMob = Instantiate(mobToSpawn, transform.position, transform.rotation, instance.transform);
 
         // A boss is set to the instance's tier and group size; the enemy makes its loot from the loot table it has when it spawns
         Boss boss = spawnedMob.GetComponentInChildren<Boss>();

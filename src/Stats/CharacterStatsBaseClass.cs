@@ -440,6 +440,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
     {
         InductionSkillName.Value = InductionName;
         InductionTime.Value = duration;
+        inductionInterruptable.Value = true; // a player's cast: the Swordmaster's breaks on damage
 
         yield return new WaitForSeconds(duration);
         
@@ -545,9 +546,9 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
 
     public void Dead()
     {
+        healthRestoredInLastFrames = false;
        if(nearDead != null)
         {
-            healthRestoredInLastFrames = false;
             nearDead(this);
         }
 

@@ -8,7 +8,7 @@ namespace GameTests
     public class FighterTraitTests
     {
         // A fighter whose trait tree loads the Fighter grid as PlayerSkillManager does, with 50 trait points to spend
-        static GameObject MakeFighter()
+        internal static GameObject MakeFighter()
         {
             if (DatabaseManager.instance == null)
             {

@@ -92,8 +92,8 @@ namespace GameTests
             groupingManager.groups.Add(group);
             Instance first = MakeInstance(5301), second = MakeInstance(5302);
 
-            instancingManager.StartLaunchingProcessServerRpc(5301, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 5201, 10);
-            instancingManager.StartLaunchingProcessServerRpc(5302, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 5202, 10);
+            instancingManager.TravelIntoInstanceServerRpc(5201, 515151, 5301, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 10);
+            instancingManager.TravelIntoInstanceServerRpc(5202, 515151, 5302, GroupSize.SmallGroup, GroupContentDifficultyLevel.Tier1, 10);
 
             Assert.Same(first, instancingManager.instanceToGroup[515151]);
             Assert.True(first.isUsed.Value);

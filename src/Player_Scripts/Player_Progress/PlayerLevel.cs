@@ -67,7 +67,7 @@ public class PlayerLevel : NetworkBehaviour
         currentXP.Value = GetComponent<Player>().playerData.currentXP;
         totalTraitPoints.Value = GetComponent<Player>().playerData.totalTraitPoints;
         availableTraitPoints.Value = GetComponent<Player>().playerData.availableTraitPoints;
-
+        xpToNextLevel.Value = CalculateXPForNextLevel(currentLevel.Value);
 
     }
 
@@ -117,6 +117,7 @@ public class PlayerLevel : NetworkBehaviour
                 return;
             }
         }
+        SaveData();
     }
 
     private void Update()
@@ -133,6 +134,8 @@ public class PlayerLevel : NetworkBehaviour
         currentLevel.Value += 1;
         SendLevelUpEventToClientRpc((int)OwnerClientId);
         xpToNextLevel.Value = CalculateXPForNextLevel(currentLevel.Value);
+        playerStats.UpdateLevel(); // the new level's max health, before the heal
+        playerStats.UpdateStatValues();
         playerStats.RestoreHealth(playerStats.GetMaxHP(), playerStats);
         if (currentLevel.Value <= levelCap)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Unity.Netcode;
 using UnityEngine;
 
-public class InstanceManager : MonoBehaviour
+public class InstanceManager : NetworkBehaviour
 {
     public GameObject instancePrefab;
     public int InstanceLevel;
@@ -24,6 +24,7 @@ public class InstanceManager : MonoBehaviour
         InstanceLevel = instanceLevel;
         this.difficultyLevel = difficultyLevel;
         this.groupSize = groupSize;
+        OnInstanceLaunch();
     }
 
     public void OnInstanceLaunch()

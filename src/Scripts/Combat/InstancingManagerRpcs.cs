@@ -6,16 +6,9 @@ public partial class InstancingManager
     [ServerRpc(RequireOwnership = false)]
     public void StartLaunchingProcessServerRpc(int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int playerID, int level)
     {
+        //one instance per group; it launches when the first member travels in (an instance nobody is in ends)
         Group group = GetGroupFromPlayer(playerID);
-        if (group == null)
-        {
-            return;
-        }
-
-        LaunchInstance(group.groupID, instanceID, groupSize, groupContentDifficultyLevel, level);
-
-        //invite the group only into the instance it holds
-        if (!instanceToGroup.TryGetValue(group.groupID, out Instance instance) || instance.instanceSO.InstanceID != instanceID)
+        if (group == null || instanceToGroup.ContainsKey(group.groupID))
         {
             return;
         }
@@ -38,12 +31,16 @@ public partial class InstancingManager
 
     private void OnTravelToInstance(int playerID, int groupID, int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int level)
     {
-        TravelIntoInstanceServerRpc(playerID, instanceID);
+        TravelIntoInstanceServerRpc(playerID, groupID, instanceID, groupSize, groupContentDifficultyLevel, level);
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void TravelIntoInstanceServerRpc(int playerID, int instanceID)
+    public void TravelIntoInstanceServerRpc(int playerID, int groupID, int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int level)
     {
-        TravelIntoInstance(playerID, instanceID);
+        LaunchInstance(groupID, instanceID, groupSize, groupContentDifficultyLevel, level);
+        if (instanceToGroup.TryGetValue(groupID, out Instance instance) && instance.instanceSO.InstanceID == instanceID)
+        {
+            TravelIntoInstance(playerID, instanceID);
+        }
     }
 }

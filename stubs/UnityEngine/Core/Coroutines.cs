@@ -72,11 +72,13 @@ namespace UnityEngine
             }
         }
 
-        static bool Ready(Coroutine c)
+        static bool Ready(Coroutine c) => Ready(c, c.waitFor);
+
+        static bool Ready(Coroutine c, object waitFor)
         {
             try
             {
-                switch (c.waitFor)
+                switch (waitFor)
                 {
                     case WaitForSeconds _: return EngineLoop.now >= c.resumeAt - 1e-6;
                     case WaitUntil w: return w.predicate();
@@ -116,6 +118,8 @@ namespace UnityEngine
                     c.stack.Push(nested);
                     continue;
                 }
+                // A WaitUntil (in Unity a nested CustomYieldInstruction) whose condition already holds does not wait.
+                if (top.Current is WaitUntil until && Ready(c, until)) continue;
                 c.waitFor = top.Current;
                 c.yieldedIn = EngineLoop.frame;
                 if (c.waitFor is WaitForSeconds s) c.resumeAt = EngineLoop.now + s.seconds;

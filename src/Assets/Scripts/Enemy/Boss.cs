@@ -25,7 +25,7 @@ public class Boss : NetworkBehaviour
 
         foreach (MobSpawn mobSpawn in GetComponentInParent<Instance>().GetComponentsInChildren<MobSpawn>())
         {
-            if (mobSpawn.mobToSpawn.GetComponent<Enemy>().statsSO.TargetName == enemy.statsSO.TargetName)
+            if (mobSpawn.mobToSpawn.GetComponentInChildren<Enemy>().statsSO.TargetName == enemy.statsSO.TargetName)
             {
                 mobSpawn.Respawn();
             }

@@ -55,6 +55,13 @@ public class Enemy : CharacterStatsBaseClass
         Player.OnLogIn -= OnPlayerLogIn;
     }
 
+    // An enemy's cast runs in its EnemyCombat, which breaks it on an interrupt and sets the skill's penalty cooldown
+    public override void Start()
+    {
+        base.Start();
+        InductionInterruptManager.characterClassInterrupted -= BreakInduction;
+    }
+
     public override void OnNetworkSpawn()
     {
         base.OnNetworkSpawn();

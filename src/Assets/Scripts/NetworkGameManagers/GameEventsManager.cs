@@ -34,7 +34,7 @@ public partial class GameEventsManager : NetworkBehaviour
     public void EnemyDied(List<CharacterStatsBaseClass> players, EnemyStatsSO enemyStatsSO)
     {
         int[] playerIDs = players.Select(p => p.BaseClassID).ToArray();
-        onEnemyDead(players, enemyStatsSO.areas, enemyStatsSO.enemyType, enemyStatsSO.TargetName, enemyStatsSO.entityID);
+        onEnemyDead?.Invoke(players, enemyStatsSO.areas, enemyStatsSO.enemyType, enemyStatsSO.TargetName, enemyStatsSO.entityID);
         EnemyDiedClientRpc(playerIDs, enemyStatsSO.areas, enemyStatsSO.enemyType, enemyStatsSO.TargetName, enemyStatsSO.entityID);
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Unity.Netcode;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "QuestStepConditionSO", menuName = "Quest/QuestStepConditionSO", order = 1)]
@@ -77,5 +78,7 @@ public class QuestStepCondition {
         if (IsCompleted()) {
             connectedQuestStep.UpdateQuest();
         }
+        if (NetworkManager.Singleton.IsServer) // the progress is kept in the database
+            player.GetComponent<QuestManagerPlayer>().SaveProgressWithDatabase();
     }
 }

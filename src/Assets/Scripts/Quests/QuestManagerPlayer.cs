@@ -26,6 +26,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
         player = GetComponentInParent<PlayerStats>();
         if (GetComponentInParent<Player>().playerData.questData == null || GetComponentInParent<Player>().playerData.questData.questData == null)
         {
+            CheckRequirements(); // a new character has no saved quests yet
             return;
         }
         foreach (QuestData questData in GetComponentInParent<Player>().playerData.questData.questData)
@@ -76,7 +77,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
 
     public void Awake()
     {
-        privateQuestMap = new Dictionary<string, Quest>(FindObjectOfType<QuestManagerServer>().questMap);
+        privateQuestMap = FindObjectOfType<QuestManagerServer>().questMap.ToDictionary(q => q.Key, q => new Quest(q.Value.info)); // the player's own quest states
         player = GetComponentInParent<PlayerStats>();
         playerLevel = GetComponentInParent<PlayerLevel>();
         gameEventsManager = playerLevel.GetComponentInChildren<GameEventsManager>();
@@ -113,6 +114,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
             return;
         }
         activeQuests.Add(privateQuestMap[questID.ToString()]);
+        QuestCount++;
     }
 
     private bool CheckRequirementsMet(Quest quest)
@@ -170,6 +172,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
         Quest quest = GetQuestById(questID.ToString());
 
         activeQuests.Add(quest);
+        QuestCount++;
         canStartQuests.Remove(quest);
         quest.player = player;
         // start the quest
@@ -189,6 +192,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
         // update the state in case something didnt call nextstep when finishing and update the state so that the quest is saved in the finished state in the database
         ChangeQuestState(quest.info.id, QuestState.FINISHED);
         CompleteQuestClientRpc(player.BaseClassID, questID);
+        CheckRequirements(); // quests that needed this one can start now
         SaveProgressWithDatabase();
     }
 
@@ -206,6 +210,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
         }
         Quest quest = GetQuestById(questID.ToString());
         activeQuests.Remove(quest);
+        QuestCount--;
         ChangeQuestState(quest.info.id, QuestState.FINISHED);
     }
 
@@ -444,7 +449,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
                 questsData.Add(questData);
                 continue;
             }
-            if (quest.state != QuestState.IN_PROGRESS)
+            if (quest.state != QuestState.IN_PROGRESS && quest.state != QuestState.CAN_FINISH)
             {
                 continue;
             }

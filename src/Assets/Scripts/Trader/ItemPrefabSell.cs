@@ -59,7 +59,7 @@ public class ItemPrefabTraderScript : MonoBehaviour, IPointerClickHandler
                     InventorySystem playerInventory = inventoryHolder.InventorySystem;
                     if (playerInventory != null)
                     {
-                        InventorySlot matchingSlot = playerInventory.InventorySlots.Find(slot => slot.itemScript.itemData.ID == ItemData.itemID && slot.itemScript.stackSize == itemAmount);
+                        InventorySlot matchingSlot = playerInventory.InventorySlots.Find(slot => slot.itemScript.itemID == ItemData.itemID && slot.itemScript.stackSize == itemAmount);
                         if (matchingSlot != null)
                         {
                             player.AddGold(totalGoldAmount);

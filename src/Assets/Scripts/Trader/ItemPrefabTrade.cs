@@ -122,7 +122,7 @@ public class ItemPrefabTrade : MonoBehaviour, IPointerClickHandler
                 InventorySlot slot = FindTradeItemSlot();
                 if (slot != null)
                 {
-                    slot.RemoveFromStack(1);
+                    inventoryHolder.RemoveFromInventoryServerRpc(slot.itemScript.itemID, slot.itemScript.itemItemLevel, 1);
                     inventoryHolder.AddToInventoryServerRpc(ItemData.itemID, ItemData.itemItemLevel, ItemData.stackSize);
                 }
             }

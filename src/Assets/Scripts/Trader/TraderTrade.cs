@@ -30,6 +30,7 @@ public class TraderTrade : MonoBehaviour
     }
     public void Interact(Player player)
     {
+        TraderPanel = player.GetComponentInChildren<TradeOption>(true).gameObject;
         ToggleTraderPanel();
     }
     public void SetSelectedTrader()

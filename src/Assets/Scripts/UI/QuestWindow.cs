@@ -165,7 +165,7 @@ public class QuestWindow : MonoBehaviour {
     }
 
     public void ClearAndDestroyQuestLogPrefabs() {
-        ItemPrefabQuestLog[] prefabs = rewardPanel.GetComponentsInChildren<ItemPrefabQuestLog>();
+        ItemPrefabQuestLog[] prefabs = rewardPanel.GetComponentsInChildren<ItemPrefabQuestLog>(true);
 
         foreach (ItemPrefabQuestLog prefab in prefabs) {
             Destroy(prefab.gameObject);

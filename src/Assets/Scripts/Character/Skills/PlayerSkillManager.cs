@@ -40,6 +40,7 @@ public class PlayerSkillManager : NetworkBehaviour
         yield return new WaitUntil(() => player.GetPlayerClass() != PlayerClass.None);
         SyncAllSkillsIntoList();
         SetCombatProperties();
+        GetComponentInChildren<TraitPointSpecScript>(true).StartMethod(); // the spec texts of the class, now known
 
         if (IsServer)
         {

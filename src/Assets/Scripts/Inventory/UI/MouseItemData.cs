@@ -135,6 +135,10 @@ public class MouseItemData : MonoBehaviour
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
 
+        // Released off the UI: destroyed, as a click outside destroys a held item (not an indestructible one)
+        if (results.Count == 0 && !itemScriptCopy.itemData.NotDestroyable && !Input.GetKey(KeyCode.Space))
+            inventoryHolder.RemoveFromInventorySlotServerRpc(SlotIDFromWhereTaken, itemScriptCopy.itemID, itemScriptCopy.itemItemLevel, itemScriptCopy.stackSize);
+
         InventorySlot slotToPlaceItem = null;
 
         // Loop through all raycasted objects to find the slotToPlaceItem

@@ -10,13 +10,14 @@ public class MarkedFromHoney : EffectScript
 
     public override void Initialize()
     {
+        bool first = IsServer && !initialized.Value;
         base.Initialize();
-        grizzlyCave = GetComponentInParent<Instance>().GetComponentInChildren<InstanceManager>();
+        grizzlyCave = FindObjectOfType<GrizzleClawBossFightController>().GetComponentInParent<Instance>().GetComponentInChildren<InstanceManager>();
         stats = GetComponentInParent<PlayerStats>();
         if (stats != null) playerMovement = stats.GetComponentInChildren<PlayerMovement>();
 
         enemyMovement = GetComponentInParent<EnemyMovement>();
-        if (!IsServer || initialized.Value) return;
+        if (!first) return;
 
 
 
@@ -28,7 +29,7 @@ public class MarkedFromHoney : EffectScript
             }
             else playerMovement.AddSpeedServerRpc(-1);
         }
-        if (target != null)
+        if (enemyMovement != null)
         {
             if (grizzlyCave.groupSize > GroupSize.Solo)
             {
@@ -50,7 +51,7 @@ public class MarkedFromHoney : EffectScript
             else playerMovement.AddSpeedServerRpc(1);
         }
 
-        if (target != null)
+        if (enemyMovement != null)
         {
             if (grizzlyCave.groupSize > GroupSize.Solo)
             {

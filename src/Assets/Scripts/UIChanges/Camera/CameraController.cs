@@ -107,7 +107,7 @@ public class CameraController : NetworkBehaviour
         }
         if(isFirstPerson && scroll < 0 && !ScrollBarControl.IsMouseOverUIWithScrollbar())
         {
-            transform.position = lookAtPoint.position - transform.forward * (minZoomDistance + 1f);
+            transform.position = lookAtPoint.position - transform.forward * (minZoomDistance + 1.01f); // just past the first-person distance
         }
 
         if (!Collision() && !ScrollBarControl.IsMouseOverUIWithScrollbar())

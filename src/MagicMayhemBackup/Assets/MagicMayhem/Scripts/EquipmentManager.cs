@@ -266,7 +266,8 @@ public partial class EquipmentManager : NetworkBehaviour
         currentEquipment[(int)equipmentSlot] = item;
         ApplyStats(item.stats);
         equipmentSlotUIs[equipmentSlot].UpdateSlotServer(item);
-        GetComponent<InventoryHolder>().RemoveFromInventory(item.itemID, item.itemItemLevel, item.stackSize);
+        if (!currentlyLoading) // saved equipment is not in the saved inventory
+            GetComponent<InventoryHolder>().RemoveFromInventory(item.itemID, item.itemItemLevel, item.stackSize);
         EquipItemIntoSlotClientRpc(playerID, equipmentSlot, item.itemID, item.itemItemLevel, item.stackSize);
     }
 

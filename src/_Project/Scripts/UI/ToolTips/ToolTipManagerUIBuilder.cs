@@ -405,6 +405,7 @@ public class ToolTipManagerUIBuilder : ToolTipManager
 
     private IEnumerator UpdateDurationText(EffectScript effectScript)
     {
+        infoTextArray.Last().gameObject.SetActive(true); // the line of the time left, empty when the tooltip was built
         while (effectScript != null && effectScript.defaultEffectData.hasDuration)
         {
             if (effectScript.GetComponent<EffectPrefabScript>())

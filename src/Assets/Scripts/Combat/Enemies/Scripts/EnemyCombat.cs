@@ -70,6 +70,7 @@ public class EnemyCombat : NetworkBehaviour
             foreach (EnemySkillSO skill in skillSet.skills)
             {
                 enemySkills.Add(skill.skill);
+                skill.skill.InitialMethod();
             }
         }
 

@@ -28,7 +28,7 @@ public class QuestLog : MonoBehaviour
     private void Update()
     {
         QuestCount.text = string.Format($"{questManager.QuestCount}/{questManager.QuestCountCap} Questslots used");
-        foreach (Quest quest in questManager.activeQuests)
+        foreach (Quest quest in questManager.privateQuestMap.Values)
         {
             if (quest.state == QuestState.IN_PROGRESS || quest.state == QuestState.CAN_FINISH)
             {

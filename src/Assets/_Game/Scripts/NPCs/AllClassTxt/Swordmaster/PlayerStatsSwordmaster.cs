@@ -477,6 +477,6 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
     }
     public override SkillParameters GetSkillParameters(Skill assignedSkill)
     {
-        return default(SkillParameters);
+        return new SkillParameters(assignedSkill, 8.1f); // the factor of every skill's DmgCalc above
     }
 }

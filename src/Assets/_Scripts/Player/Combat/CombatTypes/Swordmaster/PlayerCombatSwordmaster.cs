@@ -196,6 +196,34 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
         DoubleDownSkill.OnExecuteHookWithFloat += NoMethodHook;
     }
 
+    public override void FillSkillDictionary()
+    {
+        InitiateCooldownForSkill(GuardOfWrathSkill, GuardOfWrathCooldown);
+        InitiateCooldownForSkill(GuardOfOxSkill, GuardOfOxCooldown);
+        InitiateCooldownForSkill(PlowGuardSkill, PlowGuardCooldown);
+        InitiateCooldownForSkill(GuardOfTheFoolSkill, GuardOfTheFoolCooldown);
+        InitiateCooldownForSkill(GuardOfIronDoorsSkill, GuardOfIronDoorsCooldown);
+        InitiateCooldownForSkill(GuardOfDaySkill, GuardOfDayCooldown);
+        InitiateCooldownForSkill(QuickSlashSkill, QuickSlashCooldown);
+        InitiateCooldownForSkill(TestTheirDefencesSkill, TestTheirDefencesCooldown);
+        InitiateCooldownForSkill(DeathByAThousandCutsSkill, DeathByAThousandCutsCooldown);
+        InitiateCooldownForSkill(MyPommelYourFaceSkill, MyPommelYourFaceCooldown);
+        InitiateCooldownForSkill(BreakBondsSkill, BreakBondsCooldown);
+        InitiateCooldownForSkill(LieutenantsLitanySkill, LieutenantsLitanyCooldown);
+        InitiateCooldownForSkill(HammeringBlowsSkill, HammeringBlowsCooldown);
+        InitiateCooldownForSkill(RiseToChallengeSkill, RiseToChallengeCooldown);
+        InitiateCooldownForSkill(WrathCutSkill, WrathCutCooldown);
+        InitiateCooldownForSkill(LongPointSkill, LongPointCooldown);
+        InitiateCooldownForSkill(DeceitfulStrikeSkill, DeceitfulStrikeCooldown);
+        InitiateCooldownForSkill(OberhawSkill, OberhawCooldown);
+        InitiateCooldownForSkill(TheFoolsGambitSkill, TheFoolsGambitCooldown);
+        InitiateCooldownForSkill(ForTheThroatSkill, ForTheThroatCooldown);
+        InitiateCooldownForSkill(SwordOfTheDawnSkill, SwordOfTheDawnCooldown);
+        InitiateCooldownForSkill(DoubleDownSkill, DoubleDownCooldown);
+        InitiateCooldownForSkill(EnrageSkill, EnrageCooldown);
+        generalCombat.InitiateCooldowns();
+    }
+
     public override void Update()
     {
     }
@@ -246,7 +274,9 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
 
     public void BreakInduction(CharacterStatsBaseClass target, CharacterStatsBaseClass source, float damage)
     {
+        var guard = generalCombat?.activeSkills.Find(s => s.isExecuting && s.skill.SkillName == playerStats.InductionSkillName.Value.ToString());
         playerStats.BreakInduction(target);
+        if (guard != null && playerStats.attackState.Value == AttackStates.None) generalCombat.SetIsExecuting(guard.skill, false); // the broken guard runs no more
     }
 
     public void OnPostureChange(PostureStances postureStance)
@@ -908,8 +938,9 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
     {
         generalCombat.SetCooldownForSkill(assignedSkill, generalCombat.GetCooldownForSkill(assignedSkill));
         playerStats.combatState.Value = CombatStates.None;
+        playerStats.attackState.Value = AttackStates.None;
         OnPostureChange(PostureStances.Neutral);
-        generalCombat.GetSkillInstanceToSkill(assignedSkill).isExecuting = false;
+        generalCombat.SetIsExecuting(assignedSkill, false);
     }
 
     public void CheckIfRedTreeThenChangeLieutanants()
