@@ -4,40 +4,13 @@ using System.IO;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.AI;
+using GameTests;
 using Xunit;
 using Object = UnityEngine.Object;
 
 // The GrizzleClaw fight's rules on a server, through the game's own classes: its phases by health, and its shields.
-public class BossRuleTests : IDisposable
+public class BossRuleTests : OnServer
 {
-    readonly List<GameObject> made = new List<GameObject>();
-    readonly NetworkManager network;
-
-    public BossRuleTests()
-    {
-        network = Make("NetworkManager").AddComponent<NetworkManager>();
-        NetworkManager.Port = 0;
-        network.StartServer();
-    }
-
-    public void Dispose()
-    {
-        network.Shutdown();
-        foreach (GameObject g in made)
-        {
-            g.SetActive(false);
-            Object.Destroy(g);
-        }
-        EngineLoop.Step();
-    }
-
-    GameObject Make(string name)
-    {
-        GameObject g = new GameObject(name);
-        made.Add(g);
-        return g;
-    }
-
     // The boss as its prefab holds it (its fight controller left off), spawned and run for one frame.
     Enemy SpawnBoss()
     {

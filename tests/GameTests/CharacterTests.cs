@@ -6,41 +6,13 @@ using System.Reflection;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.AI;
+using GameTests;
 using Xunit;
 using Object = UnityEngine.Object;
 
 // Threat table, effect list, speed, mob spawner and fight manager, driven through the game's own callers on a server.
-public class CharacterTests : IDisposable
+public class CharacterTests : OnServer
 {
-    readonly List<GameObject> made = new List<GameObject>();
-    readonly NetworkManager network;
-
-    public CharacterTests()
-    {
-        network = Make("NetworkManager").AddComponent<NetworkManager>();
-        NetworkManager.Port = 0;
-        network.StartServer();
-    }
-
-    public void Dispose()
-    {
-        network.Shutdown();
-        foreach (GameObject g in made)
-        {
-            g.SetActive(false);
-            Object.Destroy(g);
-        }
-        EngineLoop.Step();
-    }
-
-    GameObject Make(string name, GameObject parent = null)
-    {
-        GameObject g = new GameObject(name);
-        if (parent == null) made.Add(g);
-        else g.transform.SetParent(parent.transform);
-        return g;
-    }
-
     // An enemy as its prefab holds it, spawned and run for one frame.
     Enemy SpawnEnemy(LootTable lootTable = null)
     {

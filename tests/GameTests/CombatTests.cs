@@ -247,17 +247,12 @@ show EnemyWindow(Clone)");
 
     // The rules the combat jobs rest on, on a server in this process, through the scene's effect managers and the
     // start's effect prefabs: the damage and crit formula, stacking, a damage-over-time's count, CC immunity.
-    public class CombatRulesTests : IDisposable
+    public class CombatRulesTests : OnServer
     {
-        readonly List<GameObject> made = new List<GameObject>();
-        readonly NetworkManager network;
         readonly EffectEventManager effects;
 
         public CombatRulesTests()
         {
-            network = Make("NetworkManager").AddComponent<NetworkManager>();
-            NetworkManager.Port = 0;
-            network.StartServer();
             Combat.Effects();
             GameObject managers = Make("EffectManagers");
             managers.AddComponent<NetworkObject>();
@@ -265,29 +260,6 @@ show EnemyWindow(Clone)");
             effects.effectDatabase = Resources.Load<EffectDatabase>("EffectDatabase");
             managers.AddComponent<EffectManagerServer>();
             managers.GetComponent<NetworkObject>().Spawn();
-        }
-
-        public void Dispose()
-        {
-            network.Shutdown();
-            foreach (GameObject g in made)
-            {
-                g.SetActive(false);
-                Object.Destroy(g);
-            }
-            EngineLoop.Step();
-        }
-
-        GameObject Make(string name)
-        {
-            GameObject g = new GameObject(name);
-            made.Add(g);
-            return g;
-        }
-
-        static void Run(float seconds)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / Time.deltaTime); i++) EngineLoop.Step();
         }
 
         // The scene's bear, spawned and run for a frame: a character that carries effects as any does.

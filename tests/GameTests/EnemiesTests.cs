@@ -123,37 +123,8 @@ namespace GameTests
     }
 
     // The rules the enemy jobs rest on, on a server in this process: skill choice, leash and reset, death.
-    public class EnemiesRulesTests : IDisposable
+    public class EnemiesRulesTests : OnServer
     {
-        readonly List<GameObject> made = new List<GameObject>();
-        readonly NetworkManager network;
-
-        public EnemiesRulesTests()
-        {
-            network = Make("NetworkManager").AddComponent<NetworkManager>();
-            NetworkManager.Port = 0;
-            network.StartServer();
-        }
-
-        public void Dispose()
-        {
-            network.Shutdown();
-            foreach (GameObject g in made) Object.Destroy(g);
-            EngineLoop.Step();
-        }
-
-        GameObject Make(string name)
-        {
-            GameObject g = new GameObject(name);
-            made.Add(g);
-            return g;
-        }
-
-        static void Run(float seconds)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / Time.deltaTime); i++) EngineLoop.Step();
-        }
-
         // The bear of the game scene (its prefab and data), spawned at position and run for a frame.
         Enemy Bear(Vector3 position)
         {

@@ -8,35 +8,8 @@ using Object = UnityEngine.Object;
 namespace GameTests
 {
     // Server-side rules of the written partial halves: group roles and instance launch.
-    public class PartialHalvesTests : IDisposable
+    public class PartialHalvesTests : OnServer
     {
-        readonly List<GameObject> made = new List<GameObject>();
-        readonly NetworkManager network;
-
-        public PartialHalvesTests()
-        {
-            network = Make("NetworkManager").AddComponent<NetworkManager>();
-            NetworkManager.Port = 0;
-            network.StartServer();
-        }
-
-        public void Dispose()
-        {
-            network.Shutdown();
-            foreach (GameObject g in made)
-            {
-                Object.Destroy(g);
-            }
-            EngineLoop.Step();
-        }
-
-        GameObject Make(string name)
-        {
-            GameObject g = new GameObject(name);
-            made.Add(g);
-            return g;
-        }
-
         Player MakePlayer(int id)
         {
             GameObject go = Make("Player" + id);

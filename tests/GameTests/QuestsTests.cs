@@ -139,18 +139,13 @@ show QuestList");
     }
 
     // The quest rules through the game's own classes on a server: kill and talk conditions, steps, requirements, saving.
-    public class QuestRuleTests : IDisposable
+    public class QuestRuleTests : OnServer
     {
-        readonly List<GameObject> made = new List<GameObject>();
-        readonly NetworkManager network;
         readonly PlayerStats player;
         readonly QuestManagerPlayer quests;
 
         public QuestRuleTests()
         {
-            network = Make("NetworkManager").AddComponent<NetworkManager>();
-            NetworkManager.Port = 0;
-            network.StartServer();
             GameObject events = Make("GameEventsManager");
             events.AddComponent<NetworkObject>();
             events.AddComponent<GameEventsManager>();
@@ -164,20 +159,6 @@ show QuestList");
             player.BaseClassID = 7;
             g.AddComponent<PlayerLevel>();
             quests = g.AddComponent<QuestManagerPlayer>();
-        }
-
-        public void Dispose()
-        {
-            network.Shutdown();
-            foreach (GameObject g in made) Object.Destroy(g);
-            EngineLoop.Step();
-        }
-
-        GameObject Make(string name)
-        {
-            var g = new GameObject(name);
-            made.Add(g);
-            return g;
         }
 
         // As AcceptQuestServerRpc starts a quest for the player.
