@@ -130,9 +130,7 @@ namespace GameTests
         {
             var peer = new Peer($"client --port {port} --account i1-{name} --data {data}");
             Run(peer, CreateAria.Replace("Aria", name));
-            string saved = Path.Combine(data, "players", name + ".json");
-            File.WriteAllText(saved, File.ReadAllText(saved).Replace("\"equipmentData\": null",
-                "\"equipmentData\": {\"equipmentDataList\": [{\"slotIndex\": 0, \"itemData\": {\"itemID\": 1002, \"itemLevel\": 1000, \"stackSize\": 1}}]}"));
+            Arm(data, name, 1000);
             Assert.Contains($"PlayerName \"{name}\"", Run(peer, "click PlayButton\nwait 4\nshow PlayerName"));
             return peer;
         }

@@ -26,9 +26,8 @@ namespace GameTests
             client.Send($"wait 5.5\nclick {playerClass}Button\ntype NameField {name}\nclick CreateButton\nshow CharacterList");
             Assert.True(client.WaitFor($"{name}, {playerClass}"), client.Output);
             string path = Path.Combine(data, "players", name + ".json");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("\"playerLevel\": 1,", $"\"playerLevel\": {level},")
-                .Replace("\"equipmentData\": null", "\"equipmentData\": {\"equipmentDataList\": [{\"slotIndex\": 0, \"itemData\": {\"itemID\": 1002, \"itemLevel\": 100, \"stackSize\": 1}}]}")
-                .Replace("\"inventoryData\": null", $"\"inventoryData\": {{\"itemDataList\": [{items}]}}"));
+            Arm(data, name, 100, level);
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"inventoryData\": null", $"\"inventoryData\": {{\"itemDataList\": [{items}]}}"));
             client.Send("click PlayButton\nwait 4");
             return (server, client);
         }

@@ -55,9 +55,7 @@ namespace GameTests
             client.Send(CreateAria);
             Assert.True(client.WaitFor("Aria, Fighter"), client.Output);
             // a Greatsword of item level 1000 in her hand: a strike of hers takes the bear's 71 health
-            string saved = Path.Combine(data, "players", "Aria.json");
-            File.WriteAllText(saved, File.ReadAllText(saved).Replace("\"equipmentData\": null",
-                "\"equipmentData\": {\"equipmentDataList\": [{\"slotIndex\": 0, \"itemData\": {\"itemID\": 1002, \"itemLevel\": 1000, \"stackSize\": 1}}]}"));
+            Arm(data, "Aria", 1000);
             client.Send("click PlayButton\nwait 4\npoint Elder\nkey Mouse0\nkey M\nwait 1\nclick QuestRow(Clone)\nclick AcceptButton\nshow Bear[1]\n"
                 + "hold W 1.5\nwait 1\nkey Tab\nkey Alpha1\nwait 1\nshow Bear[1]\nkey I\nshow InventoryWindow");
             Assert.True(client.WaitFor("> hold W") && client.WaitFor("> show InventoryWindow"), client.Output);
@@ -68,7 +66,7 @@ namespace GameTests
             Assert.Contains("Bear at (10.00, 0.00, 40.00)", After(output, "show Bear[1]")); // two bears before
             Assert.Contains("? no object Bear[1]", After(output, "show Bear[1]", 1));         // one after
             Assert.Contains("Icon sprite BearPelt", After(output, "show InventoryWindow"));
-            Assert.Matches("\"BearHunt\"[^]]*\"currentProgress\": 1\\b", File.ReadAllText(saved)); // a bear of the two
+            Assert.Matches("\"BearHunt\"[^]]*\"currentProgress\": 1\\b", File.ReadAllText(Path.Combine(data, "players", "Aria.json"))); // a bear of the two
         }
 
         [Fact]

@@ -24,9 +24,7 @@ namespace GameTests
             using var client = new Peer($"client --port 7960 --account g1 --data {data}");
             client.Send(CreateAria);
             Assert.True(client.WaitFor("Aria, Fighter"), client.Output);
-            string path = Path.Combine(data, "players", "Aria.json"); // a greatsword that fells a bear at a stroke
-            File.WriteAllText(path, File.ReadAllText(path).Replace("\"equipmentData\": null",
-                "\"equipmentData\": {\"equipmentDataList\": [{\"slotIndex\": 0, \"itemData\": {\"itemID\": 1002, \"itemLevel\": 1000, \"stackSize\": 1}}]}"));
+            Arm(data, "Aria", 1000);
             client.Send($@"click PlayButton
 wait 4
 {Elder}

@@ -62,6 +62,14 @@ namespace GameTests
             }
         }
 
+        // Arms a saved character: a Greatsword of itemLevel in the main hand (1000 fells a bear at a stroke), at level.
+        public static void Arm(string data, string name, int itemLevel, int level = 1)
+        {
+            string path = Path.Combine(data, "players", name + ".json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"playerLevel\": 1,", $"\"playerLevel\": {level},").Replace("\"equipmentData\": null",
+                $"\"equipmentData\": {{\"equipmentDataList\": [{{\"slotIndex\": 0, \"itemData\": {{\"itemID\": 1002, \"itemLevel\": {itemLevel}, \"stackSize\": 1}}}}]}}"));
+        }
+
         public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid());
 
         // The output of the nth run of the command (its echo "> command") up to the next command.

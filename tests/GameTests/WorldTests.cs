@@ -33,9 +33,7 @@ namespace GameTests
             if (itemLevel > 0)
             {
                 Assert.True(client.WaitFor("Aria, Fighter"), client.Output);
-                string path = Path.Combine(data, "players", "Aria.json");
-                File.WriteAllText(path, File.ReadAllText(path).Replace("\"playerLevel\": 1,", "\"playerLevel\": 10,").Replace("\"equipmentData\": null",
-                    $"\"equipmentData\": {{\"equipmentDataList\": [{{\"slotIndex\": 0, \"itemData\": {{\"itemID\": 1002, \"itemLevel\": {itemLevel}, \"stackSize\": 1}}}}]}}"));
+                Arm(data, "Aria", itemLevel, 10);
             }
             client.Send("click PlayButton\nwait 3\n" + commands);
             return client.Quit(90);
