@@ -17,6 +17,8 @@ static class BossFight
             beeHive = Register(EngineLoop.Prefab(BeeHive));
             treeBeeHive = Register(EngineLoop.Prefab(TreeBeeHive));
             grizzleClaw = Register(EngineLoop.Prefab(GrizzleClaw));
+            // The controller sees the group gone before the boss's Enemy resets itself, so the fight manager resets the fight
+            EngineLoop.executionOrder[typeof(GrizzleClawBossFightController)] = -1;
         }
         GameObject cave = Dungeon.Place(2, new Vector3(500, 0, 300), (grizzleClaw, new Vector3(0, 0, 20))).gameObject;
 
@@ -29,7 +31,7 @@ static class BossFight
         manager.beeHiveDropPuddle = honeyPuddle;
 
         Trigger("ResetZone", cave, new Vector3(0, 0, -6), new Vector3(30, 4, 2)).AddComponent<BossReset>().fightManager = manager;
-        GameObject meadow = Trigger("FlowerMeadow", cave, new Vector3(-15, 0, 30), new Vector3(6, 4, 6));
+        GameObject meadow = Trigger("FlowerMeadow", cave, new Vector3(-12, 0, 18), new Vector3(6, 4, 6));
         meadow.AddComponent<Blumenwiese>().spotLight = Child("SpotLight", meadow, Vector3.zero);
     }
 

@@ -54,6 +54,9 @@ namespace Unity.Netcode
         // On a client, the in-scene objects by their scene key, found when the server first names one.
         private Dictionary<string, NetworkObject> m_SceneObjects;
 
+        // Netcode takes in what arrived before the scripts' Updates, so they all see one state in a frame.
+        static NetworkManager() => EngineLoop.executionOrder[typeof(NetworkManager)] = int.MinValue;
+
         private void OnEnable()
         {
             if (Singleton == null) Singleton = this;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.AI;
@@ -111,7 +112,7 @@ namespace GameTests
     using static Start;
 
     // Job I1 through the start: Aria and Bobo, Fighters with a Greatsword of item level 1000, go into the Grizzly Cave as a
-    // duo and fight GrizzleClaw.
+    // group and fight GrizzleClaw.
     public class BossTests
     {
         static int marks;
@@ -126,6 +127,15 @@ namespace GameTests
             return output.Substring(output.LastIndexOf(from, output.IndexOf("? no object " + mark)));
         }
 
+        // Runs the commands until what they print passes, at most times times, and returns that.
+        static string RunUntil(Peer peer, string commands, Func<string, bool> passes, int times = 20)
+        {
+            string output = Run(peer, commands);
+            for (int i = 1; i < times && !passes(output); i++) output = Run(peer, commands);
+            Assert.True(passes(output), output);
+            return output;
+        }
+
         static Peer Fighter(int port, string data, string name)
         {
             var peer = new Peer($"client --port {port} --account i1-{name} --data {data}");
@@ -135,34 +145,42 @@ namespace GameTests
             return peer;
         }
 
-        [Fact]
-        public void I1_TheShieldHoldsUntilTheBossStandsInHoneyFromACarriedHiveAndTheFightResetsAtTheEntrance()
+        // Aria and Bobo group and travel into the cave launched for the group size; Aria pulls the boss, who takes his
+        // enrage timer and shield, which takes her strike; a hive falls; Bobo carries it, the boss turns on him, and when
+        // the carry ends he drops its honey, which the boss stands in. Returns what Aria printed at the pull and after the honey.
+        static string PullAndHoney(Peer server, Peer aria, Peer bobo, string groupSize)
         {
-            string data = NewDataFolder();
-            using var server = Server(7981, data);
-            using var aria = Fighter(7981, data, "Aria");
-            using var bobo = Fighter(7981, data, "Bobo");
             Run(aria, "key G\nwait 2\nclick PlayerRow(Clone)\nclick InviteButton\nwait 1");
             Run(bobo, "click GroupInvite(Clone)/AcceptButton\nwait 1");
-            Run(aria, "key J\nclick InstanceRow(Clone)[1]\nclick GroupSizeDropDown/Duo\nclick LaunchButton\nwait 1\nclick InstanceInvite(Clone)/TravelButton\nwait 2");
+            Run(aria, $"key J\nclick InstanceRow(Clone)[1]\nclick GroupSizeDropDown/{groupSize}\nclick LaunchButton\nwait 1\nclick InstanceInvite(Clone)/TravelButton\nwait 2");
             Run(bobo, "click InstanceInvite(Clone)/TravelButton\nwait 2");
 
-            // Aria pulls: the boss takes its enrage timer and its shield, which takes her strike; a hive falls; she is locked out of it
             string pull = Run(aria, "key Tab\nhold W 1.4\nwait 1\nkey Alpha1\nwait 0.5\nshow EnemyFrame/Value\nshow EffectBars");
             Assert.Contains("Value \"400/400\"", pull);
-            Assert.Contains("sprite BeesLockout", pull);
             string boss = Run(server, "show GrizzlyCave/GrizzleClaw(Clone)\nshow BeeHive(Clone)");
             Assert.Contains("GrizzleClawEnrageTimerEffect(Clone)", boss);
             Assert.Contains("GrizzleShield(Clone)", boss);
             Assert.Matches("BeeHive\\(Clone\\) at \\((498|502).00, 0.00, 310.00\\)", boss);
 
-            // Bobo carries the hive, the boss turns on him; when the carry ends he drops its honey, which the boss stands in
             Assert.Contains("sprite BeeHiveCarry", Run(bobo, "hold W 1.4\npoint BeeHive(Clone)\nkey Mouse0\nkey M\nwait 1\nshow EffectBars"));
             Run(bobo, "wait 11");
             string honey = Run(aria, "show EffectBars\nkey Alpha1\nwait 0.5\nshow EnemyFrame/Value");
-            Assert.Contains("sprite MarkedFromHoney", honey);
             Assert.DoesNotContain("Value \"400/400\"", honey);
             Assert.DoesNotContain("GrizzleShield(Clone)", Run(server, "show HoneyPuddle(Clone)\nshow GrizzlyCave/GrizzleClaw(Clone)"));
+            return pull + honey;
+        }
+
+        [Fact]
+        public void I1_TheShieldHoldsUntilTheBossStandsInHoneyFromACarriedHiveAndTheFightResetsAtTheEntranceAndWhenTheGroupLeaves()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7981, data);
+            using var aria = Fighter(7981, data, "Aria");
+            using var bobo = Fighter(7981, data, "Bobo");
+            // As a duo Aria is locked out of the hive she pulled by, and takes the honey's mark
+            string pullAndHoney = PullAndHoney(server, aria, bobo, "Duo");
+            Assert.Contains("sprite BeesLockout", pullAndHoney);
+            Assert.Contains("sprite MarkedFromHoney", pullAndHoney);
 
             // Both run back out of the cave: the boss follows into the reset zone and stands whole at its place, the hives gone
             Run(bobo, "hold A 3\nhold W 4");
@@ -171,6 +189,50 @@ namespace GameTests
             Assert.Contains("GrizzleClaw(Clone) at (500.00, 0.00, 320.00)", reset);
             Assert.Contains("? no object BeeHive(Clone)", reset);
             Assert.Contains("Value \"400/400\"", Run(aria, "key Tab\nshow EnemyFrame/Value"));
+
+            // Aria pulls again and leaves the game: the fight resets without her, the boss new at its place, the hive gone
+            Run(aria, "hold A 3\nhold W 4\nkey Alpha1\nwait 1");
+            Assert.Contains("GrizzleShield(Clone)", Run(server, "show GrizzlyCave/GrizzleClaw(Clone)\nshow BeeHive(Clone)"));
+            aria.Quit();
+            string left = Run(server, "wait 1\nshow GrizzlyCave/GrizzleClaw(Clone)\nshow BeeHive(Clone)");
+            Assert.Contains("GrizzleClaw(Clone) at (500.00, 0.00, 320.00)", left);
+            Assert.DoesNotContain("Effect", left);
+            Assert.Contains("? no object BeeHive(Clone)", left);
+        }
+
+        [Fact]
+        public void I1_TheGroupBreaksBothShieldsThroughThePhasesAndKillsTheBossForTheLootOfItsSizeAndTier()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7982, data);
+            using var aria = Fighter(7982, data, "Aria");
+            using var bobo = Fighter(7982, data, "Bobo");
+            PullAndHoney(server, aria, bobo, "Solo");
+
+            // Below 70 %: the weaker shield, hives on the trees, whose honey the frontal cone drops
+            const string strikes = "key Alpha1\nwait 1\nkey Alpha2\nwait 1\nkey Alpha3\nwait 1", strike = "key Alpha1\nwait 1\nshow EnemyFrame/Value";
+            RunUntil(aria, strike, o => Regex.IsMatch(o, "Value \"(1?[0-9]|2[0-7])?[0-9]/400\""));
+            RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("WeakerGrizzleShield(Clone)"));
+            RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
+
+            // Below 30 %: the full shield again; the boss follows the group back through a tree hive's honey, which breaks it
+            bobo.Send("key Tab\n" + strikes + "\n" + strikes);
+            RunUntil(aria, strike, o => Regex.IsMatch(o, "Value \"(1[01]|[0-9])?[0-9]/400\""));
+            RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("  GrizzleShield(Clone)"));
+            RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
+            bobo.Send("hold S 1.5");
+            Run(aria, "hold S 1.5");
+            RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => !o.Contains("GrizzleShield"), 6);
+
+            // The kill: each of the group gets the solo tier 1 loot
+            bobo.Send(strikes);
+            RunUntil(aria, strikes + "\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("? no object GrizzlyCave/GrizzleClaw(Clone)"), 5);
+            foreach (Peer peer in new[] { aria, bobo })
+            {
+                string bag = Run(peer, "key I\nshow InventoryWindow/Slot1\nshow InventoryWindow/Slot2");
+                Assert.Contains("sprite BearPelt", bag);
+                Assert.Contains("sprite HealthPotion", bag);
+            }
         }
     }
 }

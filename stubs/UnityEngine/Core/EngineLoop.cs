@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's frame loop: Start, FixedUpdate, physics, Update, coroutines, LateUpdate, destroys, fixed time step.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -12,6 +13,9 @@ namespace UnityEngine
         internal static long frame;
         internal static double now => frame * (double)Time.deltaTime;
         internal static int assets, loading;
+
+        // The project's script execution order, which Unity keeps in the scripts' import settings: lower runs first, 0 unless set.
+        public static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 
         // The host's prefabs: objects made inside build are assets, outside every scene (no messages, not found), as Unity's prefab files.
         public static GameObject Prefab(Func<GameObject> build)
@@ -63,13 +67,14 @@ namespace UnityEngine
 
         static void ForEachScript(Action<MonoBehaviour> action)
         {
+            var scripts = new List<MonoBehaviour>();
             foreach (GameObject g in objects.ToArray())
             {
-                if (!g.activeInHierarchy) continue;
-                foreach (Component c in g.components.ToArray())
-                {
-                    if (c is MonoBehaviour m && m.live && !m.destroyed) action(m);
-                }
+                if (g.activeInHierarchy) scripts.AddRange(g.components.OfType<MonoBehaviour>());
+            }
+            foreach (MonoBehaviour m in scripts.OrderBy(m => executionOrder.GetValueOrDefault(m.GetType())))
+            {
+                if (m.live && !m.destroyed && m.gameObject.activeInHierarchy) action(m);
             }
         }
 
