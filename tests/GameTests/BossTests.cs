@@ -136,6 +136,19 @@ namespace GameTests
             return output;
         }
 
+        // Aria strikes until what she sees passes; while her strikes land nothing, Bobo strikes in her stead.
+        static void StrikeUntil(Peer aria, Peer bobo, Func<string, bool> passes)
+        {
+            string value = "-";
+            for (int i = 0; i < 20 && !passes(value); i++)
+            {
+                string seen = Regex.Match(Run(aria, "key Alpha1\nwait 1\nshow EnemyFrame/Value"), "Value \"[0-9]+/400\"").Value;
+                if (seen == value) bobo.Send("key Tab\nkey Alpha1");
+                value = seen;
+            }
+            Assert.True(passes(value), value);
+        }
+
         static Peer Fighter(int port, string data, string name)
         {
             var peer = new Peer($"client --port {port} --account i1-{name} --data {data}");
@@ -210,14 +223,14 @@ namespace GameTests
             PullAndHoney(server, aria, bobo, "Solo");
 
             // Below 70 %: the weaker shield, hives on the trees, whose honey the frontal cone drops
-            const string strikes = "key Alpha1\nwait 1\nkey Alpha2\nwait 1\nkey Alpha3\nwait 1", strike = "key Alpha1\nwait 1\nshow EnemyFrame/Value";
-            RunUntil(aria, strike, o => Regex.IsMatch(o, "Value \"(1?[0-9]|2[0-7])?[0-9]/400\""));
+            const string strikes = "key Alpha1\nwait 1\nkey Alpha2\nwait 1\nkey Alpha3\nwait 1";
+            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"(1?[0-9]|2[0-7])?[0-9]/400\""));
             RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("WeakerGrizzleShield(Clone)"));
             RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
 
             // Below 30 %: the full shield again; the boss follows the group back through a tree hive's honey, which breaks it
             bobo.Send("key Tab\n" + strikes + "\n" + strikes);
-            RunUntil(aria, strike, o => Regex.IsMatch(o, "Value \"(1[01]|[0-9])?[0-9]/400\""));
+            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"(1[01]|[0-9])?[0-9]/400\""));
             RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("  GrizzleShield(Clone)"));
             RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
             bobo.Send("hold S 1.5");
@@ -226,7 +239,8 @@ namespace GameTests
 
             // The kill: each of the group gets the solo tier 1 loot
             bobo.Send(strikes);
-            RunUntil(aria, strikes + "\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("? no object GrizzlyCave/GrizzleClaw(Clone)"), 5);
+            StrikeUntil(aria, bobo, o => o == ""); // the frame goes with the boss
+            RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("? no object GrizzlyCave/GrizzleClaw(Clone)"), 4);
             foreach (Peer peer in new[] { aria, bobo })
             {
                 string bag = Run(peer, "key I\nshow InventoryWindow/Slot1\nshow InventoryWindow/Slot2");
