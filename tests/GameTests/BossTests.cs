@@ -87,6 +87,22 @@ public class BossRuleTests : OnServer
         Assert.Equal(10, Hit(boss));
     }
 
+    [Fact]
+    public void TheBossKeepsTheHealthOfItsGroupSizeTierAndMultiplierFrameAfterFrame()
+    {
+        Enemy boss = SpawnBoss();
+        Boss stats = boss.gameObject.AddComponent<Boss>();
+        stats.lootTable = Resources.Load<BossLootTable>("Enemies/GrizzleClawBossLoot");
+        stats.CurrentGroupSize = GroupSize.Trio;
+        stats.BossDifficulty = GroupContentDifficultyLevel.Tier2;
+        stats.statMultiplier = Boss.Multiplier.Half;
+        stats.OnBossSpawn();
+        for (int i = 0; i < 3; i++) EngineLoop.Step();
+
+        Assert.Equal(30 * 12 * 2 * 0.5f, boss.maxHealth.Value); // a level 1 character's 30, for a trio, at tier 2, halved
+        Assert.Equal(boss.maxHealth.Value, boss.currentHealth.Value);
+    }
+
     [Theory]
     [InlineData(GroupSize.Solo, GroupContentDifficultyLevel.Tier1, 1, "HealthPotion")]
     [InlineData(GroupSize.Duo, GroupContentDifficultyLevel.Tier2, 2, "GreaterHealthPotion")]
@@ -111,7 +127,7 @@ namespace GameTests
 {
     using static Start;
 
-    // Job I1 through the start: Aria and Bobo, Fighters with a Greatsword of item level 1000, go into the Grizzly Cave as a
+    // Job I1 through the start: Aria and Bobo, Fighters with a Greatsword of item level 1800, go into the Grizzly Cave as a
     // group and fight GrizzleClaw.
     public class BossTests
     {
@@ -142,7 +158,7 @@ namespace GameTests
             string value = "-";
             for (int i = 0; i < 20 && !passes(value); i++)
             {
-                string seen = Regex.Match(Run(aria, "key Alpha1\nwait 1\nshow EnemyFrame/Value"), "Value \"[0-9]+/400\"").Value;
+                string seen = Regex.Match(Run(aria, "key Alpha1\nwait 1\nshow EnemyFrame/Value"), "Value \"[0-9]+/[0-9]+\"").Value;
                 if (seen == value) bobo.Send("key Tab\nkey Alpha1");
                 value = seen;
             }
@@ -153,7 +169,7 @@ namespace GameTests
         {
             var peer = new Peer($"client --port {port} --account i1-{name} --data {data}");
             Run(peer, CreateAria.Replace("Aria", name));
-            Arm(data, name, 1000);
+            Arm(data, name, 1800);
             Assert.Contains($"PlayerName \"{name}\"", Run(peer, "click PlayButton\nwait 4\nshow PlayerName"));
             return peer;
         }
@@ -169,7 +185,7 @@ namespace GameTests
             Run(bobo, "click InstanceInvite(Clone)/TravelButton\nwait 2");
 
             string pull = Run(aria, "key Tab\nhold W 1.4\nwait 1\nkey Alpha1\nwait 0.5\nshow EnemyFrame/Value\nshow EffectBars");
-            Assert.Contains("Value \"400/400\"", pull);
+            Assert.Matches(groupSize == "Duo" ? "Value \"2400/2400\"" : "Value \"1200/1200\"", pull);
             string boss = Run(server, "show GrizzlyCave/GrizzleClaw(Clone)\nshow BeeHive(Clone)");
             Assert.Contains("GrizzleClawEnrageTimerEffect(Clone)", boss);
             Assert.Contains("GrizzleShield(Clone)", boss);
@@ -178,7 +194,7 @@ namespace GameTests
             Assert.Contains("sprite BeeHiveCarry", Run(bobo, "hold W 1.4\npoint BeeHive(Clone)\nkey Mouse0\nkey M\nwait 1\nshow EffectBars"));
             Run(bobo, "wait 11");
             string honey = Run(aria, "show EffectBars\nkey Alpha1\nwait 0.5\nshow EnemyFrame/Value");
-            Assert.DoesNotContain("Value \"400/400\"", honey);
+            Assert.DoesNotMatch("Value \"(1200/1200|2400/2400)\"", honey);
             Assert.DoesNotContain("GrizzleShield(Clone)", Run(server, "show HoneyPuddle(Clone)\nshow GrizzlyCave/GrizzleClaw(Clone)"));
             return pull + honey;
         }
@@ -190,7 +206,7 @@ namespace GameTests
             using var server = Server(7981, data);
             using var aria = Fighter(7981, data, "Aria");
             using var bobo = Fighter(7981, data, "Bobo");
-            // As a duo Aria is locked out of the hive she pulled by, and takes the honey's mark
+            // As a duo the boss has six times his health, Aria is locked out of the hive she pulled by, and takes the honey's mark
             string pullAndHoney = PullAndHoney(server, aria, bobo, "Duo");
             Assert.Contains("sprite BeesLockout", pullAndHoney);
             Assert.Contains("sprite MarkedFromHoney", pullAndHoney);
@@ -201,7 +217,7 @@ namespace GameTests
             string reset = Run(server, "show GrizzlyCave/GrizzleClaw(Clone)\nshow BeeHive(Clone)");
             Assert.Contains("GrizzleClaw(Clone) at (500.00, 0.00, 320.00)", reset);
             Assert.Contains("? no object BeeHive(Clone)", reset);
-            Assert.Contains("Value \"400/400\"", Run(aria, "key Tab\nshow EnemyFrame/Value"));
+            Assert.Contains("Value \"2400/2400\"", Run(aria, "key Tab\nshow EnemyFrame/Value"));
 
             // Aria pulls again and leaves the game: the fight resets without her, the boss new at its place, the hive gone
             Run(aria, "hold A 3\nhold W 4\nkey Alpha1\nwait 1");
@@ -222,15 +238,16 @@ namespace GameTests
             using var bobo = Fighter(7982, data, "Bobo");
             PullAndHoney(server, aria, bobo, "Solo");
 
-            // Below 70 %: the weaker shield, hives on the trees, whose honey the frontal cone drops
+            // The boss has three times his health for a cave launched for one. Below 70 %: the weaker shield, hives on the
+            // trees, whose honey the frontal cone drops
             const string strikes = "key Alpha1\nwait 1\nkey Alpha2\nwait 1\nkey Alpha3\nwait 1";
-            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"(1?[0-9]|2[0-7])?[0-9]/400\""));
+            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"([0-7]?[0-9]?[0-9]|8[0-3][0-9])/1200\""));
             RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("WeakerGrizzleShield(Clone)"));
             RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
 
             // Below 30 %: the full shield again; the boss follows the group back through a tree hive's honey, which breaks it
             bobo.Send("key Tab\n" + strikes + "\n" + strikes);
-            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"(1[01]|[0-9])?[0-9]/400\""));
+            StrikeUntil(aria, bobo, o => Regex.IsMatch(o, "Value \"([12]?[0-9]?[0-9]|3[0-5][0-9])/1200\""));
             RunUntil(server, "wait 0.5\nshow GrizzlyCave/GrizzleClaw(Clone)", o => o.Contains("  GrizzleShield(Clone)"));
             RunUntil(server, "wait 0.5\nshow HoneyPuddle(Clone)", o => o.Contains("HoneyPuddle(Clone) at"));
             bobo.Send("hold S 1.5");

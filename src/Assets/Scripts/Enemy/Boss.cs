@@ -44,6 +44,7 @@ public class Boss : NetworkBehaviour
     private float outgoingDamageMultiplier = 1f;
     private float incomingDamageMultiplier = 1f;
     private float damageMultiplier = 1f;
+    private readonly string buffIDHealth = "HealthMultiplierBoss";
 
     public enum Multiplier
     {
@@ -143,10 +144,10 @@ public class Boss : NetworkBehaviour
         switch (statMultiplier)
         {
             case Multiplier.Half:
-                enemy.maxHealth.Value *= 0.5f;
+                enemy.ApplyBuff(Stat.StatType.Health, 0.5f, buffIDHealth);
                 break;
             case Multiplier.ThreeQuarter:
-                enemy.maxHealth.Value *= 0.75f;
+                enemy.ApplyBuff(Stat.StatType.Health, 0.75f, buffIDHealth);
                 break;
             case Multiplier.Normal:
                 break;
@@ -154,11 +155,12 @@ public class Boss : NetworkBehaviour
                 break;
         }
 
-        enemy.maxHealth.Value *= hpMultiplier;
+        enemy.ApplyBuff(Stat.StatType.Health, hpMultiplier, buffIDHealth); // maxHealth is recomputed each frame from the level and the health buffs
         enemy.damage.Value *= outgoingDamageMultiplier;
         enemy.incomingDamageBase.Value *= incomingDamageMultiplier;
         enemy.outgoingDamageBase.Value *= outgoingDamageMultiplier;
         enemy.damage.Value *= damageMultiplier;
+        enemy.UpdateStatValues();
         enemy.currentHealth.Value = enemy.maxHealth.Value;
     }
 
