@@ -18,9 +18,12 @@ static class PlayerPrefab
         root.AddComponent<PlayerLevel>();
         var database = Resources.Load<SkillDatabase>("SkillDatabase");
         root.AddComponent<PlayerSkillManager>().skillDatabase = database;
-        root.AddComponent<PlayerCombatFighter>().playerClass = PlayerClass.Fighter;
+        var fighter = root.AddComponent<PlayerCombatFighter>();
+        fighter.playerClass = PlayerClass.Fighter;
+        fighter.player = player;
         var swordmaster = root.AddComponent<PlayerCombatSwordmaster>();
         swordmaster.playerClass = PlayerClass.Swordmaster;
+        swordmaster.player = player;
         foreach (var field in typeof(PlayerCombatSwordmaster).GetFields())
         {
             if (field.FieldType == typeof(Skill)) field.SetValue(swordmaster, database.skills.Find(s => s.name + "Skill" == field.Name).skill);
@@ -34,6 +37,7 @@ static class PlayerPrefab
         root.AddComponent<DeadManager>();
         root.AddComponent<InputManager>();
         Body(root.transform);
+        SwordmasterTraits(root.transform);
         Canvas(root.transform, player, database);
         World.PlayerBody(root);
         Ambience.Player(root);
@@ -156,6 +160,17 @@ static class PlayerPrefab
         toggle.defaultSecondary = KeyCode.N;
         escHandler.panels = new[] { toggle };
         return toggle.panel;
+    }
+
+    // The Swordmaster's traits that its skills and effects look up on the player. No Swordmaster grid loads them, so they
+    // stay at rank 0, on an inactive holder: only the grid's StartMethod readies a trait for its Update.
+    static void SwordmasterTraits(Transform root)
+    {
+        var holder = Inactive(Child("SwordmasterTraits", root));
+        foreach (var trait in new[] { typeof(HeavyBlows), typeof(DeathByAThousandBlades), typeof(DoubleDownTraitSwordmaster), typeof(Wrathful), typeof(StrongPosture), typeof(DeepCutsTrait) })
+        {
+            holder.AddComponent(trait);
+        }
     }
 
     static GameObject Child(string name, Transform parent)

@@ -16,9 +16,9 @@ namespace GameTests
     // the spawn or the brute to the west, whose crushing blow is a cast that stuns.
     public class CombatTests
     {
-        // A server, and a client playing a new character of the class at the level with a Greatsword (item level 100:
-        // 2 damage) in the main hand and the inventory given (JSON of its item list).
-        static (Peer, Peer) Play(int port, string name, string playerClass, int level, string items = null)
+        // A server, and a client playing a new character of the class at the level (and XP) with a Greatsword (item level
+        // 100: 2 damage) in the main hand and the inventory given (JSON of its item list).
+        static (Peer, Peer) Play(int port, string name, string playerClass, int level, string items = null, int itemLevel = 100, int xp = 0)
         {
             string data = NewDataFolder();
             var server = Server(port, data);
@@ -26,8 +26,9 @@ namespace GameTests
             client.Send($"wait 5.5\nclick {playerClass}Button\ntype NameField {name}\nclick CreateButton\nshow CharacterList");
             Assert.True(client.WaitFor($"{name}, {playerClass}"), client.Output);
             string path = Path.Combine(data, "players", name + ".json");
-            Arm(data, name, 100, level);
-            File.WriteAllText(path, File.ReadAllText(path).Replace("\"inventoryData\": null", $"\"inventoryData\": {{\"itemDataList\": [{items}]}}"));
+            Arm(data, name, itemLevel, level);
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"inventoryData\": null", $"\"inventoryData\": {{\"itemDataList\": [{items}]}}")
+                .Replace("\"currentXP\": 0,", $"\"currentXP\": {xp},"));
             client.Send("click PlayButton\nwait 4");
             return (server, client);
         }
@@ -147,12 +148,75 @@ show EffectBars");
                 Assert.Matches("Bar fill 0\\.[0-9]+ colour RGBA\\(1\\.000, 0\\.922, 0\\.016[^\n]*\n *Name \"Guard of Wrath\"", After(output, "show HUD/CastBar"));
                 Assert.Contains("Quickslot1 colour RGBA(0.000, 1.000, 0.000", After(output, "show Quickslot1")); // running
                 Assert.DoesNotContain("Cast", After(output, "show HUD/CastBar", 1).Replace("CastBar", "")); // done after 6 s
-                Assert.Contains("Quickslot1 colour RGBA(255.000, 255.000, 255.000, 1.000)", After(output, "show Quickslot1", 1));
+                Assert.Contains("Quickslot1 colour RGBA(255.000, 255.000, 255.000, 0.078)", After(output, "show Quickslot1", 1)); // its cooldown runs
                 Assert.Contains("Name \"Crushing Blow\"", After(output, "show Brute/Enemy/CastBar"));
                 Assert.DoesNotContain("Crushing Blow", After(output, "show Brute/Enemy/CastBar", 1)); // My Pommel Your Face
                 Assert.Contains("Name \"Guard of the Ox\"", After(output, "show HUD/CastBar", 2));
                 Assert.DoesNotContain("Guard of the Ox", After(output, "show HUD/CastBar", 3)); // the brute's punch broke it
                 Assert.DoesNotContain("Stunned", After(output, "show EffectBars"));
+            }
+        }
+
+        // A level-9 Swordmaster (Greatsword of item level 50: 1 damage) completes Guard of Wrath, drags skills from every
+        // line of the panel onto the bar, reaches level 10 with the Scout's Report and uses them on the bear in turn.
+        [Fact]
+        public void D1_TheSwordmastersGuardGivesItsEffectAndCooldownItsSkillsHitInTurnALevelAddsItsSkills()
+        {
+            var (server, sam) = Play(8300, "Sam", "Swordmaster", 9, itemLevel: 50, xp: 2660);
+            using (server)
+            using (sam)
+            {
+                string output = Run(sam, @"key Alpha1
+wait 7
+show EffectBars
+key Alpha1
+wait 0.5
+show HUD/CastBar
+key K
+show SkillsWindow
+drag SkillsWindow/SkillCategory(Clone)[1]/Skill(Clone)[2] Quickslot10
+drag SkillsWindow/SkillCategory(Clone)[1]/Skill(Clone)[0] Quickslot8
+drag SkillsWindow/SkillCategory(Clone)[4]/Skill(Clone)[2] Quickslot6
+key K
+point Elder
+key Mouse0
+key M
+wait 1
+click QuestRow(Clone)[1]
+click AcceptButton
+point Scout
+key Mouse0
+key M
+wait 1
+click ContinueButton
+point Elder
+key Mouse0
+key M
+wait 1
+click CanEnd/QuestRow(Clone)
+click CompleteButton
+wait 1
+key K
+show SkillsWindow
+key K
+hold W 2.3
+key Tab
+show EnemyFrame");
+                foreach (string key in new[] { "Alpha9", "Alpha0", "Alpha8", "Alpha6", "Alpha7" })
+                {
+                    output = Run(sam, $"key {key}\nwait 1.5\nshow EnemyFrame");
+                }
+                Assert.Contains("sprite CompletedGuardOfWrath", After(output, "show EffectBars"));
+                Assert.DoesNotContain("Guard of Wrath", After(output, "show HUD/CastBar")); // on its cooldown
+                string panel = After(output, "show SkillsWindow");
+                Assert.Matches("Name \"Protection-of-Blades\"[^>]*Break Bonds[^>]*Name \"Regeneration-of-Blades\"[^>]*Lieutenant's Litany[^>]*Name \"Wrath-of-Blades\"[^>]*Death by a Thousand Cuts[^>]*Double Down", panel);
+                Assert.DoesNotContain("Enrage", panel);
+                Assert.Contains("Name \"Enrage\"", After(output, "show SkillsWindow", 1)); // level 10
+                for (int i = 1; i <= 5; i++) // Death by a Thousand Cuts, Sword of the Dawn, For the Throat, Double Down, Quick Slash
+                {
+                    Assert.True(Health(After(output, "show EnemyFrame", i - 1)) - Health(After(output, "show EnemyFrame", i)) >= 8, output);
+                }
+                Assert.DoesNotContain("Exception", output + server.Output);
             }
         }
 
@@ -344,6 +408,15 @@ show EnemyWindow(Clone)");
             Assert.Equal(full - 30, target.currentHealth.Value);
             Run(1);
             Assert.Null(On<FoolsDownfall>(target));
+        }
+
+        [Fact]
+        public void HarmonysBalanceLowersItsTargetsIncomingDamage()
+        {
+            Enemy bear = Bear();
+            effects.AddEffectOnCharacterStatsBaseClass(bear, bear, 101005);
+
+            Assert.Equal(-5, bear.incomingDamageIncrease.Value);
         }
 
         [Fact]

@@ -133,6 +133,7 @@ public class PlayerLevel : NetworkBehaviour
         currentXP.Value -= xpToNextLevel.Value;
         currentLevel.Value += 1;
         SendLevelUpEventToClientRpc((int)OwnerClientId);
+        playerLevelChanged?.Invoke((int)OwnerClientId); // the dedicated server runs no ClientRpc: its skill manager listens here
         xpToNextLevel.Value = CalculateXPForNextLevel(currentLevel.Value);
         playerStats.UpdateLevel(); // the new level's max health, before the heal
         playerStats.UpdateStatValues();

@@ -31,6 +31,7 @@ public class ThousandCuts : EffectScript
     public override void Update()
     {
         base.Update();
+        if (!initialized.Value || !IsServer) return;
         timer -= Time.deltaTime;
 
         if (timer <= 0f)

@@ -134,6 +134,7 @@ public class PlayerSkillManager : NetworkBehaviour
             }
         }
         CheckAllSkillsForUsability(characterEffectManager.activeEffects);
+        startCoroutine = null;
     }
     public void AcquireSkill(int skillToAcquire)
     {

@@ -7,8 +7,8 @@ public class HarmonysBalanceEffect : EffectScript
         SetSource();
 
         if(!IsServer){ return; }
-        target.AddIncomingDamageIncrease(-5);
         base.Initialize();
+        target.AddIncomingDamageIncrease(-5);
     }
     public override void DoBeforeDestroy()
     {

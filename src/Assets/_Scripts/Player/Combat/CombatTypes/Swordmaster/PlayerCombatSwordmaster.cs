@@ -936,7 +936,8 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
 
     public void InductionCompleted(Skill assignedSkill, int ID)
     {
-        generalCombat.SetCooldownForSkill(assignedSkill, generalCombat.GetCooldownForSkill(assignedSkill));
+        AddEffectOnSelf(ID);
+        generalCombat.SetRemainingCooldown(assignedSkill);
         playerStats.combatState.Value = CombatStates.None;
         playerStats.attackState.Value = AttackStates.None;
         OnPostureChange(PostureStances.Neutral);
