@@ -840,7 +840,7 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
 
     public void UseEnrage()
     {
-        if (generalCombat.GetRemainingCooldown(EnrageSkill) != 0 || isAnimating.Value)
+        if (generalCombat.GetRemainingCooldown(EnrageSkill) > 0 || isAnimating.Value)
         {
             return;
         }
