@@ -65,6 +65,7 @@ static class Groups
         frames.PlayerUIPrefab = EngineLoop.Prefab(() =>
         {
             var frame = Ui.Add<GroupMemberHealthPrefab>("PartyFrame", null);
+            frame.gameObject.AddComponent<Button>().onClick.AddListener(frame.SetTarget);
             frame.playerNameText = Ui.Text("Name", frame.transform);
             frame.classImage = Ui.Image("ClassImage", frame.transform);
             frame.leadImage = Ui.Image("Mark", frame.transform);
