@@ -1,6 +1,7 @@
 // The ambience as the editor's game scene and prefabs held it: a fog zone behind the spawn, short of the pond, that
-// thickens the fog while a player (the body tagged "Player") is inside; the wind the shaders sway with; and the enemy
-// prefab's name plate that turns to the local camera, with the handler that shows the enemy's tooltip under the pointer.
+// thickens the fog while a player (the body tagged "Player") is inside; the wind the shaders sway with; and the name plate
+// that turns to the local camera over the enemy prefab and the NPCs, with the handler that shows the enemy's tooltip under
+// the pointer.
 using EldeRix;
 using UnityEngine;
 
@@ -24,12 +25,18 @@ static class Ambience
     public static void Enemy(GameObject enemy)
     {
         enemy.AddComponent<Tooltip3DHandler>();
+        NamePlate(enemy).AddComponent<NameMeshTextEnemy>();
+    }
+
+    // The name over a character (an enemy, or an NPC whose Start writes its name in it).
+    public static GameObject NamePlate(GameObject character)
+    {
         var plate = new GameObject("NamePlate");
-        plate.transform.SetParent(enemy.transform, false);
+        plate.transform.SetParent(character.transform, false);
         plate.transform.localPosition = new Vector3(0, 2.5f, 0);
         plate.AddComponent<TextMesh>();
         plate.AddComponent<MeshRenderer>();
-        plate.AddComponent<NameMeshTextEnemy>();
         plate.AddComponent<FloatyNames>();
+        return plate;
     }
 }

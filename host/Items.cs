@@ -151,6 +151,7 @@ static class Items
         body.center = new Vector3(0, 1, 0);
         body.size = new Vector3(1, 2, 1);
         go.transform.position = position;
+        Ambience.NamePlate(go);
         return go;
     }
 }

@@ -25,6 +25,7 @@ static class Quests
         npc.npcType = NPCType.QuestNPC;
         npc.npcName = name;
         body.gameObject.AddComponent<QuestPoint>().entityID = entityID;
+        Ambience.NamePlate(body.gameObject);
     }
 
     public static void Windows(Transform canvas)
