@@ -57,6 +57,7 @@ static class Program
             catch (Exception e) { Debug.LogException(e); }
             Frames(5); // a person's actions are a tenth of a second apart at the least
         }
+        EngineLoop.Quit();
         return 0;
     }
 

@@ -244,6 +244,25 @@ show QuickBarScale");
         }
 
         [Fact]
+        public void J4_AHudPartDraggedStaysWhereLeftAfterQuitFromTheEscMenu()
+        {
+            string data = NewDataFolder();
+            var (server, client) = Play(8401, data, "Aria");
+            using (server)
+            {
+                string dragged;
+                using (client)
+                {
+                    client.Send("hold LeftAlt Backspace 0.1\ndrag HealthBar Elder\nshow HUD/HealthBar\nkey Escape\nclick EscMenu/QuitButton");
+                    dragged = Regex.Match(After(client.Ended(), "show HUD/HealthBar"), "HealthBar at .*").Value;
+                    Assert.NotEmpty(dragged);
+                }
+                using var again = Again(8401, data, "Aria", "show HUD/HealthBar");
+                Assert.Contains(dragged, After(again.Quit(), "show HUD/HealthBar"));
+            }
+        }
+
+        [Fact]
         public void J5_TheHudFollowsHealthXpCastsStatsMoneyAndEffects()
         {
             var (server, client) = Play(7996, NewDataFolder(), "Bob", (0, 1001, 10, 1), (1, 2004, 1, 1), (2, 3001, 1, 4));

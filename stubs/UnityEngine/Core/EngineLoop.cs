@@ -57,6 +57,16 @@ namespace UnityEngine
             frame++;
         }
 
+        // The player closing, once: OnApplicationQuit to every script, then every object is destroyed (OnDisable, OnDestroy).
+        public static void Quit()
+        {
+            Call("OnApplicationQuit");
+            foreach (GameObject g in objects.ToArray())
+            {
+                if (g.transform.parentTransform == null) DestroyNow(g);
+            }
+        }
+
         static void Settle()
         {
             DestroyDue();
