@@ -72,6 +72,7 @@ namespace Unity.Netcode
         // Listens on 127.0.0.1:Port and spawns the NetworkObjects placed in the loaded scenes.
         public bool StartServer()
         {
+            if (IsListening) { Debug.LogWarning("Cannot start a server while an instance is already running"); return false; }
             try
             {
                 m_Listener = new TcpListener(IPAddress.Loopback, Port);
@@ -108,6 +109,7 @@ namespace Unity.Netcode
         // Connects to the server on 127.0.0.1:Port; the server then sends the client its id and every spawned object.
         public bool StartClient()
         {
+            if (IsListening) { Debug.LogWarning("Cannot start a client while an instance is already running"); return false; }
             TcpClient tcp = new TcpClient();
             try { tcp.Connect(IPAddress.Loopback, Port); }
             catch (SocketException exception)
