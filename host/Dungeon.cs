@@ -44,6 +44,7 @@ static class Dungeon
         floor.size = new Vector3(80, 1, 80);
 
         Child("InstanceManager", root, Vector3.zero).AddComponent<InstanceManager>().instancePrefab = root;
+        Child("RespawnPoint", root, Vector3.zero).AddComponent<RespwnPoint>(); // a retreat after a wipe comes back in here
         foreach ((GameObject mob, Vector3 offset) in mobs)
         {
             Child("MobSpawn", root, offset).AddComponent<MobSpawn>().mobToSpawn = mob;

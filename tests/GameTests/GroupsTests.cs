@@ -148,5 +148,20 @@ namespace GameTests
                 Assert.DoesNotContain("CaveBear", Run(aria, "show BearDen"));
             }
         }
+
+        [Fact]
+        public void H2_AfterAWipeInTheBearDenTheRetreatIsToItsEntrance()
+        {
+            var (server, aria, bobo) = Two(8402);
+            using (server)
+            using (aria)
+            using (bobo)
+            {
+                Run(aria, "key G");
+                Accept(aria, bobo);
+                Run(aria, "key J\nclick InstanceRow(Clone)\nclick LaunchButton\nwait 1\nclick InstanceInvite(Clone)/TravelButton\nwait 2\nhold W 2\nwait 10");
+                Assert.Contains("Camera at (300.00, 3.00, 294.00)", Run(aria, "click DeadScreen(Clone)/RetreatButton\nwait 1\nshow Camera"));
+            }
+        }
     }
 }
