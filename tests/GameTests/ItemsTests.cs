@@ -332,6 +332,20 @@ show InventoryWindow");
         }
 
         [Fact]
+        public void AnOffHandItemGoesOnOnceTheTwoHandedWeaponIsTakenOff()
+        {
+            foreach (int id in new[] { 1002, 1003 }) inventory.AddToInventory(new Item(id, 10, 1));
+            EngineLoop.Step();
+
+            equipment.EquipServerRpc(1002, 10, 1);
+            equipment.UnequipServerRpc((int)EquipmentSlot.Mainhand);
+            equipment.EquipServerRpc(1003, 10, 1);
+
+            Assert.Equal(1003, equipment.currentEquipment[(int)EquipmentSlot.Offhand].itemID);
+            Assert.Equal(new[] { (0, 1002, 1) }, Slots());
+        }
+
+        [Fact]
         public void LoadingTheSavedEquipmentLeavesAnEqualItemInTheInventory()
         {
             inventory.AddToInventory(new Item(1001, 10, 1));

@@ -296,7 +296,7 @@ public partial class EquipmentManager : NetworkBehaviour
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
                 {
                     Unequip(0);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
@@ -325,7 +325,7 @@ public partial class EquipmentManager : NetworkBehaviour
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
                 {
                     Unequip(0);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
@@ -405,7 +405,7 @@ public partial class EquipmentManager : NetworkBehaviour
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
                 {
                     Unequip(0);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
