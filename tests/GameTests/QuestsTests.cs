@@ -160,7 +160,9 @@ show QuestList");
         }
 
         // As AcceptQuestServerRpc starts a quest for the player.
-        Quest Accept(string id)
+        Quest Accept(string id) => Accept(quests, player, id);
+
+        static Quest Accept(QuestManagerPlayer quests, PlayerStats player, string id)
         {
             Quest quest = quests.GetQuestById(id);
             quest.player = player;
@@ -195,6 +197,26 @@ show QuestList");
             var loaded = new Quest(hunt.info);
             loaded.LoadActiveState(saved);
             Assert.Equal((QuestState.IN_PROGRESS, 1), (loaded.state, loaded.activeStep.conditions[0].currentProgress));
+        }
+
+        [Fact]
+        public void ASecondPlayerOnTheQuestLeavesTheFirstOnesKillsToHer()
+        {
+            Quest hunt = Accept("BearHunt");
+            GameObject g = Make("Bobo");
+            g.AddComponent<Player>().playerData = new PlayerData { playerName = "Bobo", playerLevel = 1 };
+            PlayerStats bobo = g.AddComponent<PlayerStats>();
+            bobo.BaseClassID = 8;
+            g.AddComponent<PlayerLevel>();
+            Quest bobosHunt = Accept(g.AddComponent<QuestManagerPlayer>(), bobo, "BearHunt");
+            var bear = Resources.Load<EnemyStatsSO>("Enemies/Bear");
+
+            GameEventsManager.Instance.EnemyDied(new List<CharacterStatsBaseClass> { player }, bear);
+            GameEventsManager.Instance.EnemyDied(new List<CharacterStatsBaseClass> { player }, bear);
+
+            Assert.Equal(QuestState.CAN_FINISH, hunt.state);
+            Assert.Equal(QuestState.CAN_FINISH, Saved("BearHunt").currentQuestState);
+            Assert.Equal((QuestState.IN_PROGRESS, 0), (bobosHunt.state, bobosHunt.activeStep.conditions[0].currentProgress));
         }
 
         [Fact]

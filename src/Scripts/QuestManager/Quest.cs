@@ -41,7 +41,7 @@ public class Quest
                 {
                     activeStep.Deactivate();
                 }
-                activeStep = info.questStepSOPrefabs[currentQuestStepIndex].questStep;
+                activeStep = info.questStepSOPrefabs[currentQuestStepIndex].questStep.Copy();
 
                 activeStep.CopyStartConditionsIntoConditions();    //copied here (into a new list instead of just setting it on the SO!) to be able to set the player into it + to have updated information all the time
 
@@ -64,7 +64,7 @@ public class Quest
     {
         if (info.questStepSOPrefabs.Length > 0)
         {
-            activeStep = info.questStepSOPrefabs.First().questStep;
+            activeStep = info.questStepSOPrefabs.First().questStep.Copy();
 
             activeStep.CopyStartConditionsIntoConditions();    //copied here (into a new list instead of just setting it on the SO!) to be able to set the player into it + to have updated information all the time
             
@@ -93,7 +93,7 @@ public class Quest
 
         if (currentQuestStepIndex < info.questStepSOPrefabs.Length)
         {
-            activeStep = info.questStepSOPrefabs[currentQuestStepIndex].questStep;
+            activeStep = info.questStepSOPrefabs[currentQuestStepIndex].questStep.Copy();
         }
 
         if (activeStep != null)

@@ -18,6 +18,10 @@ public class QuestStep {
     [NonSerialized] public CharacterStatsBaseClass player;
     [NonSerialized] public Quest quest;
 
+    public QuestStep Copy() { // each player's quest holds its own step; the SO's is shared by all
+        return new QuestStep { description = description, soConditions = soConditions };
+    }
+
     public void CopyStartConditionsIntoConditions() { 
         conditions.Clear();
         foreach (QuestStepConditionSO soCondition in soConditions) {
