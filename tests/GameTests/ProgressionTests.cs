@@ -280,4 +280,34 @@ show TraitWindow/TotalPoints");
             Assert.Equal(100 * Mathf.Pow(3, 1.5f), level.GetXpToNextLevel());
         }
     }
+
+    // The debug key on a peer, in-process on a server: the player object the peer owns takes the points, another one not.
+    public class TraitKeyTests : OnServer
+    {
+        PlayerLevel Character(string name, bool spawned)
+        {
+            GameObject g = Make(name);
+            PlayerLevel level = g.AddComponent<PlayerLevel>();
+            if (spawned) g.AddComponent<Unity.Netcode.NetworkObject>().Spawn(); // by this peer, its owner
+            g.AddComponent<Player>().playerData = new PlayerData { playerName = name }; // its saved data, no script of it runs
+            g.GetComponent<Player>().enabled = false;
+            return level;
+        }
+
+        [Fact]
+        public void OnlyTheOwnedPlayerTakesThePointsOfTheKey()
+        {
+            Make("DatabaseManager").AddComponent<DatabaseManager>();
+            DatabaseManager.dataFolder = NewDataFolder();
+            PlayerLevel own = Character("Aria", true), other = Character("Bobo", false);
+            EngineLoop.Step();
+
+            Input.SetKey(KeyCode.T, true);
+            EngineLoop.Step();
+            Input.SetKey(KeyCode.T, false);
+            EngineLoop.Step();
+
+            Assert.Equal((50, 0), (own.GetAvailableTraitPoints(), other.GetAvailableTraitPoints()));
+        }
+    }
 }

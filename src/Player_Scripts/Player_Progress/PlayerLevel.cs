@@ -122,7 +122,7 @@ public class PlayerLevel : NetworkBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.T))
+        if (IsOwner && Input.GetKeyDown(KeyCode.T))
         {
             AddTraitpointsServerRpc(50);
         }
