@@ -189,6 +189,27 @@ show Quickslot1Keys");
             }
         }
 
+        [Fact]
+        public void J3_EscWhileAKeyIsRecordedLeavesTheOldKeyBound()
+        {
+            string data = NewDataFolder();
+            var (server, client) = Play(8500, data, "Aria");
+            using (server)
+            using (client)
+            {
+                client.Send(@"key Escape
+click EscMenu/OptionsButton
+click Quickslot1Keys/Secondary
+key Escape
+wait 0.5
+show Quickslot1Keys");
+                string output = client.Quit();
+
+                Assert.Matches("Secondary\n +Text \"Alpha1\"", After(output, "show Quickslot1Keys"));
+                Assert.Contains("\"SecondaryKey_0\": \"Alpha1\"", File.ReadAllText(Path.Combine(data, "ui.prefs.json")));
+            }
+        }
+
         // Where "show Inventory" puts the inventory window on the screen.
         static (float, float) At(string shown)
         {

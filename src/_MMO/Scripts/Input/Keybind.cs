@@ -99,6 +99,7 @@ public class Keybind : MonoBehaviour
     {
         if (isRecording && Input.GetKey(KeyCode.Escape))
         {
+            StopAllCoroutines(); // the recording too, else it takes this Esc as the new key
             inputManager.inputFieldSelected = false;
             isRecording = false;
             buttonPrimaryText.text = quickslot.primaryHotkey.ToString();

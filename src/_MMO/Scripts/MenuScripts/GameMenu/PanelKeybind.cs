@@ -50,6 +50,7 @@ public class PanelKeybind : Keybind
     {
         if (isRecording && Input.GetKey(KeyCode.Escape))
         {
+            StopAllCoroutines(); // the recording too, else it takes this Esc as the new key
             isRecording = false;
             inputManager.inputFieldSelected = false;
             buttonPrimaryText.text = hideShowPanel.primaryHotkey.ToString();
