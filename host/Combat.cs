@@ -37,13 +37,15 @@ public static class Combat
 
     static GameObject brute;
 
-    // West of the spawn a brute whose crushing blow is a cast that an interrupt breaks, and that stuns; its cast shows over it.
+    // West of the spawn a brute whose crushing blow is a cast that an interrupt breaks, and that stuns, and that heals itself when
+    // hurt; its cast shows over it.
     public static void Scene()
     {
         brute ??= EngineLoop.Prefab(() =>
         {
             GameObject enemy = Enemies.Prefab("Brute", new Vector3(1.5f, 2.5f, 1.5f));
             CastBar(enemy.transform.Find("Enemy"));
+            enemy.GetComponentInChildren<Enemy>().healIncrease.Value = 1; // its heal stat: Lick Wounds heals its base stat
             return enemy;
         });
         UnityEngine.Object.Instantiate(brute, new Vector3(-30, 0, 0), Quaternion.identity).name = "Brute";

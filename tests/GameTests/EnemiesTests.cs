@@ -164,6 +164,24 @@ namespace GameTests
         }
 
         [Fact]
+        public void TheBruteBelowHalfItsHealthHealsItselfAndFightsOn()
+        {
+            Combat.Scene(); // the game scene's brute, at (-30, 0, 0)
+            GameObject root = Object.FindObjectsOfType<EnemyMovement>().First(m => m.name == "Brute").gameObject;
+            made.Add(root);
+            root.GetComponent<NetworkObject>().Spawn();
+            EngineLoop.Step();
+            Enemy brute = root.GetComponentInChildren<Enemy>();
+            PlayerStats player = Player(new Vector3(-30, 0, 2.5f));
+
+            brute.TakeDamage(40, player);
+            Run(1.5f);
+
+            Assert.Equal(brute.GetMaxHP() - 40 + 20, brute.GetCurrentHp()); // Lick Wounds: 20
+            Assert.Equal("Crushing Blow", brute.InductionSkillName.Value.ToString()); // then its next skill
+        }
+
+        [Fact]
         public void ABearLedTooFarFromItsSpawnRunsHomeAtFullHealth()
         {
             Enemy bear = Bear(new Vector3(0, 0, 20));

@@ -229,6 +229,7 @@ public class EnemyCombat : NetworkBehaviour
 
 
         ExecuteSkillEffect(skill, enemyToHeal);
+        StartCoroutine(AttackDuration(skill));
     }
 
     public void UseSTSkill(EnemySkill skill)
