@@ -140,9 +140,10 @@ namespace Unity.Netcode
 
         internal ulong NextNetworkObjectId() => m_NextNetworkObjectId++;
 
+        // What arrived before this frame; what arrives meanwhile waits for the next, when the objects spawned now have started.
         private void Update()
         {
-            while (m_Received.TryDequeue(out Action received))
+            for (int count = m_Received.Count; count > 0 && m_Received.TryDequeue(out Action received); count--)
             {
                 try { received(); }
                 catch (Exception exception) { Debug.LogException(exception); }
