@@ -178,24 +178,7 @@ drag SkillsWindow/SkillCategory(Clone)[1]/Skill(Clone)[2] Quickslot10
 drag SkillsWindow/SkillCategory(Clone)[1]/Skill(Clone)[0] Quickslot8
 drag SkillsWindow/SkillCategory(Clone)[4]/Skill(Clone)[2] Quickslot6
 key K
-point Elder
-key Mouse0
-key M
-wait 1
-click QuestRow(Clone)[1]
-click AcceptButton
-point Scout
-key Mouse0
-key M
-wait 1
-click ContinueButton
-point Elder
-key Mouse0
-key M
-wait 1
-click CanEnd/QuestRow(Clone)
-click CompleteButton
-wait 1
+" + ProgressionTests.ScoutsReport + @"
 key K
 show SkillsWindow
 key K

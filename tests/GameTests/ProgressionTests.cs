@@ -12,6 +12,9 @@ namespace GameTests
     {
         const string Play = CreateAria + "\nclick PlayButton\nwait 4";
         const string Elder = "point Elder\nkey Mouse0\nkey M\nwait 1";
+        // The Scout's Report from the Elder, taken to the Scout and back: 49 XP.
+        internal const string ScoutsReport = Elder + "\nclick QuestRow(Clone)[1]\nclick AcceptButton\npoint Scout\nkey Mouse0\nkey M\nwait 1\nclick ContinueButton\n"
+            + Elder + "\nclick CanEnd/QuestRow(Clone)\nclick CompleteButton\nwait 1";
 
         static string Saved(string data) => File.ReadAllText(Path.Combine(data, "players", "Aria.json"));
 
@@ -29,18 +32,7 @@ namespace GameTests
             client.Send($@"click PlayButton
 wait 4
 show HUD/XPBar
-{Elder}
-click QuestRow(Clone)[1]
-click AcceptButton
-point Scout
-key Mouse0
-key M
-wait 1
-click ContinueButton
-{Elder}
-click CanEnd/QuestRow(Clone)
-click CompleteButton
-wait 1
+{ScoutsReport}
 show HUD
 key N
 show TraitWindow/AvailablePoints
