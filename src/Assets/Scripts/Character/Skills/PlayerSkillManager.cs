@@ -117,6 +117,7 @@ public class PlayerSkillManager : NetworkBehaviour
 
     public IEnumerator Wait()
     {
+        yield return null;
         yield return new WaitUntil(()=>initialized.Value);
         acquiredSkills.Clear();
         foreach (ActiveSkillClass skill in activeSkills)
