@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Unity.Netcode;
@@ -400,6 +401,53 @@ show EnemyWindow(Clone)");
             effects.AddEffectOnCharacterStatsBaseClass(bear, bear, 101005);
 
             Assert.Equal(-5, bear.incomingDamageIncrease.Value);
+        }
+
+        // A spawned Swordmaster on the server with Lieutenant's Litany, ready to use; no frame runs its own scripts.
+        PlayerCombatSwordmaster Swordmaster(string name)
+        {
+            GameObject g = Make(name);
+            g.AddComponent<NetworkObject>();
+            PlayerStats stats = g.AddComponent<PlayerStats>();
+            g.AddComponent<TargetSelection>();
+            PlayerStatsSwordmaster swordmaster = g.AddComponent<PlayerStatsSwordmaster>();
+            PlayerSkillManager skills = g.AddComponent<PlayerSkillManager>();
+            skills.skillDatabase = Resources.Load<SkillDatabase>("SkillDatabase");
+            PlayerCombatSwordmaster combat = g.AddComponent<PlayerCombatSwordmaster>();
+            combat.playerClass = PlayerClass.Swordmaster;
+            foreach (FieldInfo field in typeof(PlayerCombatSwordmaster).GetFields().Where(f => f.FieldType == typeof(Skill)))
+                field.SetValue(combat, skills.skillDatabase.skills.Find(s => s.name + "Skill" == field.Name).skill);
+            Make("Body", g).AddComponent<PlayerMovement>();
+            foreach (MonoBehaviour script in g.GetComponentsInChildren<MonoBehaviour>()) script.enabled = false;
+            g.GetComponent<NetworkObject>().Spawn();
+            stats.Start();
+            typeof(PlayerStatsClass).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(swordmaster, null);
+            typeof(PlayerSkillManager).GetField("characterStats", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(skills, stats);
+            skills.activeSkills.Add(new ActiveSkillClass(combat.LieutenantsLitanySkill, 0));
+            combat.StartMethod();
+            skills.CheckAllSkillsForUsability(new HashSet<(EffectData, int)>());
+            stats.UpdateStatValues();
+            stats.damage.Value = 1;
+            stats.currentHealth.Value = 10;
+            return combat;
+        }
+
+        [Fact]
+        public void LieutenantsLitanyHealsTheSelectedPlayerElseTheCasterThenCoolsDown()
+        {
+            PlayerCombatSwordmaster sam = Swordmaster("Sam"), aria = Swordmaster("Aria");
+            PlayerStats samStats = sam.GetComponent<PlayerStats>(), ariaStats = aria.GetComponent<PlayerStats>();
+
+            sam.GetComponent<TargetSelection>().SetSelectedTarget(ariaStats);
+            sam.UseLieutenantsLitany();
+            Assert.Equal((10f, 19f), (samStats.currentHealth.Value, ariaStats.currentHealth.Value)); // 1 x 8.1, on Aria
+            aria.UseLieutenantsLitany(); // nothing selected: on herself
+            Assert.Equal(28f, ariaStats.currentHealth.Value);
+
+            Run(1.5f);
+            sam.UseLieutenantsLitany();
+            Assert.Equal(28f, ariaStats.currentHealth.Value); // refused: on its 75 s cooldown
+            Assert.InRange(sam.generalCombat.GetRemainingCooldown(sam.LieutenantsLitanySkill), 70, 75);
         }
 
         [Fact]

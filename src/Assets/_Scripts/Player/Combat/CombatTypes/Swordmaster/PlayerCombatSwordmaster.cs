@@ -624,6 +624,7 @@ public class PlayerCombatSwordmaster : PlayerCombatClass
 
     public void UseLieutenantsLitany()
     {
+        BaseTargetedHeal(LieutenantsLitanySkill, "a");
     }
 
     #endregion
