@@ -229,12 +229,12 @@ show Quickslot1Keys");
                 using (client)
                 {
                     client.Send(@"key I
-drag InventoryWindow Villager
+drag InventoryWindow Elder
 show Inventory
 hold LeftAlt Backspace 0.1
 drag InventoryWindow Pond
 show Inventory
-drag InventoryWindow Villager
+drag InventoryWindow Elder
 show Inventory
 key I
 key Escape
@@ -250,6 +250,7 @@ show QuickBarScale");
                     Assert.InRange(dropped.Item1, 200, 1720);
                     Assert.InRange(dropped.Item2, 150, 930);
                     Assert.NotEqual((960f, 540f), dropped);
+                    Assert.NotEqual(At(After(output, "show Inventory", 1)), dropped); // at the Elder, off the edge
                     Assert.Contains("Value \"1.10\"", After(output, "show QuickBarScale"));
                 }
                 using var again = Again(7994, data, "Aria", @"key I
