@@ -106,12 +106,12 @@ public class InventoryDisplay : NetworkBehaviour
         }
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void UseConsumableServerRpc(int slotIndex)
     {
 
         InventorySlot slot = inventorySystem.InventorySlots.Find(s => s.Index == slotIndex);
-        if (slot.itemScript.itemData.itemType == ItemType.Consumable
+        if (slot != null && slot.itemScript.itemData != null && slot.itemScript.itemData.itemType == ItemType.Consumable
             && slot.itemScript.itemData.consumableEffect.consumableMinLevel <= playerLevel.GetCurrentLevel()
             && !IsItemOnCooldown(slot.itemScript.itemData.consumableEffect.cooldownClass.ID))
         {

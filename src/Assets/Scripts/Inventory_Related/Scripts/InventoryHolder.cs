@@ -36,7 +36,7 @@ public class InventoryHolder : NetworkBehaviour
         inventorySystem.playerLevel = playerLevel;
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AddToInventoryServerRpc(int itemID, int itemLevel, int stackSize)
     {
         Item item = new Item(itemID, itemLevel, stackSize);
@@ -65,7 +65,7 @@ public class InventoryHolder : NetworkBehaviour
         inventorySystem.AddToInventory(item);
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void RemoveFromInventoryServerRpc(int itemID, int itemLevel, int stackSize)
     {
         Item item = new Item(itemID, itemLevel, stackSize);
@@ -92,7 +92,7 @@ public class InventoryHolder : NetworkBehaviour
         inventorySystem.RemoveFromInventory(item);
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AddToInventoryIntoSlotServerRpc(int slotID, int itemID, int itemLevel, int stackSize)
     {
         Item item = new Item(itemID, itemLevel, stackSize);
@@ -125,7 +125,7 @@ public class InventoryHolder : NetworkBehaviour
         inventorySystem.AddToInventoryIntoSlot(item, slotID);
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void RemoveFromInventorySlotServerRpc(int slotID, int itemID, int itemLevel, int stackSize)
     {
         Item item = new Item(itemID, itemLevel, stackSize);
@@ -157,7 +157,7 @@ public class InventoryHolder : NetworkBehaviour
         inventorySystem.RemoveFromInventorySlot(item, slotID);
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void ClearSlotServerRpc(int slotId)
     {
         inventorySystem.ClearSlot(slotId);

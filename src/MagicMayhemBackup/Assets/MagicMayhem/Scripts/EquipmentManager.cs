@@ -55,12 +55,12 @@ public partial class EquipmentManager : NetworkBehaviour
         };
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void UnequipServerRpc(int slotIndex)
     {
         Item item;
 
-        if (currentEquipment[slotIndex] != null)
+        if (slotIndex >= 0 && slotIndex < currentEquipment.Length && currentEquipment[slotIndex] != null)
         {
             if (currentEquipment[slotIndex].itemData != null)
             {
@@ -350,9 +350,13 @@ public partial class EquipmentManager : NetworkBehaviour
 
 
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void EquipServerRpc(int itemID, int itemLevel, int stackSize)
     {
+        if (!GetComponent<InventoryHolder>().InventorySystem.InventorySlots.Exists(s => s.itemScript.itemData != null && s.itemScript.itemID == itemID && s.itemScript.itemItemLevel == itemLevel && s.itemScript.stackSize >= stackSize))
+        {
+            return;
+        }
         Item item = new Item(itemID, itemLevel, stackSize);
 
         if (item == null)
