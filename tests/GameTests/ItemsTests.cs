@@ -385,5 +385,27 @@ show InventoryWindow");
             Assert.Equal((0, 2, 49), Money());
             Assert.Equal(new[] { (0, 2001, 5) }, Slots());
         }
+
+        [Fact]
+        public void TradingTakesTheAskedAmountOfTheAskedItemOrIsRefused()
+        {
+            var row = Add<ItemPrefabTrade>("TradeRow");
+            row.icon = Add<Image>("Icon", row.transform);
+            row.itemTradeRarety = Add<Image>("Rarety", row.transform);
+            row.ItemName = Add<Text>("Name", row.transform);
+            row.itemAmount = Add<Text>("Amount", row.transform);
+            row.itemToTradeIcon = Add<Image>("AskedIcon", row.transform);
+            row.itemToTradeRarety = Add<Image>("AskedRarety", row.transform);
+            row.itemToTradeAmount = Add<Text>("AskedAmount", row.transform);
+            row.canBuy = Add<Text>("Missing", row.transform).gameObject;
+            row.SetItemInfo(new Item(2001, 1, 5), new Item(3001, 1, 3));
+            inventory.AddToInventory(new Item(3001, 1, 4));
+            EngineLoop.Step();
+
+            row.BuyItem();
+            row.BuyItem();
+
+            Assert.Equal(new[] { (0, 3001, 1), (1, 2001, 5) }, Slots());
+        }
     }
 }

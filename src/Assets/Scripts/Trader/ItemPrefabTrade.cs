@@ -117,12 +117,12 @@ public class ItemPrefabTrade : MonoBehaviour, IPointerClickHandler
     {
         if (playerInventory != null && player != null)
         {
-            if (GetItemCountInInventory() >= ItemData.stackSize)
+            if (GetItemCountInInventory() >= itemToTrade.stackSize)
             {
                 InventorySlot slot = FindTradeItemSlot();
                 if (slot != null)
                 {
-                    inventoryHolder.RemoveFromInventoryServerRpc(slot.itemScript.itemID, slot.itemScript.itemItemLevel, 1);
+                    inventoryHolder.RemoveFromInventoryServerRpc(slot.itemScript.itemID, slot.itemScript.itemItemLevel, itemToTrade.stackSize);
                     inventoryHolder.AddToInventoryServerRpc(ItemData.itemID, ItemData.itemItemLevel, ItemData.stackSize);
                 }
             }
