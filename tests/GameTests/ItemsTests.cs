@@ -387,6 +387,33 @@ show InventoryWindow");
         }
 
         [Fact]
+        public void TheSellListHasARowPerSlotPricedByItsAmount()
+        {
+            var sell = Add<Trader>("SellMenu");
+            sell.contentPanel = sell.transform;
+            sell.itemPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("SellRow").AddComponent<ItemPrefabTraderScript>();
+                row.itemIcon = Add<Image>("Icon", row.transform);
+                row.itemName = Add<Text>("Name", row.transform);
+                row.ItemAmount = Add<Text>("Amount", row.transform);
+                row.itemGold = Add<Text>("Gold", row.transform);
+                row.itemSilver = Add<Text>("Silver", row.transform);
+                row.itemCopper = Add<Text>("Copper", row.transform);
+                return row.gameObject;
+            });
+            inventory.AddToInventory(new Item(1001, 10, 1));
+            inventory.AddToInventory(new Item(1001, 10, 1));
+            inventory.AddToInventory(new Item(3001, 1, 4));
+
+            sell.Update();
+
+            var rows = sell.GetComponentsInChildren<ItemPrefabTraderScript>();
+            Assert.Equal(new[] { "20", "20", "4" }, rows.Select(r => r.itemSilver.text));
+            Assert.Equal("200", rows[2].itemCopper.text);
+        }
+
+        [Fact]
         public void TradingTakesTheAskedAmountOfTheAskedItemOrIsRefused()
         {
             var row = Add<ItemPrefabTrade>("TradeRow");

@@ -5,23 +5,26 @@ public class InventoryItemKey
 {
     public InventoryItemData ItemData { get; }
     public int StackSize { get; }
+    public int SlotIndex { get; }
 
-    public InventoryItemKey(InventoryItemData itemData, int stackSize)
+    public InventoryItemKey(InventoryItemData itemData, int stackSize, int slotIndex)
     {
         ItemData = itemData;
         StackSize = stackSize;
+        SlotIndex = slotIndex;
     }
 
     public override bool Equals(object obj)
     {
         return obj is InventoryItemKey key &&
                EqualityComparer<InventoryItemData>.Default.Equals(ItemData, key.ItemData) &&
-               StackSize == key.StackSize;
+               StackSize == key.StackSize &&
+               SlotIndex == key.SlotIndex;
     }
 
     public override int GetHashCode()
     {
-        return System.HashCode.Combine(ItemData, StackSize);
+        return System.HashCode.Combine(ItemData, StackSize, SlotIndex);
     }
 }
 public class Trader : MonoBehaviour
@@ -52,7 +55,7 @@ public class Trader : MonoBehaviour
                     {
                         if (itemSlot.itemScript != null && itemSlot.itemScript.itemData != null)
                         {
-                            var itemKey = new InventoryItemKey(itemSlot.itemScript.itemData,itemSlot.itemScript.stackSize);
+                            var itemKey = new InventoryItemKey(itemSlot.itemScript.itemData,itemSlot.itemScript.stackSize, itemSlot.Index);
                             currentItems.Add(itemKey);
 
                             if (instantiatedPrefabs.ContainsKey(itemKey))

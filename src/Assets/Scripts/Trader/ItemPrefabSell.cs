@@ -28,11 +28,11 @@ public class ItemPrefabTraderScript : MonoBehaviour, IPointerClickHandler
     {
         itemIcon.sprite = item.itemData.Icon;
         itemName.text = item.itemData.DisplayName;
+        itemAmount = item.stackSize;
         itemGold.text = (item.itemData.currencyValues.gold * itemAmount).ToString();
         itemSilver.text = (item.itemData.currencyValues.silver * itemAmount).ToString();
         itemCopper.text = (item.itemData.currencyValues.copper * itemAmount).ToString();
         ItemData = item;
-        itemAmount = item.stackSize;
         totalGoldAmount = item.itemData.currencyValues.gold * itemAmount;
         totalSilverAmount = item.itemData.currencyValues.silver * itemAmount;
         totalCopperAmount = item.itemData.currencyValues.copper * itemAmount;
