@@ -154,12 +154,12 @@ show InventoryWindow");
                 Assert.Contains("/ 30\"", After(output, "show Stats/Health"));
                 string chest = After(output, "show CharacterWindow");
                 Assert.Contains("Chest sprite FilledSlot colour RGBA(0.275, 0.510, 0.706, 1.000)\n    Text \"Chest\"\n    Icon sprite Chainmail", chest);
-                Assert.Contains("/ 42\"", chest); // + 10 * 1.1 * 1.05 health
+                Assert.Contains("/ 38\"", chest); // + 10 * 1.1 * 1.05 * 0.7 health
                 Assert.Matches("Critical Chance: 0\\.[1-9]", chest);
                 string twoHanded = After(output, "show CharacterWindow", 1);
                 Assert.Contains("Icon sprite Greatsword", twoHanded);
                 Assert.Contains("Offhand sprite EmptySlot", twoHanded);
-                Assert.Contains("/ 50\"", twoHanded); // + 10 * 1.05 * 1.05 * 0.7
+                Assert.Contains("/ 46\"", twoHanded); // + 10 * 1.05 * 1.05 * 0.7
                 string after = After(output, "show CharacterWindow", 2);
                 Assert.Contains("Mainhand sprite EmptySlot", after);
                 Assert.Contains("Icon sprite WoodenShield", after);

@@ -87,7 +87,7 @@ public static class ItemScaling
         // Use slot-specific multiplier or default if not available
         Dictionary<StatType, float> multipliers = statMultipliersPerSlot.ContainsKey(slot) ? statMultipliersPerSlot[slot] : defaultStatMultipliers;
 
-        float statMultiplier = multipliers.ContainsKey(statType) ? multipliers[statType] : 1.0f; // Use 1.0 as default if the stat type is not specified
+        float statMultiplier = multipliers.ContainsKey(statType) ? multipliers[statType] : defaultStatMultipliers.ContainsKey(statType) ? defaultStatMultipliers[statType] : 1.0f; // Use the default multiplier, else 1.0, if the slot does not specify the stat type
 
         return itemLevel * scalingFactor * rarityMultiplier * endgameMultiplier * statMultiplier;
     }
