@@ -346,6 +346,23 @@ show InventoryWindow");
         }
 
         [Fact]
+        public void ATakenOffRelicIsNoLongerEquippedAndAnEmptySlotCopiesAndHasRoom()
+        {
+            inventory.AddToInventory(new Item(1008, 10, 1));
+            EngineLoop.Step();
+
+            equipment.EquipServerRpc(1008, 10, 1);
+            Assert.True(equipment.RelicEquipped());
+            equipment.UnequipServerRpc((int)EquipmentSlot.Relic);
+            Assert.False(equipment.RelicEquipped());
+
+            InventorySlot empty = inventory.InventorySlots[1];
+            Assert.Equal(0, new Item(empty.itemScript).itemID);
+            Assert.True(empty.RoomLeftInStack(5, out int room));
+            Assert.Equal(5, room);
+        }
+
+        [Fact]
         public void LoadingTheSavedEquipmentLeavesAnEqualItemInTheInventory()
         {
             inventory.AddToInventory(new Item(1001, 10, 1));

@@ -28,7 +28,7 @@ public class InventorySlot
 
     public bool RoomLeftInStack(int amountToAdd, out int amountRemaining)
     {
-        amountRemaining = itemScript.itemData.MaxStackSize - itemScript.stackSize;
+        amountRemaining = itemScript.itemData == null ? amountToAdd : itemScript.itemData.MaxStackSize - itemScript.stackSize;
 
         return RoomLeftInStack(amountToAdd);
     }

@@ -250,7 +250,7 @@ public partial class EquipmentManager : NetworkBehaviour
     }
     public bool RelicEquipped()
     {
-        if (currentEquipment[6] != null)
+        if (currentEquipment[6] != null && currentEquipment[6].itemData != null)
         {
             return true;
         }

@@ -49,7 +49,10 @@ public class Item
         stats = item.stats;
         scalingFactor = item.scalingFactor;
         scaled = item.scaled;
-        InitializeItem();
+        if (itemID != 0)
+        {
+            InitializeItem();
+        }
     }
 
     public Item(int itemID, int itemItemLevel, int stackSize)
