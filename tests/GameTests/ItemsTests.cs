@@ -285,6 +285,8 @@ show InventoryWindow");
             return go.AddComponent<T>();
         }
 
+        (Text, Text, Text) Price(Transform row) => (Add<Text>("Gold", row), Add<Text>("Silver", row), Add<Text>("Copper", row));
+
         (int, int, int)[] Slots() =>
             inventory.InventorySlots.Where(s => s.itemScript.itemID != 0).Select(s => (s.Index, s.itemScript.itemID, s.itemScript.stackSize)).ToArray();
 
@@ -381,9 +383,7 @@ show InventoryWindow");
             row.icon = Add<Image>("Icon", row.transform);
             row.ItemName = Add<Text>("Name", row.transform);
             row.itemAmount = Add<Text>("Amount", row.transform);
-            row.itemGold = Add<Text>("Gold", row.transform);
-            row.itemSilver = Add<Text>("Silver", row.transform);
-            row.itemCopper = Add<Text>("Copper", row.transform);
+            (row.itemGold, row.itemSilver, row.itemCopper) = Price(row.transform);
             EngineLoop.Step();
             var offer = new TraderBuy.BuyOptionData { item = Resources.Load<InventoryItemData>("Items/HealthPotion"), stackSize = 5, itemLevel = 1, silverPrice = 2, copperPrice = 50 };
             row.SetItemInfo(new Item(offer.item, 1, 5), 0, 2, 50, offer);
@@ -414,9 +414,7 @@ show InventoryWindow");
                 row.itemIcon = Add<Image>("Icon", row.transform);
                 row.itemName = Add<Text>("Name", row.transform);
                 row.ItemAmount = Add<Text>("Amount", row.transform);
-                row.itemGold = Add<Text>("Gold", row.transform);
-                row.itemSilver = Add<Text>("Silver", row.transform);
-                row.itemCopper = Add<Text>("Copper", row.transform);
+                (row.itemGold, row.itemSilver, row.itemCopper) = Price(row.transform);
                 return row.gameObject;
             });
             inventory.AddToInventory(new Item(1001, 10, 1));
@@ -434,15 +432,9 @@ show InventoryWindow");
         public void TradingTakesTheAskedAmountOfTheAskedItemOrIsRefused()
         {
             var row = Add<ItemPrefabTrade>("TradeRow");
-            row.icon = Add<Image>("Icon", row.transform);
-            row.itemTradeRarety = Add<Image>("Rarety", row.transform);
-            row.ItemName = Add<Text>("Name", row.transform);
-            row.itemAmount = Add<Text>("Amount", row.transform);
-            row.itemToTradeIcon = Add<Image>("AskedIcon", row.transform);
-            row.itemToTradeRarety = Add<Image>("AskedRarety", row.transform);
             row.itemToTradeAmount = Add<Text>("AskedAmount", row.transform);
             row.canBuy = Add<Text>("Missing", row.transform).gameObject;
-            row.SetItemInfo(new Item(2001, 1, 5), new Item(3001, 1, 3));
+            (row.ItemData, row.itemToTrade) = (new Item(2001, 1, 5), new Item(3001, 1, 3));
             inventory.AddToInventory(new Item(3001, 1, 4));
             EngineLoop.Step();
 
