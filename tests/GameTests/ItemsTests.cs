@@ -154,12 +154,12 @@ show InventoryWindow");
                 Assert.Contains("/ 30\"", After(output, "show Stats/Health"));
                 string chest = After(output, "show CharacterWindow");
                 Assert.Contains("Chest sprite FilledSlot colour RGBA(0.275, 0.510, 0.706, 1.000)\n    Text \"Chest\"\n    Icon sprite Chainmail", chest);
-                Assert.Contains("/ 42\"", chest); // + 10 * 1.1 * 1.05 health
+                Assert.Contains("/ 38\"", chest); // + 10 * 1.1 * 1.05 * 0.7 health
                 Assert.Matches("Critical Chance: 0\\.[1-9]", chest);
                 string twoHanded = After(output, "show CharacterWindow", 1);
                 Assert.Contains("Icon sprite Greatsword", twoHanded);
                 Assert.Contains("Offhand sprite EmptySlot", twoHanded);
-                Assert.Contains("/ 50\"", twoHanded); // + 10 * 1.05 * 1.05 * 0.7
+                Assert.Contains("/ 46\"", twoHanded); // + 10 * 1.05 * 1.05 * 0.7
                 string after = After(output, "show CharacterWindow", 2);
                 Assert.Contains("Mainhand sprite EmptySlot", after);
                 Assert.Contains("Icon sprite WoodenShield", after);
@@ -285,6 +285,8 @@ show InventoryWindow");
             return go.AddComponent<T>();
         }
 
+        (Text, Text, Text) Price(Transform row) => (Add<Text>("Gold", row), Add<Text>("Silver", row), Add<Text>("Copper", row));
+
         (int, int, int)[] Slots() =>
             inventory.InventorySlots.Where(s => s.itemScript.itemID != 0).Select(s => (s.Index, s.itemScript.itemID, s.itemScript.stackSize)).ToArray();
 
@@ -346,6 +348,23 @@ show InventoryWindow");
         }
 
         [Fact]
+        public void ATakenOffRelicIsNoLongerEquippedAndAnEmptySlotCopiesAndHasRoom()
+        {
+            inventory.AddToInventory(new Item(1008, 10, 1));
+            EngineLoop.Step();
+
+            equipment.EquipServerRpc(1008, 10, 1);
+            Assert.True(equipment.RelicEquipped());
+            equipment.UnequipServerRpc((int)EquipmentSlot.Relic);
+            Assert.False(equipment.RelicEquipped());
+
+            InventorySlot empty = inventory.InventorySlots[1];
+            Assert.Equal(0, new Item(empty.itemScript).itemID);
+            Assert.True(empty.RoomLeftInStack(5, out int room));
+            Assert.Equal(5, room);
+        }
+
+        [Fact]
         public void LoadingTheSavedEquipmentLeavesAnEqualItemInTheInventory()
         {
             inventory.AddToInventory(new Item(1001, 10, 1));
@@ -364,9 +383,7 @@ show InventoryWindow");
             row.icon = Add<Image>("Icon", row.transform);
             row.ItemName = Add<Text>("Name", row.transform);
             row.itemAmount = Add<Text>("Amount", row.transform);
-            row.itemGold = Add<Text>("Gold", row.transform);
-            row.itemSilver = Add<Text>("Silver", row.transform);
-            row.itemCopper = Add<Text>("Copper", row.transform);
+            (row.itemGold, row.itemSilver, row.itemCopper) = Price(row.transform);
             EngineLoop.Step();
             var offer = new TraderBuy.BuyOptionData { item = Resources.Load<InventoryItemData>("Items/HealthPotion"), stackSize = 5, itemLevel = 1, silverPrice = 2, copperPrice = 50 };
             row.SetItemInfo(new Item(offer.item, 1, 5), 0, 2, 50, offer);
@@ -384,6 +401,47 @@ show InventoryWindow");
             row.BuyItem();
             Assert.Equal((0, 2, 49), Money());
             Assert.Equal(new[] { (0, 2001, 5) }, Slots());
+        }
+
+        [Fact]
+        public void TheSellListHasARowPerSlotPricedByItsAmount()
+        {
+            var sell = Add<Trader>("SellMenu");
+            sell.contentPanel = sell.transform;
+            sell.itemPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("SellRow").AddComponent<ItemPrefabTraderScript>();
+                row.itemIcon = Add<Image>("Icon", row.transform);
+                row.itemName = Add<Text>("Name", row.transform);
+                row.ItemAmount = Add<Text>("Amount", row.transform);
+                (row.itemGold, row.itemSilver, row.itemCopper) = Price(row.transform);
+                return row.gameObject;
+            });
+            inventory.AddToInventory(new Item(1001, 10, 1));
+            inventory.AddToInventory(new Item(1001, 10, 1));
+            inventory.AddToInventory(new Item(3001, 1, 4));
+
+            sell.Update();
+
+            var rows = sell.GetComponentsInChildren<ItemPrefabTraderScript>();
+            Assert.Equal(new[] { "20", "20", "4" }, rows.Select(r => r.itemSilver.text));
+            Assert.Equal("200", rows[2].itemCopper.text);
+        }
+
+        [Fact]
+        public void TradingTakesTheAskedAmountOfTheAskedItemOrIsRefused()
+        {
+            var row = Add<ItemPrefabTrade>("TradeRow");
+            row.itemToTradeAmount = Add<Text>("AskedAmount", row.transform);
+            row.canBuy = Add<Text>("Missing", row.transform).gameObject;
+            (row.ItemData, row.itemToTrade) = (new Item(2001, 1, 5), new Item(3001, 1, 3));
+            inventory.AddToInventory(new Item(3001, 1, 4));
+            EngineLoop.Step();
+
+            row.BuyItem();
+            row.BuyItem();
+
+            Assert.Equal(new[] { (0, 3001, 1), (1, 2001, 5) }, Slots());
         }
     }
 }
