@@ -321,6 +321,26 @@ show EnemyWindow(Clone)");
 
         static T On<T>(Enemy enemy) where T : EffectScript => enemy.GetComponentInParent<NetworkObject>().GetComponentInChildren<T>();
 
+        // An effect that the database does not hold, put on the enemy by the effect manager, with a duration if one is given.
+        T Put<T>(Enemy enemy, float duration = 0) where T : EffectScript
+        {
+            EffectData data = ScriptableObject.CreateInstance<EffectData>();
+            data.hasDuration = duration > 0;
+            data.effect = EngineLoop.Prefab(() =>
+            {
+                var effect = new GameObject(typeof(T).Name);
+                effect.AddComponent<NetworkObject>();
+                effect.AddComponent<T>().duration.Value = duration;
+                return effect;
+            });
+            effects.GetComponent<EffectManagerServer>().AddEffectOnCharacterStatsBaseClass(enemy, enemy, data);
+            return On<T>(enemy);
+        }
+
+        // Whether an effect of type T still listens to the event (declared on the type given) of the object.
+        static bool Listens<T>(Type declaring, object owner, string name) =>
+            ((Delegate)declaring.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner))?.GetInvocationList().Any(h => h.Target is T) == true;
+
         [Fact]
         public void EveryEffectOfTheDatabaseHasItsOwnPrefabCarryingItsScript()
         {
@@ -401,6 +421,23 @@ show EnemyWindow(Clone)");
             effects.AddEffectOnCharacterStatsBaseClass(bear, bear, 101005);
 
             Assert.Equal(-5, bear.incomingDamageIncrease.Value);
+        }
+
+        [Fact]
+        public void AnotherCharactersImmunityLeavesAStunAndARootAndARootThatEndedListensNoMore()
+        {
+            Enemy stunned = Bear(), rooted = Bear(), other = Bear();
+            effects.AddEffectOnCharacterStatsBaseClass(stunned, stunned, 300001);
+            Put<RootedEffectScript>(rooted, 5);
+            effects.AddEffectOnCharacterStatsBaseClass(other, other, 100017);
+            Run(1);
+            Assert.Equal(CombatStates.Stunned, stunned.combatState.Value);
+            Assert.Equal(CombatStates.Rooted, rooted.combatState.Value);
+
+            Run(5);
+            Assert.Equal(CombatStates.None, rooted.combatState.Value);
+            Assert.False(Listens<RootedEffectScript>(typeof(CharacterStatsBaseClass), rooted, "tookDamage"));
+            Assert.False(Listens<RootedEffectScript>(typeof(EffectEventManager), effects, "onEffectApply"));
         }
 
         // A spawned Swordmaster on the server with Lieutenant's Litany, ready to use; no frame runs its own scripts.

@@ -38,7 +38,7 @@ public class HardCCEffectScript : EffectScript
     {
         if (!initialized.Value) return;
 
-        if (effectID != 100017 || effectApplied || destroyed.Value) return;
+        if (effectID != 100017 || target != this.target || effectApplied || destroyed.Value) return;
         effectApplied = true;
         RemoveEffect();
     }

@@ -29,7 +29,7 @@ public class RootedEffectScript : SoftCCEffectScript
 
 	public void CheckIfImmunityOnApply(CharacterStatsBaseClass target, CharacterStatsBaseClass source, int effectID)
 	{
-		if (effectID == 100017)
+		if (effectID == 100017 && target == this.target)
 		{
 			RemoveEffect();
 		}
@@ -73,5 +73,8 @@ public class RootedEffectScript : SoftCCEffectScript
     public override void DoBeforeDestroy()
     {
 		target.combatState.Value = CombatStates.None;
+
+		target.tookDamage -= TookDamageCheck;
+		_eventManager.onEffectApply -= CheckIfImmunityOnApply;
 	}
 }
