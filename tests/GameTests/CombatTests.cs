@@ -424,6 +424,21 @@ show EnemyWindow(Clone)");
         }
 
         [Fact]
+        public void AnEffectTakesItsWholeBonusAwayOnceWhenItEnds()
+        {
+            Enemy bear = Bear(), other = Bear();
+            Enrage enrage = Put<Enrage>(bear);
+            Run(3.1f);
+            Assert.Equal(4, bear.outgoingDamageIncrease.Value); // 2 % every 1.5 s
+            enrage.RemoveEffect();
+            for (int i = 0; i < 3; i++) effects.AddEffectOnCharacterStatsBaseClass(other, other, 100009); // Lethality: 5 % a stack
+            effects.RemoveEffectFullStackOnCharacterStatsBaseClass(other, other, 100009);
+            Run(1);
+            Assert.Equal(0, bear.outgoingDamageIncrease.Value);
+            Assert.Equal(0, other.outgoingDamageIncrease.Value);
+        }
+
+        [Fact]
         public void AnotherCharactersImmunityLeavesAStunAndARootAndARootThatEndedListensNoMore()
         {
             Enemy stunned = Bear(), rooted = Bear(), other = Bear();

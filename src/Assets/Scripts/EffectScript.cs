@@ -198,7 +198,10 @@ public abstract class EffectScript : NetworkBehaviour
 
     public virtual void RemoveFullStack()
     {
-        RemoveFullStackAction();
+        if (!defaultEffectData.isStackable || !defaultEffectData.hasDuration)
+        {
+            RemoveFullStackAction();
+        }
 
         RemoveEffect();
     }

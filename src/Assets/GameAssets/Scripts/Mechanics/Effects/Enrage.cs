@@ -37,6 +37,11 @@ public class Enrage : EffectScript
         if (DmgUpgrade == 0) TierUpPhaseDone = true;
     }
 
+    public override void DoBeforeDestroy()
+    {
+        target.AddOutgoingDamageIncrease(-currentDMGBonus);
+    }
+
     public override string GetEffectEffect()
     {
         if (!TierUpPhaseDone)
