@@ -438,6 +438,43 @@ show EnemyWindow(Clone)");
             Assert.Equal(0, other.outgoingDamageIncrease.Value);
         }
 
+        // A spawned Fighter on the server whose skill and crit events the test fires; no frame runs its own scripts.
+        PlayerCombatFighter Fighter()
+        {
+            GameObject g = Make("Fighter");
+            g.AddComponent<NetworkObject>();
+            g.AddComponent<PlayerStats>();
+            g.AddComponent<TargetSelection>();
+            g.AddComponent<PlayerStatsFighter>();
+            PlayerCombatFighter combat = g.AddComponent<PlayerCombatFighter>();
+            foreach (MonoBehaviour script in g.GetComponents<MonoBehaviour>()) script.enabled = false;
+            g.GetComponent<NetworkObject>().Spawn();
+            return combat;
+        }
+
+        [Fact]
+        public void AFightersBuffStopsListeningToItsSkillsAndCritsWhenItRunsOutOrIsUsedUp()
+        {
+            PlayerCombatFighter combat = Fighter();
+            PlayerStats stats = combat.GetComponent<PlayerStats>();
+            PlayerStatsFighter fighter = combat.GetComponent<PlayerStatsFighter>();
+            void Add(int buff) // the Fighter found as the buff's source while it starts
+            {
+                stats.enabled = true;
+                effects.AddEffectOnCharacterStatsBaseClass(stats, stats, buff);
+                stats.enabled = false;
+            }
+            foreach (int buff in new[] { 100003, 100004, 100006, 100008 }) Add(buff);
+            Assert.True(Listens<SharpBladesEffectFighter>(typeof(PlayerStatsClass), fighter, "hitCritical"));
+            Assert.True(Listens<TargetedAttackEffectFighter>(typeof(PlayerCombatClass), combat, "skillExecuted"));
+
+            Run(11); // Targeted Attack, Distributed Strikes, Swift Strikes and Sharp Blades ran out
+            Add(100005); // Bloodied Enemies, used up by Aggressive Strike
+            combat.skillExecuted(combat.AggressiveStrikeSkill, stats.BaseClassID, stats);
+            Assert.False(Listens<SharpBladesEffectFighter>(typeof(PlayerStatsClass), fighter, "hitCritical"));
+            Assert.Null(combat.skillExecuted);
+        }
+
         [Fact]
         public void AnotherCharactersImmunityLeavesAStunAndARootAndARootThatEndedListensNoMore()
         {

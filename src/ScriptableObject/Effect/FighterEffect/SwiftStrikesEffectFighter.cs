@@ -56,6 +56,7 @@ public class SwiftStrikesEffectFighter : EffectScript
 	public override void DoBeforeDestroy()
     {
         target.AddAttackDuration(-.05f);
+        combatClass.skillExecuted -= GrantAgilityStack;
     }
 
     public override string GetEffectEffect()

@@ -58,6 +58,11 @@ public class TargetedAttackEffectFighter : EffectScript
         }
     }
 
+    public override void DoBeforeDestroy()
+    {
+        combatClass.skillExecuted -= OnSkillExecute;
+    }
+
     public override string GetEffectEffect()
     {
         return EffectColors.effectColor + ($"Your next ST-Mid-Finisher will stack another Focus Buff. This buff is consumed on skill-use.") + EffectColors.endColor;

@@ -25,11 +25,16 @@ public class BloodiedEnemiesEffectFighter : EffectScript
                     effect.RefreshRemainingDuration(source.BaseClassID);
                 }
             }
-            combatClass.skillExecuted-=OnSkillExecute;
         }
+        combatClass.skillExecuted-=OnSkillExecute;
         if(IsSpawned){
             remainingDuration.Value = 0.1f;
         }
+    }
+
+    public override void DoBeforeDestroy()
+    {
+        combatClass.skillExecuted-=OnSkillExecute;
     }
 
     public override string GetEffectEffect()

@@ -29,6 +29,11 @@ public class DistributedStrikesEffectFighter : EffectScript
         remainingDuration.Value = 0.1f;
     }
 
+    public override void DoBeforeDestroy()
+    {
+        combatClass.skillExecuted-=OnSkillExecute;
+    }
+
     public override string GetEffectEffect()
     {
         return EffectColors.effectColor + "Your next AOE-Mid-Finisher will stack another Extended Range Buff. This buff is consumed on skill-use." + EffectColors.endColor;

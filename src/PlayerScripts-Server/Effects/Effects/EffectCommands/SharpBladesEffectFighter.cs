@@ -29,7 +29,7 @@ public class SharpBladesEffectFighter : EffectScript
     public override void DoBeforeDestroy()
     {
         target.AddOutgoingDamageIncrease(-5);
-        
+        statsClass.hitCritical -= GrantLethalityStack;
     }
 
     public override void SetRemainingDuration()
