@@ -492,6 +492,23 @@ show EnemyWindow(Clone)");
             Assert.False(Listens<RootedEffectScript>(typeof(EffectEventManager), effects, "onEffectApply"));
         }
 
+        [Fact]
+        public void APuddleGivesItsExitEffectsToACharacterThatLeavesIt()
+        {
+            Enemy bear = Bear();
+            GameObject g = Make("Puddle");
+            g.AddComponent<NetworkObject>();
+            Puddle puddle = g.AddComponent<Puddle>();
+            puddle.statsFromPuddle = bear;
+            puddle.effectsToAddOnExit.Add(effects.GetEffectDataByID(101005)); // Harmony's Balance: -5 % incoming damage
+            g.GetComponent<NetworkObject>().Spawn();
+            EngineLoop.Step();
+            foreach (string message in new[] { "OnTriggerEnter", "OnTriggerExit" })
+                typeof(Puddle).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(puddle, new object[] { bear.GetComponentInParent<NetworkObject>().GetComponentInChildren<Collider>() });
+
+            Assert.Equal(-5, bear.incomingDamageIncrease.Value);
+        }
+
         // A spawned Swordmaster on the server with Lieutenant's Litany, ready to use; no frame runs its own scripts.
         PlayerCombatSwordmaster Swordmaster(string name)
         {

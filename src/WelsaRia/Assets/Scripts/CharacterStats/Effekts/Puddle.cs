@@ -72,7 +72,7 @@ public class Puddle : NetworkBehaviour
         {
             effectEventManager.RemoveEffectOnCharacterStatsBaseClass(characterStatsBaseClass, statsFromPuddle, effectData.effectID);
         }
-        if(charactersWithEffect.Contains(characterStatsBaseClass))
+        if(!charactersWithEffect.Remove(characterStatsBaseClass))
         {
             return;
         }
