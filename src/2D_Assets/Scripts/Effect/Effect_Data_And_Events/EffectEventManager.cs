@@ -9,7 +9,7 @@ public class EffectEventManager : NetworkBehaviour
         if (ID == 0) return null;
         foreach (EffectData effectData in effectDatabase.effects)
         {
-            if (effectData == null) return null;
+            if (effectData == null) continue;
             if (ID == effectData.effectID)
             {
                 return effectData;

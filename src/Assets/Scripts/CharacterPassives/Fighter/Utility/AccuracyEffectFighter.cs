@@ -26,7 +26,7 @@ public class AccuracyEffectFighter : EffectScript
 
             if (remainingDuration.Value < 0)
             {
-                if(!destroyed.Value && !source.GetComponent<PlayerStatsFighter>().combatWithTimeActive.Value)
+                if(!destroyed.Value && (source == null || !source.GetComponent<PlayerStatsFighter>().combatWithTimeActive.Value))
                 {
                     RemoveEffect();
                 }
