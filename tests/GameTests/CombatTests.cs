@@ -321,6 +321,26 @@ show EnemyWindow(Clone)");
 
         static T On<T>(Enemy enemy) where T : EffectScript => enemy.GetComponentInParent<NetworkObject>().GetComponentInChildren<T>();
 
+        // An effect that the database does not hold, put on the enemy by the effect manager, with a duration if one is given.
+        T Put<T>(Enemy enemy, float duration = 0) where T : EffectScript
+        {
+            EffectData data = ScriptableObject.CreateInstance<EffectData>();
+            data.hasDuration = duration > 0;
+            data.effect = EngineLoop.Prefab(() =>
+            {
+                var effect = new GameObject(typeof(T).Name);
+                effect.AddComponent<NetworkObject>();
+                effect.AddComponent<T>().duration.Value = duration;
+                return effect;
+            });
+            effects.GetComponent<EffectManagerServer>().AddEffectOnCharacterStatsBaseClass(enemy, enemy, data);
+            return On<T>(enemy);
+        }
+
+        // Whether an effect of type T still listens to the event (declared on the type given) of the object.
+        static bool Listens<T>(Type declaring, object owner, string name) =>
+            ((Delegate)declaring.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner))?.GetInvocationList().Any(h => h.Target is T) == true;
+
         [Fact]
         public void EveryEffectOfTheDatabaseHasItsOwnPrefabCarryingItsScript()
         {
@@ -399,6 +419,92 @@ show EnemyWindow(Clone)");
         {
             Enemy bear = Bear();
             effects.AddEffectOnCharacterStatsBaseClass(bear, bear, 101005);
+
+            Assert.Equal(-5, bear.incomingDamageIncrease.Value);
+        }
+
+        [Fact]
+        public void AnEffectTakesItsWholeBonusAwayOnceWhenItEnds()
+        {
+            Enemy bear = Bear(), other = Bear();
+            Enrage enrage = Put<Enrage>(bear);
+            Run(3.1f);
+            Assert.Equal(4, bear.outgoingDamageIncrease.Value); // 2 % every 1.5 s
+            enrage.RemoveEffect();
+            for (int i = 0; i < 3; i++) effects.AddEffectOnCharacterStatsBaseClass(other, other, 100009); // Lethality: 5 % a stack
+            effects.RemoveEffectFullStackOnCharacterStatsBaseClass(other, other, 100009);
+            Run(1);
+            Assert.Equal(0, bear.outgoingDamageIncrease.Value);
+            Assert.Equal(0, other.outgoingDamageIncrease.Value);
+        }
+
+        // A spawned Fighter on the server whose skill and crit events the test fires; no frame runs its own scripts.
+        PlayerCombatFighter Fighter()
+        {
+            GameObject g = Make("Fighter");
+            g.AddComponent<NetworkObject>();
+            g.AddComponent<PlayerStats>();
+            g.AddComponent<TargetSelection>();
+            g.AddComponent<PlayerStatsFighter>();
+            PlayerCombatFighter combat = g.AddComponent<PlayerCombatFighter>();
+            foreach (MonoBehaviour script in g.GetComponents<MonoBehaviour>()) script.enabled = false;
+            g.GetComponent<NetworkObject>().Spawn();
+            return combat;
+        }
+
+        [Fact]
+        public void AFightersBuffStopsListeningToItsSkillsAndCritsWhenItRunsOutOrIsUsedUp()
+        {
+            PlayerCombatFighter combat = Fighter();
+            PlayerStats stats = combat.GetComponent<PlayerStats>();
+            PlayerStatsFighter fighter = combat.GetComponent<PlayerStatsFighter>();
+            void Add(int buff) // the Fighter found as the buff's source while it starts
+            {
+                stats.enabled = true;
+                effects.AddEffectOnCharacterStatsBaseClass(stats, stats, buff);
+                stats.enabled = false;
+            }
+            foreach (int buff in new[] { 100003, 100004, 100006, 100008 }) Add(buff);
+            Assert.True(Listens<SharpBladesEffectFighter>(typeof(PlayerStatsClass), fighter, "hitCritical"));
+            Assert.True(Listens<TargetedAttackEffectFighter>(typeof(PlayerCombatClass), combat, "skillExecuted"));
+
+            Run(11); // Targeted Attack, Distributed Strikes, Swift Strikes and Sharp Blades ran out
+            Add(100005); // Bloodied Enemies, used up by Aggressive Strike
+            combat.skillExecuted(combat.AggressiveStrikeSkill, stats.BaseClassID, stats);
+            Assert.False(Listens<SharpBladesEffectFighter>(typeof(PlayerStatsClass), fighter, "hitCritical"));
+            Assert.Null(combat.skillExecuted);
+        }
+
+        [Fact]
+        public void AnotherCharactersImmunityLeavesAStunAndARootAndARootThatEndedListensNoMore()
+        {
+            Enemy stunned = Bear(), rooted = Bear(), other = Bear();
+            effects.AddEffectOnCharacterStatsBaseClass(stunned, stunned, 300001);
+            Put<RootedEffectScript>(rooted, 5);
+            effects.AddEffectOnCharacterStatsBaseClass(other, other, 100017);
+            Run(1);
+            Assert.Equal(CombatStates.Stunned, stunned.combatState.Value);
+            Assert.Equal(CombatStates.Rooted, rooted.combatState.Value);
+
+            Run(5);
+            Assert.Equal(CombatStates.None, rooted.combatState.Value);
+            Assert.False(Listens<RootedEffectScript>(typeof(CharacterStatsBaseClass), rooted, "tookDamage"));
+            Assert.False(Listens<RootedEffectScript>(typeof(EffectEventManager), effects, "onEffectApply"));
+        }
+
+        [Fact]
+        public void APuddleGivesItsExitEffectsToACharacterThatLeavesIt()
+        {
+            Enemy bear = Bear();
+            GameObject g = Make("Puddle");
+            g.AddComponent<NetworkObject>();
+            Puddle puddle = g.AddComponent<Puddle>();
+            puddle.statsFromPuddle = bear;
+            puddle.effectsToAddOnExit.Add(effects.GetEffectDataByID(101005)); // Harmony's Balance: -5 % incoming damage
+            g.GetComponent<NetworkObject>().Spawn();
+            EngineLoop.Step();
+            foreach (string message in new[] { "OnTriggerEnter", "OnTriggerExit" })
+                typeof(Puddle).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(puddle, new object[] { bear.GetComponentInParent<NetworkObject>().GetComponentInChildren<Collider>() });
 
             Assert.Equal(-5, bear.incomingDamageIncrease.Value);
         }
