@@ -21,7 +21,7 @@ public class PlayerLevel : NetworkBehaviour
     public int GetTotalTraitPoints() {  return totalTraitPoints.Value; }
     public int GetAvailableTraitPoints() {  return availableTraitPoints.Value; }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AddTraitpointsServerRpc(int amount)
     {
         totalTraitPoints.Value += amount;
@@ -71,7 +71,7 @@ public class PlayerLevel : NetworkBehaviour
 
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AddXPServerRpc(float xpAmount)
     {
         if (currentLevel.Value >= levelCap)

@@ -77,9 +77,14 @@ public partial class DeadManager : NetworkBehaviour
         SetReviveButtonInteractableClientRpc(GetComponent<Player>().characterStatsBaseClass.BaseClassID, reviversPlayer.characterStatsBaseClass.BaseClassID, reviversClass);
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void RetreatServerRpc()
     {
+        if (!ownPlayerStats.GetIsDeadBool())
+        {
+            return;
+        }
+
         if(spawnPoints.Count == 0)
         {
             spawnPoints = FindObjectsOfType<RespwnPoint>().ToList();

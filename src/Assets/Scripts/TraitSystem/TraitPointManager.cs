@@ -166,19 +166,19 @@ public class TraitPointManager : NetworkBehaviour
     
     // Server Rpc First
     
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void TraitLeftClickedServerRpc(int id)
     {
         traits.Find(t => t.TraitID == id).IncreaseSelection();
     }
     
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void TraitRightClickedServerRpc(int id)
     {
         traits.Find(t => t.TraitID == id).DecreaseSelection();
     }
     
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void TraitResetServerRpc(int id)
     {
         traits.Find(t => t.TraitID == id).ResetTrait();
@@ -259,7 +259,7 @@ public class TraitPointManager : NetworkBehaviour
     }
 
     
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AdjustTraitServerRpc(int traitID, int amount)
     {
         TraitClass traitClass = traits.Find(t => t.TraitID == traitID);

@@ -69,7 +69,7 @@ public class TraitPointSpecScript : TraitClass
     }
 
     //Spec Blue//
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void SpecIntoBlueServerRpc()
     {
         if (player == null)
@@ -116,7 +116,7 @@ public class TraitPointSpecScript : TraitClass
     }
 
     //Spec Green//
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void SpecIntoGreenServerRpc()
     {
         if (player == null)
@@ -159,7 +159,7 @@ public class TraitPointSpecScript : TraitClass
     }
 
     //Spec Red//
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void SpecIntoRedServerRpc()
     {
         if (player == null)
@@ -234,7 +234,7 @@ public class TraitPointSpecScript : TraitClass
         ResetAllPointsAndSpecsServerRpc();
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void ResetAllPointsAndSpecsServerRpc()
     {
         //Swordmaster Spec Red//
