@@ -203,6 +203,23 @@ show TraitWindow/TotalPoints");
         }
 
         [Fact]
+        public void ARankRaisedAndXpShortOfALevelAreSavedAtOnce()
+        {
+            GameObject fighter = FighterTraitTests.MakeFighter();
+            DatabaseManager.dataFolder = NewDataFolder();
+            string path = Path.Combine(DatabaseManager.dataFolder, "players", "FighterTraitTests.json");
+
+            Trait<DeadlyPrecisionTraitFighter>(fighter).IncreaseSelection(); // as TraitLeftClickedServerRpc does
+            Assert.Contains("{\"traitID\":100022,\"selection\":1}", Regex.Replace(File.ReadAllText(path), "\\s", ""));
+
+            PlayerLevel level = fighter.GetComponent<PlayerLevel>();
+            fighter.GetComponent<Player>().playerData.playerLevel = 1;
+            level.LoadPlayerData();
+            level.AddXPServerRpc(40);
+            Assert.Contains("\"currentXP\": 40,", File.ReadAllText(path));
+        }
+
+        [Fact]
         public void ARowNeedsFivePointsPerRowAboveInItsOwnLine()
         {
             GameObject fighter = FighterTraitTests.MakeFighter();

@@ -93,6 +93,7 @@ public class PlayerLevel : NetworkBehaviour
                 return;
             }
         }
+        SaveData();
     }
 
 

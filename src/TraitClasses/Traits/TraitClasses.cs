@@ -185,6 +185,7 @@ public abstract class TraitClass : NetworkBehaviour
             var trait = traitSaveList.Find(t => t.traitID == TraitID);
             trait.selection = traitRank;
 
+            DatabaseManager.instance.CreateOrUpdateUser(player.playerData);
             #endregion;
         }
     }
