@@ -86,6 +86,23 @@ namespace GameTests
         }
 
         [Fact]
+        public void StrengthOfHeartLoadedAtARankHealsAsRaisedToItAndItsResetTakesItBack()
+        {
+            foreach (int rank in new[] { 2, 3 })
+            {
+                GameObject fighter = MakeFighter();
+                PlayerStatsFighter stats = fighter.GetComponent<PlayerStatsFighter>();
+                StrengthOfHeartTraitBlue heart = fighter.GetComponentInChildren<StrengthOfHeartTraitBlue>();
+                heart.traitRank = rank; // as TraitPointManager.LoadTraitData sets a saved selection
+                heart.IncreaseSelectionLoadNotProt(rank);
+                Assert.Equal(rank == 2 ? 1.5f : 3f, stats.StrengthofHeartHealMod.Value, 3); // 0.2 + 0.3 (+ 1.5)
+
+                heart.ResetTrait();
+                Assert.Equal(1f, stats.StrengthofHeartHealMod.Value, 3);
+            }
+        }
+
+        [Fact]
         public void AResetClearsAll()
         {
             GameObject fighter = MakeFighter();

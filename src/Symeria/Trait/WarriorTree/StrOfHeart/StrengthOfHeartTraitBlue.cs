@@ -56,11 +56,11 @@ public class StrengthOfHeartTraitBlue : TraitClass
         }
         else if (traitRank == 2)
         {
-            statsFighter.AddHeartHealMod(0.3f);
+            statsFighter.AddHeartHealMod(0.5f);
         }
         else if (traitRank == 3)
         {
-            statsFighter.AddHeartHealMod(1.5f);
+            statsFighter.AddHeartHealMod(2f);
         }
 
         base.IncreaseSelectionLoad(amount);
