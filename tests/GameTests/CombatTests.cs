@@ -403,6 +403,28 @@ show EnemyWindow(Clone)");
             Assert.Equal(-5, bear.incomingDamageIncrease.Value);
         }
 
+        [Fact]
+        public void PlayersLoggingInLeaveTheEffectsOnTheServerAsTheyAre()
+        {
+            List<Player> players = new List<Player>();
+            foreach (string name in new[] { "Aria", "Bobo" }) // each subscribed as on its spawn (before the bear's scripts)
+            {
+                GameObject g = Make(name);
+                g.AddComponent<PlayerStats>().enabled = false;
+                players.Add(g.AddComponent<Player>());
+                players[^1].playerData = new PlayerData { playerName = name };
+                players[^1].enabled = false;
+                typeof(Player).GetMethod("SubscribeEvents", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(players[^1], null);
+            }
+            Enemy bear = Bear();
+            effects.AddEffectOnCharacterStatsBaseClass(bear, bear, 101005);
+
+            players.ForEach(p => p.enabled = true); // each logs in on its first frame
+            EngineLoop.Step();
+
+            Assert.Equal(-5, bear.incomingDamageIncrease.Value);
+        }
+
         // A spawned Swordmaster on the server with Lieutenant's Litany, ready to use; no frame runs its own scripts.
         PlayerCombatSwordmaster Swordmaster(string name)
         {

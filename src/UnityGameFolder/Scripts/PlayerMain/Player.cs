@@ -324,6 +324,7 @@ public class Player : NetworkBehaviour
     private void OnLogInMethod(Player player)
     {
         // All of the subscribers that have Initialize as thing to do happen here
+        if (player != this || !IsOwner) return;
 
         foreach (EffectScript effect in FindObjectsOfType<EffectScript>())
         {
