@@ -227,6 +227,7 @@ public class TraitPointSpecScript : TraitClass
         foreach (var item in GetComponentsInChildren<TraitUI>())
 
         {
+            if (item.TraitClass == null) continue;
             GetComponentInChildren<TraitPointManager>().TraitResetServerRpc(item.TraitClass.TraitID);
         }
 
