@@ -248,7 +248,7 @@ public class PlayerMovement : CharacterMovement
             yield break;
         }
 
-        if (!playerCombat.IsInAttack() && !isRooted && !playerCombat.isCCed.Value)
+        if (!playerCombat.IsInAttack() && !playerCombat.isCCed.Value)
         {
             animator.SetTrigger("Jump");
         }
@@ -382,6 +382,7 @@ public class PlayerMovement : CharacterMovement
         Vector3 playerMovement = playerMovementVector * speed.Value;
         playerMovement.y = velocityY;
         controller.Move(playerMovement * Time.deltaTime);
+        ResetVerticalVelocityIfGrounded();
     }
 
     private void RotateCharacter(float horizontalInput)
