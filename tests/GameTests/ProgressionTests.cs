@@ -32,6 +32,9 @@ namespace GameTests
             client.Send($@"click PlayButton
 wait 4
 show HUD/XPBar
+key K
+drag SkillsWindow/SkillCategory(Clone)/Skill(Clone)[1] Quickslot1
+key K
 {ScoutsReport}
 show HUD
 key N
@@ -54,6 +57,7 @@ show HUD/XPBar");
             Assert.Contains("Value \"9/282.8427\"", levelled);
             Assert.Contains("Bar fill 0.03", levelled);
             Assert.Contains("Value \"71/71\"", levelled); // the health of level 2, all of it
+            Assert.DoesNotContain("AggressiveStrike", levelled); // Deep Cut took its slot; the level adds only new skills
             Assert.Contains("\"available TraitPoints: 1\"", After(output, "show TraitWindow/AvailablePoints"));
             Assert.Contains("Value \"9/282.8427\"", After(output, "show HUD/XPBar", 1)); // after the next log-in
         }

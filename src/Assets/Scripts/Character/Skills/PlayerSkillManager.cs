@@ -151,7 +151,7 @@ public class PlayerSkillManager : NetworkBehaviour
         {
             characterStats = GetComponent<CharacterStatsBaseClass>();
         }
-        if (playerID != characterStats.BaseClassID)
+        if (playerID != characterStats.BaseClassID || acquiredSkills.Any(s => s.SkillID == skillID))
         {
             return;
         }
