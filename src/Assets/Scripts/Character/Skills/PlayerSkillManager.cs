@@ -352,7 +352,7 @@ public class PlayerSkillManager : NetworkBehaviour
 
     public void UpdateCombatFunction( int skill)
     {
-        if (!GetSkillInstanceToSkillID(skill).requirementsMet || !GetSkillInstanceToSkillID(skill).canUse) return;
+        if (GetSkillInstanceToSkillID(skill)?.requirementsMet != true || !GetSkillInstanceToSkillID(skill).canUse) return;
         if (skill == 0) return;
         switch (player.GetPlayerClass())
         {
