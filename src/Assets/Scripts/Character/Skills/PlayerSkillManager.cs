@@ -344,7 +344,7 @@ public class PlayerSkillManager : NetworkBehaviour
         }
         activeSkills.Find(s => s.skill.SkillID == skillID).canUse = amount;
     }
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void ExecuteFunctionServerRpc(int id)
     {
         UpdateCombatFunction( id);
