@@ -32,6 +32,9 @@ namespace GameTests
             client.Send($@"click PlayButton
 wait 4
 show HUD/XPBar
+key K
+drag SkillsWindow/SkillCategory(Clone)/Skill(Clone)[1] Quickslot1
+key K
 {ScoutsReport}
 show HUD
 key N
@@ -54,6 +57,7 @@ show HUD/XPBar");
             Assert.Contains("Value \"9/282.8427\"", levelled);
             Assert.Contains("Bar fill 0.03", levelled);
             Assert.Contains("Value \"71/71\"", levelled); // the health of level 2, all of it
+            Assert.DoesNotContain("AggressiveStrike", levelled); // Deep Cut took its slot; the level adds only new skills
             Assert.Contains("\"available TraitPoints: 1\"", After(output, "show TraitWindow/AvailablePoints"));
             Assert.Contains("Value \"9/282.8427\"", After(output, "show HUD/XPBar", 1)); // after the next log-in
         }
@@ -200,6 +204,23 @@ show TraitWindow/TotalPoints");
             fighter.GetComponent<PlayerLevel>().availableTraitPoints.Value = 0;
             Trait<RageFrenzyTraitFighter>(fighter).IncreaseSelection();
             Assert.Equal(0, Trait<RageFrenzyTraitFighter>(fighter).traitRank);
+        }
+
+        [Fact]
+        public void ARankRaisedAndXpShortOfALevelAreSavedAtOnce()
+        {
+            GameObject fighter = FighterTraitTests.MakeFighter();
+            DatabaseManager.dataFolder = NewDataFolder();
+            string path = Path.Combine(DatabaseManager.dataFolder, "players", "FighterTraitTests.json");
+
+            Trait<DeadlyPrecisionTraitFighter>(fighter).IncreaseSelection(); // as TraitLeftClickedServerRpc does
+            Assert.Contains("{\"traitID\":100022,\"selection\":1}", Regex.Replace(File.ReadAllText(path), "\\s", ""));
+
+            PlayerLevel level = fighter.GetComponent<PlayerLevel>();
+            fighter.GetComponent<Player>().playerData.playerLevel = 1;
+            level.LoadPlayerData();
+            level.AddXPServerRpc(40);
+            Assert.Contains("\"currentXP\": 40,", File.ReadAllText(path));
         }
 
         [Fact]

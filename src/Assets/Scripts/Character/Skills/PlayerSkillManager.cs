@@ -151,7 +151,7 @@ public class PlayerSkillManager : NetworkBehaviour
         {
             characterStats = GetComponent<CharacterStatsBaseClass>();
         }
-        if (playerID != characterStats.BaseClassID)
+        if (playerID != characterStats.BaseClassID || acquiredSkills.Any(s => s.SkillID == skillID))
         {
             return;
         }
@@ -344,7 +344,7 @@ public class PlayerSkillManager : NetworkBehaviour
         }
         activeSkills.Find(s => s.skill.SkillID == skillID).canUse = amount;
     }
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void ExecuteFunctionServerRpc(int id)
     {
         UpdateCombatFunction( id);
@@ -352,7 +352,7 @@ public class PlayerSkillManager : NetworkBehaviour
 
     public void UpdateCombatFunction( int skill)
     {
-        if (!GetSkillInstanceToSkillID(skill).requirementsMet || !GetSkillInstanceToSkillID(skill).canUse) return;
+        if (GetSkillInstanceToSkillID(skill)?.requirementsMet != true || !GetSkillInstanceToSkillID(skill).canUse) return;
         if (skill == 0) return;
         switch (player.GetPlayerClass())
         {
