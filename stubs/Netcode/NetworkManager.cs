@@ -295,7 +295,8 @@ namespace Unity.Netcode
             if (!SpawnedObjects.TryGetValue(r.ReadUInt64(), out NetworkObject networkObject)) return;
             NetworkBehaviour behaviour = networkObject.Behaviours[r.ReadInt32()];
             MethodBase method = behaviour.GetType().Module.ResolveMethod(r.ReadInt32());
-            object[] args = Array.ConvertAll(method.GetParameters(), p => Wire.Read(r, p.ParameterType));
+            object[] args = Array.ConvertAll(method.GetParameters(), p => p.ParameterType == typeof(ServerRpcParams)
+                ? new ServerRpcParams { Receive = { SenderClientId = peer.Id } } : Wire.Read(r, p.ParameterType));
             ServerRpcAttribute serverRpc = method.GetCustomAttribute<ServerRpcAttribute>();
             if (IsServer && (serverRpc == null || serverRpc.RequireOwnership && networkObject.OwnerClientId != peer.Id))
             {

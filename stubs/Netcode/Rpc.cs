@@ -1,4 +1,5 @@
 // Replacement for Netcode for GameObjects' RPC attributes and parameters; NetworkBehaviour.__Rpc decides where an RPC runs.
+// ServerRpcParams: the server fills its Receive.SenderClientId with the peer that sent the ServerRpc; a call run in place keeps the default.
 using System;
 
 namespace Unity.Netcode
@@ -20,5 +21,15 @@ namespace Unity.Netcode
 
     public struct ClientRpcParams
     {
+    }
+
+    public struct ServerRpcParams
+    {
+        public ServerRpcReceiveParams Receive;
+    }
+
+    public struct ServerRpcReceiveParams
+    {
+        public ulong SenderClientId;
     }
 }

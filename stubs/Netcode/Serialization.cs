@@ -85,6 +85,7 @@ namespace Unity.Netcode
                 case Vector3 v: w.Write(v.x); w.Write(v.y); w.Write(v.z); break;
                 case Quaternion q: w.Write(q.x); w.Write(q.y); w.Write(q.z); w.Write(q.w); break;
                 case ClientRpcParams _: break;
+                case ServerRpcParams _: break;
                 default:
                     if (type == typeof(string)) w.Write((string)value ?? "");
                     else if (type.IsArray)
