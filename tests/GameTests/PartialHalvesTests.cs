@@ -56,6 +56,36 @@ namespace GameTests
         }
 
         [Fact]
+        public void OnlyALeadOrAssistInvitesOnlyAPlayerWithoutAGroupAndADeclineLeavesTheGroup()
+        {
+            GameObject managerObject = Make("GroupingManager");
+            managerObject.AddComponent<NetworkObject>();
+            GroupingManager groupingManager = managerObject.AddComponent<GroupingManager>();
+            managerObject.GetComponent<NetworkObject>().Spawn();
+            Player a = MakePlayer(5111), b = MakePlayer(5112), c = MakePlayer(5113), d = MakePlayer(5114);
+            bool Invited(Player player) => player.GetComponentInChildren<GroupWindow>(true).hasPendingInvite.Value;
+            foreach (Player player in new[] { a, b, c, d })
+            {
+                GameObject window = Make("GroupWindow", player.gameObject);
+                window.SetActive(false);
+                window.AddComponent<GroupWindow>();
+            }
+            groupingManager.OpenNewGroup(a, b);
+
+            groupingManager.SendInviteServerRpc(5112, 5113); // b is a member, not the lead
+            groupingManager.SendInviteServerRpc(5114, 5112); // b has a group
+            Assert.False(Invited(c) || Invited(b));
+            groupingManager.SendInviteServerRpc(5111, 5113);
+            Assert.True(Invited(c));
+
+            // c, invited by a, makes a group with d, then declines the invite
+            groupingManager.SendInviteServerRpc(5113, 5114);
+            groupingManager.AcceptGroupInviteServerRpc(5114, 5113);
+            groupingManager.DeclineGroupInviteServerRpc(5113, 5111);
+            Assert.Same(d.currentGroup.Value, c.currentGroup.Value);
+        }
+
+        [Fact]
         public void AGroupLaunchesOnlyOneInstance()
         {
             GameObject managers = Make("Managers");

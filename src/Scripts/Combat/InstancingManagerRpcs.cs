@@ -4,11 +4,11 @@ using UnityEngine;
 public partial class InstancingManager
 {
     [ServerRpc(RequireOwnership = false)]
-    public void StartLaunchingProcessServerRpc(int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int playerID, int level)
+    public void StartLaunchingProcessServerRpc(int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int playerID, int level, ServerRpcParams serverRpcParams = default)
     {
         //one instance per group; it launches when the first member travels in (an instance nobody is in ends)
         Group group = GetGroupFromPlayer(playerID);
-        if (group == null || instanceToGroup.ContainsKey(group.groupID))
+        if (group == null || instanceToGroup.ContainsKey(group.groupID) || !Utility.IsSentByPlayer(serverRpcParams, playerID))
         {
             return;
         }
@@ -35,8 +35,12 @@ public partial class InstancingManager
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void TravelIntoInstanceServerRpc(int playerID, int groupID, int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int level)
+    public void TravelIntoInstanceServerRpc(int playerID, int groupID, int instanceID, GroupSize groupSize, GroupContentDifficultyLevel groupContentDifficultyLevel, int level, ServerRpcParams serverRpcParams = default)
     {
+        if (!Utility.IsSentByPlayer(serverRpcParams, playerID) || GetGroupFromPlayer(playerID)?.groupID != groupID)
+        {
+            return;
+        }
         LaunchInstance(groupID, instanceID, groupSize, groupContentDifficultyLevel, level);
         if (instanceToGroup.TryGetValue(groupID, out Instance instance) && instance.instanceSO.InstanceID == instanceID)
         {

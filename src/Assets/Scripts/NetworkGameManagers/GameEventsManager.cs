@@ -18,6 +18,7 @@ public partial class GameEventsManager : NetworkBehaviour
         if (Instance != null)
         {
             Destroy(this);
+            return;
         }
         Instance = this;
 
@@ -42,8 +43,12 @@ public partial class GameEventsManager : NetworkBehaviour
     #endregion
     #region talkToNpc
     [ServerRpc(RequireOwnership = false)]
-    public void NPCTalkedToServerRpc(int playerID, int entityID, string questID)
+    public void NPCTalkedToServerRpc(int playerID, int entityID, string questID, ServerRpcParams serverRpcParams = default)
     {
+        if (!Utility.IsSentByPlayer(serverRpcParams, playerID))
+        {
+            return;
+        }
         onInteractWithNPC(Utility.FindCharacterStatsBaseClassByID(playerID), entityID, questID);
 
         NPCTalkedToClientRpc(playerID, entityID, questID);

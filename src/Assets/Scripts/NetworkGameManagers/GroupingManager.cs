@@ -34,10 +34,10 @@ public partial class GroupingManager : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void SendInviteServerRpc(int playerID, int targetPlayerID)
+    public void SendInviteServerRpc(int playerID, int targetPlayerID, ServerRpcParams serverRpcParams = default)
     {
         Player targetPlayer = Utility.FindPlayerScriptByID(targetPlayerID);
-        if (CheckIfPlayerAlreadyGrouped(targetPlayer) && CheckIfPlayerIsGroupLeadOrAssist(Utility.FindPlayerScriptByID(playerID)))
+        if (!Utility.IsSentByPlayer(serverRpcParams, playerID) || CheckIfPlayerAlreadyGrouped(targetPlayer) || !CheckIfPlayerIsGroupLeadOrAssist(Utility.FindPlayerScriptByID(playerID)))
         {
             return;
         }
@@ -112,10 +112,10 @@ public partial class GroupingManager : NetworkBehaviour
         DeclineGroupInviteServerRpc(playerID, whoInvitedID);
     }
     [ServerRpc(RequireOwnership = false)]
-    public void LeaveGroupServerRpc(int id)
+    public void LeaveGroupServerRpc(int id, ServerRpcParams serverRpcParams = default)
     {
         Group group = GetGroupFromPlayerID(id);
-        if (group == null)
+        if (group == null || !Utility.IsSentByPlayer(serverRpcParams, id))
         {
             return;
         }
@@ -202,19 +202,30 @@ public partial class GroupingManager : NetworkBehaviour
         LeaveGroupClientRpc(group, id);
     }
     [ServerRpc(RequireOwnership = false)]
-    public void AcceptGroupInviteServerRpc(int playerID, int whoInvitedID)
+    public void AcceptGroupInviteServerRpc(int playerID, int whoInvitedID, ServerRpcParams serverRpcParams = default)
     {
+        if (!Utility.IsSentByPlayer(serverRpcParams, playerID))
+        {
+            return;
+        }
         Player player = Utility.FindPlayerScriptByID(playerID);
         Player playerWhoInvited = Utility.FindPlayerScriptByID(whoInvitedID);
         player.GetComponentInChildren<GroupWindow>(true).hasPendingInvite.Value = false;
         DecideGroup(playerWhoInvited, player);
     }
     [ServerRpc(RequireOwnership = false)]
-    public void DeclineGroupInviteServerRpc(int playerID, int whoInvitedID)
+    public void DeclineGroupInviteServerRpc(int playerID, int whoInvitedID, ServerRpcParams serverRpcParams = default)
     {
         Player player = Utility.FindPlayerScriptByID(playerID);
+        if (!Utility.IsSentByPlayer(serverRpcParams, playerID))
+        {
+            return;
+        }
         player.GetComponentInChildren<GroupWindow>(true).hasPendingInvite.Value = false;
-        player.currentGroup.Value = null;
+        if (!CheckIfPlayerAlreadyGrouped(player))
+        {
+            player.currentGroup.Value = null;
+        }
         return;
     }
 
@@ -243,7 +254,7 @@ public partial class GroupingManager : NetworkBehaviour
 
     public bool CheckIfPlayerIsGroupLeadOrAssist(Player player)
     {
-        if (player.currentGroup.Value == null)
+        if (!CheckIfPlayerAlreadyGrouped(player))
         {
             return true;
         }

@@ -19,10 +19,10 @@ public partial class GroupingManager
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void SetPlayerAsGroupLeadServerRpc(Group group, int playerID)
+    public void SetPlayerAsGroupLeadServerRpc(Group group, int playerID, ServerRpcParams serverRpcParams = default)
     {
         Group serverGroup = groups.Find(g => g.groupID == group.groupID);
-        if (serverGroup == null)
+        if (serverGroup == null || !Utility.IsSentByPlayer(serverRpcParams, serverGroup.groupLeaderID))
         {
             return;
         }
@@ -31,10 +31,10 @@ public partial class GroupingManager
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void SetPlayerAsGroupAssistServerRpc(Group group, int playerID)
+    public void SetPlayerAsGroupAssistServerRpc(Group group, int playerID, ServerRpcParams serverRpcParams = default)
     {
         Group serverGroup = groups.Find(g => g.groupID == group.groupID);
-        if (serverGroup == null)
+        if (serverGroup == null || !Utility.IsSentByPlayer(serverRpcParams, serverGroup.groupLeaderID))
         {
             return;
         }
@@ -43,10 +43,10 @@ public partial class GroupingManager
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void SetPlayerAsTargetAssistServerRpc(Group group, int playerID)
+    public void SetPlayerAsTargetAssistServerRpc(Group group, int playerID, ServerRpcParams serverRpcParams = default)
     {
         Group serverGroup = groups.Find(g => g.groupID == group.groupID);
-        if (serverGroup == null)
+        if (serverGroup == null || !Utility.IsSentByPlayer(serverRpcParams, serverGroup.groupLeaderID))
         {
             return;
         }

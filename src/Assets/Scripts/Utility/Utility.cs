@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.UI;
 public static class Utility
@@ -40,6 +41,18 @@ public static class Utility
             }
         }
         return null;
+    }
+
+    // Whether a ServerRpc that names the player of this ID came from that player's client (or ran on the server itself).
+    public static bool IsSentByPlayer(ServerRpcParams serverRpcParams, int ID)
+    {
+        ulong sender = serverRpcParams.Receive.SenderClientId;
+        if (sender == NetworkManager.ServerClientId)
+        {
+            return true;
+        }
+        Player player = FindPlayerScriptByID(ID);
+        return player != null && player.OwnerClientId == sender;
     }
     public static CharacterStatsBaseClass FindCharacterStatsBaseClassByID(int ID)
     {
