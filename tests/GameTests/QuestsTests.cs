@@ -134,6 +134,25 @@ show QuestList");
             Assert.Contains("QuestTarget \"Return to the Elder.\"", ready);
             Assert.DoesNotContain("Scout's Report", After(output, "show QuestList")); // finished: gone from the log
         }
+
+        [Fact]
+        public void G2_OfTwoQuestsInTheLogTheSelectedOneShowsItsTarget()
+        {
+            string data = NewDataFolder();
+            using var server = Server(7968, data);
+            using var client = new Peer($"client --port 7968 --account g2-two --data {data}");
+            client.Send(CreateAria);
+            Assert.True(client.WaitFor("Aria, Fighter"), client.Output);
+            string path = Path.Combine(data, "players", "Aria.json"), progress = "\"conditionProgressList\": [{\"conditionIndex\": 0, \"currentProgress\": 0}]";
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"questData\": null", "\"questData\": {\"questData\": ["
+                + $"{{\"id\": \"BearHunt\", \"currentQuestState\": 3, {progress.Replace("0}", "2}")}}}, {{\"id\": \"ScoutReport\", \"currentQuestState\": 2, {progress}}}]}}"));
+            client.Send("click PlayButton\nwait 4\nkey L\nclick QuestLogRow(Clone)\nwait 0.5\nshow QuestInfo");
+            Assert.True(client.WaitFor("> show QuestInfo"), client.Output);
+            string output = client.Quit();
+
+            Assert.Contains("QuestName \"Bear Hunt\"", After(output, "show QuestInfo"));
+            Assert.Contains("QuestTarget \"Return to the Elder.\"", After(output, "show QuestInfo")); // not the other quest's
+        }
     }
 
     // The quest rules through the game's own classes on a server: kill and talk conditions, steps, requirements, saving.
@@ -230,6 +249,29 @@ show QuestList");
 
             GameEventsManager.Instance.NPCTalkedToServerRpc(7, 102, "ScoutReport");
             Assert.Equal(QuestState.CAN_FINISH, report.state);
+        }
+
+        [Fact]
+        public void TheServerStartsOnlyAnOfferedQuestUpToTheCapAndFinishesOnlyAReadyOne()
+        {
+            GameObject g = Make("Quests", player.gameObject); // spawned: its client calls go to the clients
+            g.AddComponent<NetworkObject>();
+            QuestManagerPlayer mine = g.AddComponent<QuestManagerPlayer>();
+            g.GetComponent<NetworkObject>().Spawn();
+            mine.CheckRequirements();
+
+            mine.AcceptQuestServerRpc("BearDen"); // it needs the hunt done
+            mine.AcceptQuestServerRpc("BearHunt");
+            GameEventsManager.Instance.EnemyDied(new List<CharacterStatsBaseClass> { player }, Resources.Load<EnemyStatsSO>("Enemies/Bear"));
+            mine.AcceptQuestServerRpc("BearHunt");
+            mine.AcceptQuestServerRpc("ScoutReport"); // one quest at a time
+            mine.CompleteQuestServerRpc("BearHunt");  // one bear of two
+
+            Quest hunt = mine.GetQuestById("BearHunt");
+            Assert.Equal((QuestState.IN_PROGRESS, 1), (hunt.state, hunt.activeStep.conditions[0].currentProgress));
+            Assert.Equal(QuestState.REQUIREMENTS_NOT_MET, mine.GetQuestById("BearDen").state);
+            Assert.Equal(QuestState.CAN_START, mine.GetQuestById("ScoutReport").state);
+            Assert.Single(mine.activeQuests);
         }
 
         [Fact]

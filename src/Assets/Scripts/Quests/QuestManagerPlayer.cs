@@ -141,10 +141,14 @@ public partial class QuestManagerPlayer : NetworkBehaviour
     {
         base.OnNetworkDespawn();
     }
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void AcceptQuestServerRpc(FixedString128Bytes questID)
     {
         Quest quest = GetQuestById(questID.ToString());
+        if (quest.state != QuestState.CAN_START || activeQuests.Count >= QuestCountCap)
+        {
+            return;
+        }
 
         activeQuests.Add(quest);
         canStartQuests.Remove(quest);
@@ -181,10 +185,14 @@ public partial class QuestManagerPlayer : NetworkBehaviour
 
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void CompleteQuestServerRpc(FixedString128Bytes questID)
     {
         Quest quest = GetQuestById(questID.ToString());
+        if (quest.state != QuestState.CAN_FINISH)
+        {
+            return;
+        }
         activeQuests.Remove(quest);
 
         GetRewards(quest);

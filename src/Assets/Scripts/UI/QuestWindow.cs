@@ -83,6 +83,9 @@ public class QuestWindow : MonoBehaviour {
 
     public void OpenQuestFinishWindow(QuestInfoSO info) {
         currentQuestId = info.id;
+        if (playerLevel == null) {
+            playerLevel = GetComponentInParent<PlayerLevel>();
+        }
         QuestName.text = info.name;
         QuestLevel.text = "";
         QuestDifficulty.text = "";

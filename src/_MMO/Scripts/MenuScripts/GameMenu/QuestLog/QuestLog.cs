@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class QuestLog : MonoBehaviour
 {
     public GameObject QuestLogQuestInfo;
+    public Quest selectedQuest;
     //QuestQuestinfo
     public Text QuestName;
     public Text QuestLevel;

@@ -34,6 +34,7 @@ public class QuestLogQuestPrefab : MonoBehaviour
         {
             questLog.QuestTarget.text = quest.info.questTargetAfterAllCompleted;
         }
+        questLog.selectedQuest = quest;
         questLog.QuestName.text = quest.info.displayName;
         questLog.QuestDifficulty.text = "Quest Difficulty: " + quest.info.questDifficulty.ToString();
         questLog.QuestLevel.text = "Questlevel: " + quest.info.questLevel.ToString();
@@ -63,7 +64,7 @@ public class QuestLogQuestPrefab : MonoBehaviour
 
     private void Update()
     {
-        if (quest == null)
+        if (quest == null || questLog.selectedQuest != quest)
         {
             return;
         }
