@@ -70,7 +70,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void K1_TheDensSpawnersFillItWhenAGroupLaunchesItAndTheWorldSpawnPointOnlyOnClients()
+        public void K1_TheDensSpawnersFillItWhenAGroupLaunchesItAndTheWorldSpawnPointOnTheServer()
         {
             string data = NewDataFolder();
             using var server = Server(7935, data);
@@ -98,8 +98,8 @@ namespace GameTests
                 Assert.Contains("CaveBear(Clone) at (296.00, 0.00, 320.00)", den);
                 Assert.Contains("CaveBear(Clone) at (304.00, 0.00, 324.00)", den);
             }
-            // The world's spawn point spawns with plain Instantiate on a host or client only: a bear of the client's own
-            Assert.DoesNotContain("Bear(Clone)", After(server.Output, "show SpawnPoint"));
+            // The world's spawn point spawns its bear on the server, and every peer sees that one
+            Assert.Contains("Bear(Clone) at (80.00, 0.00, 80.00)", After(server.Output, "show SpawnPoint"));
             Assert.Contains("Bear(Clone) at (80.00, 0.00, 80.00)", After(aria.Output, "show SpawnPoint"));
         }
 

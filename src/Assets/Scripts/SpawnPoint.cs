@@ -10,13 +10,13 @@ public class SpawnPoint : NetworkBehaviour {
     bool inSpawning;
 
     public void Start() {
-        if (NetworkManager.Singleton.IsHost || NetworkManager.Singleton.IsClient) {
+        if (NetworkManager.Singleton.IsServer) {
             SpawnEnemy();
         }
     }
 
     private void Update() {
-        if (!NetworkManager.Singleton.IsHost && !NetworkManager.Singleton.IsClient) {
+        if (!NetworkManager.Singleton.IsServer) {
             return;
         }
         foreach (GameObject spawnPoint in spawnPoints) {
@@ -41,6 +41,7 @@ public class SpawnPoint : NetworkBehaviour {
 
     private void SpawnEnemy() {
         GameObject newSpawn = Instantiate(EnemyPrefab, transform.position, Quaternion.identity, transform);
+        newSpawn.GetComponent<NetworkObject>().Spawn();
         spawnPoints.Add(newSpawn);
         inSpawning = false;
     }
