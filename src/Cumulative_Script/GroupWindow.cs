@@ -95,7 +95,7 @@ public class GroupWindow : NetworkBehaviour
             groupingManager = FindObjectOfType<GroupingManager>();
         }
         
-        if (GetComponentInParent<Player>().characterStatsBaseClass.BaseClassID ==
+        if (SelectedPrefab == null || GetComponentInParent<Player>().characterStatsBaseClass.BaseClassID ==
             SelectedPrefab.GetComponent<PlayerInGroupWindowPrefab>().assignedPlayer.characterStatsBaseClass
                 .BaseClassID)
         {

@@ -75,7 +75,7 @@ public class InstanceFinder : MonoBehaviour
             if (instanceButton.instanceSO.InstanceID == selectedInstance)
             {
                 ColorBlock colors = instanceButton.SelectButton.colors;
-                colors.normalColor = new Color(243, 84, 84, 100);
+                colors.normalColor = new Color(243 / 255f, 84 / 255f, 84 / 255f, 100 / 255f);
                 instanceButton.SelectButton.colors = colors;
             }
         }
