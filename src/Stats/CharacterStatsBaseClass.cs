@@ -403,7 +403,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
 
     private void HandleTemporaryHealthDamage(float damage)
     {
-        if (temporaryHealth.Value > damage)
+        if (temporaryHealth.Value > damage * (incomingDamage.Value / 100))
         {
             temporaryHealth.Value -= Mathf.Ceil(damage * (incomingDamage.Value / 100));
         }
@@ -423,7 +423,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
         UpdateFightStatus();
     }
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void GrantTemporaryHealthServerRpc(float amount)
     {
         temporaryHealth.Value += amount;
@@ -501,6 +501,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
     {
         tookDamage -= NullRef;
         InductionInterruptManager.characterClassInterrupted -= BreakInduction;
+        checkingDeath = false;
     }
 
     public void NullRef(CharacterStatsBaseClass player, CharacterStatsBaseClass source,float damage)
@@ -543,10 +544,12 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
     public Action<CharacterStatsBaseClass> nearDead;
     public Action<CharacterStatsBaseClass> died;
     bool healthRestoredInLastFrames = false;
+    bool checkingDeath = false;
 
     public void Dead()
     {
         healthRestoredInLastFrames = false;
+        checkingDeath = true;
        if(nearDead != null)
         {
             nearDead(this);
@@ -563,6 +566,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
         {
             if (healthRestoredInLastFrames)
             {
+                checkingDeath = false;
                 yield break;
             }
 
@@ -572,6 +576,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
         }
               
         healthRestoredInLastFrames = false;
+        checkingDeath = false;
 
         isDead.Value = true;
         invincable.Value = true;
@@ -587,7 +592,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
 
     public void CheckIfDead()
     {
-        if (currentHealth.Value <= 0 && !isDead.Value)
+        if (currentHealth.Value <= 0 && !isDead.Value && !checkingDeath)
         {
             Dead();
         }

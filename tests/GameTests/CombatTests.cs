@@ -365,6 +365,10 @@ show EnemyWindow(Clone)");
             stats.TakeDamage(17, stats);
             Assert.Equal(0, stats.temporaryHealth.Value);
             Assert.Equal(92, stats.currentHealth.Value); // 17 x 1.05, the first 10 from the temporary health
+            stats.incomingDamage.Value = 150;
+            stats.temporaryHealth.Value = 20;
+            stats.TakeDamage(17, stats);
+            Assert.Equal((0f, 86f), (stats.temporaryHealth.Value, stats.currentHealth.Value)); // 17 x 1.5, 6 past the temporary health
         }
 
         [Fact]

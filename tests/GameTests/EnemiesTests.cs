@@ -223,12 +223,14 @@ namespace GameTests
         }
 
         [Fact]
-        public void AHealLongBeforeDoesNotSaveTheDying()
+        public void AHealLongBeforeDoesNotSaveTheDyingWhoDiesOnce()
         {
             Make("GameEventsManager").AddComponent<GameEventsManager>();
             Enemy bear = Bear(new Vector3(0, 0, 20));
             bear.lootTable = null;
             PlayerStats player = Player(Vector3.zero);
+            int nearDead = 0;
+            bear.nearDead += b => nearDead++;
             bear.RestoreHealth(1, bear);
             Run(1);
 
@@ -236,6 +238,8 @@ namespace GameTests
             Run(0.2f);
 
             Assert.True(bear == null, "the bear lives on");
+            Assert.Equal(1, nearDead);
+            Assert.DoesNotContain(global::Player.playerDisconnect?.GetInvocationList() ?? new Delegate[0], d => ReferenceEquals(d.Target, bear)); // left at its end
         }
     }
 }

@@ -53,6 +53,7 @@ public class Enemy : CharacterStatsBaseClass
     public override void OnDestroy()
     {
         Player.OnLogIn -= OnPlayerLogIn;
+        Player.playerDisconnect -= CheckListsForPlayer;
     }
 
     // An enemy's cast runs in its EnemyCombat, which breaks it on an interrupt and sets the skill's penalty cooldown
