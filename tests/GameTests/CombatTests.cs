@@ -455,6 +455,15 @@ show EnemyWindow(Clone)");
         }
 
         [Fact]
+        public void TheQuickSlashTooltipShowsTheDamageItDeals()
+        {
+            PlayerStatsSwordmaster sam = Swordmaster("Sam").GetComponent<PlayerStatsSwordmaster>();
+            Skill quickSlash = Resources.Load<SkillDatabase>("SkillDatabase").GetSkillCopy(102006); // as the spawned player holds it
+
+            Assert.Equal("9 Damage", sam.GetSkillEffect(quickSlash)); // 1 x 8.1
+        }
+
+        [Fact]
         public void AStunStopsSkillsAndEndsInImmunityThatRefusesTheNextStunUntilItEnds()
         {
             Enemy bear = Bear();

@@ -56,7 +56,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         QuickSlashDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return QuickSlashDamage;
     }
     public int TestTheirDefencesDmgCalc()
@@ -89,7 +89,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         TestTheirDefencesDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return TestTheirDefencesDamage;
     }
     public int DeathByAThousandCutsDmgCalc()
@@ -122,7 +122,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         DeathByAThousandCutsDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return DeathByAThousandCutsDamage;
     }
 
@@ -156,7 +156,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         MyPommelYourFaceDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return MyPommelYourFaceDamage;
     }
     public int HammeringBlowsDmgCalc()
@@ -189,7 +189,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         HammeringBlowsDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return HammeringBlowsDamage;
     }
     public int WrathCutDmgCalc()
@@ -222,7 +222,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         WrathCutDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return WrathCutDamage;
     }
 
@@ -256,7 +256,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         LongPointDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return LongPointDamage;
     }
 
@@ -290,7 +290,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         DeceitfulStrikeDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return DeceitfulStrikeDamage;
     }
 
@@ -324,7 +324,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         OberhawDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return OberhawDamage;
     }
 
@@ -358,7 +358,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         TheFoolsGambitDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return TheFoolsGambitDamage;
     }
 
@@ -392,7 +392,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         ForTheThroatDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return ForTheThroatDamage;
     }
 
@@ -426,7 +426,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         SwordOfDawnDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return SwordOfDawnDamage;
     }
 
@@ -461,7 +461,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
         DoubleDownDamage =
             (int)Mathf.Ceil(playerStats.GetDamage()
             * (playerStats.GetOutgoingDamage() / 100f)
-            * 2.4f);
+            * 8.1f);
         return DoubleDownDamage;
     }
 
@@ -469,7 +469,7 @@ public class PlayerStatsSwordmaster : PlayerStatsClass
 
     public override string GetSkillEffect(Skill assignedSkill)
     {
-        if (assignedSkill == combatSwordmaster.QuickSlashSkill)
+        if (assignedSkill.SkillID == combatSwordmaster.QuickSlashSkill.SkillID)
         {
             return QuickSlashDmgCalcToolTip().ToString() + " Damage";
         }
