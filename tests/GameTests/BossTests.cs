@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Unity.Netcode;
 using UnityEngine;
@@ -85,6 +86,24 @@ public class BossRuleTests : OnServer
         Assert.Equal(2, Hit(boss));
         weaker.DoBeforeDestroy();
         Assert.Equal(10, Hit(boss));
+    }
+
+    [Fact]
+    public void ABearMayWalkIntoTheHoneyPuddle()
+    {
+        GameObject g = Make("HoneyPuddle");
+        g.AddComponent<NetworkObject>();
+        HoneyPuddle puddle = g.AddComponent<HoneyPuddle>();
+        g.GetComponent<NetworkObject>().Spawn();
+        GameObject bear = Object.Instantiate(EngineLoop.Prefab(() => Enemies.Prefab("Bear", Vector3.one)));
+        made.Add(bear);
+        bear.GetComponent<NetworkObject>().Spawn();
+
+        // as the physics sends it when the bear's collider enters
+        typeof(HoneyPuddle).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(puddle, new object[] { bear.GetComponentInChildren<Collider>() });
+        Run(0.1f);
+
+        Assert.NotNull(bear.GetComponentInChildren<Enemy>());
     }
 
     [Fact]

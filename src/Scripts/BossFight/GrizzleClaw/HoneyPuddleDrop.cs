@@ -32,7 +32,7 @@ public class HoneyPuddle : NetworkBehaviour
                 playersWithEffect.Add(player);
             }
         }
-        if (other.GetComponent<Enemy>())
+        if (other.GetComponent<GrizzleClawBossFightController>())
         {
             var bossController = other.GetComponent<GrizzleClawBossFightController>();
             Controller = bossController;
