@@ -83,6 +83,11 @@ public class EnemySkill
 
     }
 
+    public EnemySkill Copy()
+    {
+        return (EnemySkill)MemberwiseClone();
+    }
+
     public void IncreasePriority()
     {
         currentPriority += priorityGrowthRate * 1;
@@ -240,6 +245,7 @@ public class EnemySkill
                     if (effectScript.defaultEffectData == effectData)
                     {
                         equalEffects++;
+                        break;
                     }
                 }
 
@@ -264,6 +270,7 @@ public class EnemySkill
                     if (effectScript.defaultEffectData == effectData)
                     {
                         equalEffects2++;
+                        break;
                     }
                 }
 

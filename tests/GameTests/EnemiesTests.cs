@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Unity.Netcode;
 using UnityEngine;
@@ -123,11 +124,12 @@ namespace GameTests
     // The rules the enemy jobs rest on, on a server in this process: skill choice, leash and reset, death.
     public class EnemiesRulesTests : OnServer
     {
-        // The bear of the game scene (its prefab and data), spawned at position and run for a frame.
-        Enemy Bear(Vector3 position)
+        // The bear of the game scene (its prefab and data, or the skills given), spawned at position and run for a frame.
+        Enemy Bear(Vector3 position, EnemySkillSet skills = null)
         {
             GameObject bear = Object.Instantiate(EngineLoop.Prefab(() => Enemies.Prefab("Bear", Vector3.one)), position, Quaternion.identity);
             made.Add(bear);
+            if (skills != null) bear.GetComponentInChildren<EnemyCombat>().skillSet = skills;
             bear.GetComponent<NetworkObject>().Spawn();
             EngineLoop.Step();
             return bear.GetComponentInChildren<Enemy>();
@@ -152,6 +154,7 @@ namespace GameTests
         public void TheBearUsesItsReadySkillOfHighestPriority()
         {
             Enemy bear = Bear(new Vector3(0, 0, 2.5f));
+            Bear(new Vector3(0, 0, 60)); // another of the same skills, far off
             PlayerStats player = Player(Vector3.zero);
             List<float> hits = new List<float>();
             player.tookDamage += (target, source, damage) => hits.Add(damage);
@@ -161,6 +164,46 @@ namespace GameTests
 
             // Maul (priority 5) while ready, else Swipe (priority 1): Maul 8, Swipe 4 every 2.5 s, Maul again after its 6 s
             Assert.Equal(new List<float> { 8, 4, 4, 4, 8 }, hits);
+        }
+
+        // A player the bear's area skill may take: spawned, standing at position, two colliders on the body.
+        PlayerStats Target(Vector3 position)
+        {
+            PlayerStats stats = Player(position);
+            stats.GetComponentInChildren<PlayerMovement>(true).gameObject.AddComponent<BoxCollider>();
+            stats.GetComponentInChildren<PlayerMovement>(true).gameObject.AddComponent<SphereCollider>();
+            stats.GetComponent<NetworkObject>().Spawn();
+            stats.tookDamage += stats.NullRef; // as its Start does
+            return stats;
+        }
+
+        [Fact]
+        public void AnAreaSkillTakesEachPlayerInItsConeOnceAndGivesItsOwnEffectOnceACast()
+        {
+            Combat.Effects();
+            GameObject managers = Make("EffectManagers");
+            managers.AddComponent<NetworkObject>();
+            managers.AddComponent<EffectEventManager>().effectDatabase = Resources.Load<EffectDatabase>("EffectDatabase");
+            managers.AddComponent<EffectManagerServer>();
+            managers.GetComponent<NetworkObject>().Spawn();
+            EnemySkill roar = new EnemySkill { SkillName = "Roar", skillType = EnemySkill.SkillTypes.Damage, skillRange = 3, skillDuration = 1, Cooldown = 4,
+                baseStat = 4, OwnHpThreshold = 101, isAOE = true, AOEAngle = 90, AOERadius = 4, validTargets = new List<CharacterType> { CharacterType.Player } };
+            typeof(Resources).GetMethod("FillNulls", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { roar, 0 }); // as an asset loads
+            roar.effectsToApplyOnEnemy = new[] { Resources.Load<EffectData>("Effects/AgilityEffectFighter") };
+            roar.effectsToApplyOnTarget = new[] { Resources.Load<EffectData>("Effects/HarmonysBalanceEffect") };
+            EnemySkillSet skills = ScriptableObject.CreateInstance<EnemySkillSet>();
+            skills.skills = new List<EnemySkillSO> { ScriptableObject.CreateInstance<EnemySkillSO>() };
+            skills.skills[0].skill = roar;
+            Enemy bear = Bear(new Vector3(50, 0, 0), skills); // facing north
+            PlayerStats ahead = Target(new Vector3(50, 0, 2.5f)), aside = Target(new Vector3(51, 0, 2.5f)), behind = Target(new Vector3(50, 0, -2.5f));
+
+            bear.TakeDamage(1, ahead);
+            Run(0.5f);
+            Assert.Equal(1, bear.GetComponentInParent<NetworkObject>().GetComponentInChildren<AgilityEffectFighter>().stackCount.Value); // once a cast
+            Assert.NotNull(aside.GetComponentInChildren<HarmonysBalanceEffect>()); // on each it takes
+
+            Run(5); // again after its 1 s and its cooldown of 4 s
+            Assert.Equal(new[] { 22f, 22f, 30f }, new[] { ahead, aside, behind }.Select(p => p.GetCurrentHp()));
         }
 
         [Fact]

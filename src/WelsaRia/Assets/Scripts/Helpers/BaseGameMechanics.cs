@@ -16,7 +16,7 @@ public static class BaseGameMechanics
                 continue;
             }
             CharacterStatsBaseClass target = collider.GetComponentInParent<NetworkObject>().GetComponentInChildren<CharacterStatsBaseClass>();
-            if (target == null)
+            if (target == null || hitTargets.Contains(target))
             {
                 continue;
             }
@@ -29,7 +29,7 @@ public static class BaseGameMechanics
                 continue;
             }
             //check if the target is in the angle to the targetPosition
-            Vector3 targetVector = (target.transform.position - targetPosition).normalized;
+            Vector3 targetVector = (collider.transform.position - targetPosition).normalized;
             float angleBetween = Vector3.Angle(targetPosition - ownPosition, targetVector);
             if (angleBetween <= angle / 2)
             {
@@ -39,7 +39,7 @@ public static class BaseGameMechanics
         return hitTargets;
     }
 
-    public static List<CharacterStatsBaseClass> GetCharactersInAOE(Vector3 ownPosition, float radius, float angle, List<CharacterType> validTargets)
+    public static List<CharacterStatsBaseClass> GetCharactersInAOE(Vector3 ownPosition, Vector3 forward, float radius, float angle, List<CharacterType> validTargets)
     {
         // Find all colliders in the area of effect
         Collider[] colliders = Physics.OverlapSphere(ownPosition, radius);
@@ -52,7 +52,7 @@ public static class BaseGameMechanics
                 continue;
             }
             CharacterStatsBaseClass target = collider.GetComponentInParent<NetworkObject>().GetComponentInChildren<CharacterStatsBaseClass>();
-            if (target == null)
+            if (target == null || hitTargets.Contains(target))
             {
                 continue;
             }
@@ -64,9 +64,9 @@ public static class BaseGameMechanics
             {
                 continue;
             }
-            //check if the target is in the angle of the ownPosition
-            Vector3 targetVector = (target.transform.position - ownPosition).normalized;
-            float angleBetween = Vector3.Angle(ownPosition.normalized, targetVector);
+            //check if the target is in the angle ahead of the ownPosition
+            Vector3 targetVector = (collider.transform.position - ownPosition).normalized;
+            float angleBetween = Vector3.Angle(forward, targetVector);
             if (angle >= 360 || angleBetween <= angle / 2)
             {
                 hitTargets.Add(target);
@@ -78,7 +78,7 @@ public static class BaseGameMechanics
 
     public static CharacterStatsBaseClass GetTargetWithLowestHPBelowThreshold(Vector3 aoeCenter, float aoeRadius, float hpThreshold, List<CharacterType> validTargets)
     {
-        List<CharacterStatsBaseClass> targetsInAOE = GetCharactersInAOE(aoeCenter, aoeRadius, 360, validTargets);
+        List<CharacterStatsBaseClass> targetsInAOE = GetCharactersInAOE(aoeCenter, Vector3.forward, aoeRadius, 360, validTargets);
         CharacterStatsBaseClass targetWithLowestHP = null;
         float lowestHP = float.MaxValue;
         foreach (CharacterStatsBaseClass target in targetsInAOE)

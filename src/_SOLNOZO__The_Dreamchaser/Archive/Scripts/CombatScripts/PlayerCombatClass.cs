@@ -112,7 +112,7 @@ public abstract class PlayerCombatClass : NetworkBehaviour
             PlayAnimationClientRpc(animationTrigger);
             generalCombat.SetIsExecuting(assignedSkill, true);
             List<CharacterType> charactersInAOE = new List<CharacterType> { CharacterType.Enemy };
-            List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOE(GetComponentInChildren<PlayerMovement>().transform.position, 5f, 180, charactersInAOE);
+            List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOE(GetComponentInChildren<PlayerMovement>().transform.position, GetComponentInChildren<PlayerMovement>().transform.forward, 5f, 180, charactersInAOE);
 
             foreach (CharacterStatsBaseClass enemy in nearbyEnemies)
             {
@@ -247,13 +247,13 @@ public abstract class PlayerCombatClass : NetworkBehaviour
         {
             CharacterStatsBaseClass target = targetSelection.GetSelectedObject();
             Collider targetCollider = target.GetComponent<Collider>();
-            generalCombat.SetIsExecuting(assignedSkill, true);
 
             if (targetCollider == null) return;
 
             if (IsInRange(target.transform.position, assignedSkill.skillRange, targetCollider))
             {
                 playerStats.attackState.Value = AttackStates.Attacking;
+                generalCombat.SetIsExecuting(assignedSkill, true);
                 List<CharacterType> charactersInAOE = new List<CharacterType> { CharacterType.Enemy };
                 List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOEFromTarget(GetComponentInChildren<PlayerMovement>().transform.position, target.transform.position, assignedSkill.skillRange / 1.5f, 360, charactersInAOE);
 

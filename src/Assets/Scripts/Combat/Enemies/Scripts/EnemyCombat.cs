@@ -69,8 +69,9 @@ public class EnemyCombat : NetworkBehaviour
         {
             foreach (EnemySkillSO skill in skillSet.skills)
             {
-                enemySkills.Add(skill.skill);
-                skill.skill.InitialMethod();
+                EnemySkill ownSkill = skill.skill.Copy();
+                enemySkills.Add(ownSkill);
+                ownSkill.InitialMethod();
             }
         }
 
@@ -248,9 +249,9 @@ public class EnemyCombat : NetworkBehaviour
     }
 
 
-    private void ExecuteSkillEffect(EnemySkill skill, CharacterStatsBaseClass target)
+    private void ExecuteSkillEffect(EnemySkill skill, CharacterStatsBaseClass target, bool onSelf = true)
     {
-        HandleEffect(skill);
+        HandleEffect(skill, target, onSelf);
 
 
         switch (skill.skillType)
@@ -288,15 +289,16 @@ public class EnemyCombat : NetworkBehaviour
 
         else
         {
-            targets = BaseGameMechanics.GetCharactersInAOE(ownPosition, range, angle, skill.validTargets);
+            targets = BaseGameMechanics.GetCharactersInAOE(ownPosition, move.transform.forward, range, angle, skill.validTargets);
 
         }
 
 
         foreach (var target in targets)
         {
-            ExecuteSkillEffect(skill, target);
+            ExecuteSkillEffect(skill, target, target == targets[0]);
         }
+        StartCoroutine(AttackDuration(skill));
 
     }
 
@@ -305,10 +307,10 @@ public class EnemyCombat : NetworkBehaviour
     #region Effect
 
 
-    public void HandleEffect(EnemySkill skill)
+    public void HandleEffect(EnemySkill skill, CharacterStatsBaseClass target, bool onSelf)
     {
 
-        if (skill.effectsToRemoveFromEnemy.Length > 0)
+        if (onSelf && skill.effectsToRemoveFromEnemy.Length > 0)
         {
 
             EffectScript[] enemyEffectScripts = GetComponentsInChildren<EffectScript>();
@@ -329,7 +331,7 @@ public class EnemyCombat : NetworkBehaviour
 
         if (skill.effectsToRemoveFromTarget.Length > 0)
         {
-            var playerEffectScripts = target.GetComponentInParent<Player>().GetComponentsInChildren<EffectScript>();
+            var playerEffectScripts = target.GetComponentInParent<NetworkObject>().GetComponentsInChildren<EffectScript>();
 
             foreach (var effectScript in playerEffectScripts)
             {
@@ -345,7 +347,7 @@ public class EnemyCombat : NetworkBehaviour
         }
 
 
-        if (skill.effectsToApplyOnEnemy.Length > 0)
+        if (onSelf && skill.effectsToApplyOnEnemy.Length > 0)
         {
             foreach (var effectData in skill.effectsToApplyOnEnemy)
             {
