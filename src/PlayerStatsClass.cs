@@ -141,8 +141,8 @@ public abstract class PlayerStatsClass : NetworkBehaviour
     [ClientRpc]
     public void ApplySkillBuffClientRpc(int skillID, float multiplier, string id, int entityID)
     {
-        // Ensure that the network is active
-        if (NetworkManager != null && NetworkManager.IsListening)
+        // Ensure that the network is active, on a client only (the server changed its list already)
+        if (NetworkManager != null && NetworkManager.IsListening && !NetworkManager.IsServer)
         {
             // Check if the current entity is the one for which the buff is intended
             if (entityID == playerStats.BaseClassID)
@@ -172,8 +172,8 @@ public abstract class PlayerStatsClass : NetworkBehaviour
     [ClientRpc]
     public void RemoveSkillBuffClientRpc(string id, int entityID)
     {
-        // Ensure that the network is active
-        if (NetworkManager != null && NetworkManager.IsListening)
+        // Ensure that the network is active, on a client only (the server changed its list already)
+        if (NetworkManager != null && NetworkManager.IsListening && !NetworkManager.IsServer)
         {
             // Check if the current entity is the one for which the buff is intended
             if (entityID == playerStats.BaseClassID)
