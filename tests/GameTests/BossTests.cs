@@ -91,13 +91,13 @@ public class BossRuleTests : OnServer
     [Fact]
     public void ABearMayWalkIntoTheHoneyPuddle()
     {
+        GameObject bear = Object.Instantiate(EngineLoop.Prefab(() => Enemies.Prefab("Bear", Vector3.one)));
+        made.Add(bear);
+        bear.GetComponent<NetworkObject>().Spawn();
         GameObject g = Make("HoneyPuddle");
         g.AddComponent<NetworkObject>();
         HoneyPuddle puddle = g.AddComponent<HoneyPuddle>();
         g.GetComponent<NetworkObject>().Spawn();
-        GameObject bear = Object.Instantiate(EngineLoop.Prefab(() => Enemies.Prefab("Bear", Vector3.one)));
-        made.Add(bear);
-        bear.GetComponent<NetworkObject>().Spawn();
 
         // as the physics sends it when the bear's collider enters
         typeof(HoneyPuddle).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(puddle, new object[] { bear.GetComponentInChildren<Collider>() });
