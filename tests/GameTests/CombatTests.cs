@@ -385,6 +385,10 @@ show EnemyWindow(Clone)");
             stats.TakeDamage(17, stats);
             Assert.Equal(0, stats.temporaryHealth.Value);
             Assert.Equal(92, stats.currentHealth.Value); // 17 x 1.05, the first 10 from the temporary health
+            stats.incomingDamage.Value = 150;
+            stats.temporaryHealth.Value = 20;
+            stats.TakeDamage(17, stats);
+            Assert.Equal((0f, 86f), (stats.temporaryHealth.Value, stats.currentHealth.Value)); // 17 x 1.5, 6 past the temporary health
         }
 
         [Fact]
@@ -576,6 +580,15 @@ show EnemyWindow(Clone)");
             sam.UseLieutenantsLitany();
             Assert.Equal(28f, ariaStats.currentHealth.Value); // refused: on its 75 s cooldown
             Assert.InRange(sam.generalCombat.GetRemainingCooldown(sam.LieutenantsLitanySkill), 70, 75);
+        }
+
+        [Fact]
+        public void TheQuickSlashTooltipShowsTheDamageItDeals()
+        {
+            PlayerStatsSwordmaster sam = Swordmaster("Sam").GetComponent<PlayerStatsSwordmaster>();
+            Skill quickSlash = Resources.Load<SkillDatabase>("SkillDatabase").GetSkillCopy(102006); // as the spawned player holds it
+
+            Assert.Equal("9 Damage", sam.GetSkillEffect(quickSlash)); // 1 x 8.1
         }
 
         [Fact]
