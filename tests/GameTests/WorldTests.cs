@@ -1,7 +1,10 @@
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using Unity.Netcode;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static GameTests.Start;
 
@@ -174,6 +177,67 @@ show EnemyWindow(Clone)", 300);
             Assert.Contains("Level: 2", window);
             Assert.Matches("Enemy-Health: [1-6][0-9]/71", window);                 // struck
             Assert.Matches("Own Aggro Points: [1-9]", window);                     // the threat of the strike
+        }
+    }
+
+    // The rules of a click and of the interact key, on a server in this process: a player's targeting with a camera
+    // at the origin looking north.
+    public class WorldRulesTests : OnServer
+    {
+        readonly TargetSelection selection;
+
+        public WorldRulesTests()
+        {
+            GameObject player = Make("Player");
+            player.AddComponent<NetworkObject>();
+            selection = player.AddComponent<TargetSelection>();
+            Make("Target", player).AddComponent<TargetEffectManager>();
+            Make("Camera").AddComponent<Camera>().tag = "MainCamera";
+            Make("EventSystem").AddComponent<EventSystem>();
+            typeof(TargetSelection).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(selection, null);
+        }
+
+        [Fact]
+        public void C1_AClickSelectsTheCharacterUnderThePointerUnlessAnObstacleStandsBetween()
+        {
+            GameObject merchant = Make("Merchant");
+            merchant.AddComponent<NetworkObject>();
+            GameObject body = Make("NPC", merchant);
+            BoxCollider box = body.AddComponent<BoxCollider>();
+            NPC npc = body.AddComponent<NPC>();
+            merchant.transform.position = new Vector3(0, 0, 10);
+            selection.selectionLayers = ~(1 << 10); // the ground's layer, an obstacle
+            selection.obstacleLayer = 1 << 10;
+            MethodInfo click = typeof(TargetSelection).GetMethod("PerformSelection", BindingFlags.Instance | BindingFlags.NonPublic);
+            Input.mousePosition = Camera.main.WorldToScreenPoint(box.bounds.center);
+
+            click.Invoke(selection, null);
+            Assert.Same(npc, selection.GetSelectedObject());
+            selection.DeselectTarget();
+            GameObject wall = Make("Wall");
+            wall.layer = 10;
+            wall.transform.position = new Vector3(0, 0, 5);
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+            click.Invoke(selection, null);
+            Assert.Null(selection.GetSelectedObject());
+            wall.layer = 0; // now the click hits the wall itself, no character
+            Assert.Null(Record.Exception(() => click.Invoke(selection, null)));
+            Assert.Null(selection.GetSelectedObject());
+        }
+
+        [Fact]
+        public void C2_TheInteractKeyWithAPlayerSelectedInReachDoesNothing()
+        {
+            Make("Body", selection.gameObject).AddComponent<PlayerMovement>();
+            GameObject bobo = Make("Bobo");
+            bobo.AddComponent<NetworkObject>();
+            PlayerStats stats = bobo.AddComponent<PlayerStats>();
+            bobo.GetComponent<NetworkObject>().Spawn();
+            stats.Start();
+            selection.SetSelectedTarget(stats);
+
+            Assert.Null(Record.Exception(selection.Interact));
+            Assert.Same(stats, selection.GetSelectedObject());
         }
     }
 }

@@ -146,10 +146,10 @@ public class TargetSelection : NetworkBehaviour
 
         if (Physics.Raycast(ray, out hit, maxSelectionDistance, selectionLayers))
         {
-            CharacterStatsBaseClass newTarget = hit.collider.gameObject.GetComponentInParent<NetworkObject>().GetComponentInChildren<CharacterStatsBaseClass>();
+            CharacterStatsBaseClass newTarget = GetStatsFromGameObject(hit.collider.gameObject);
             if (IsEnemy(newTarget) || IsNPC(newTarget) || IsPlayer(newTarget))
             {
-                if (!Physics.Raycast(new Ray(ray.origin, hit.point - ray.origin), out var obstacleHit, (int)obstacleLayer))
+                if (!Physics.Raycast(new Ray(ray.origin, hit.point - ray.origin), out var obstacleHit, hit.distance, obstacleLayer))
                 {
                     DeselectTarget();
                     selectedTarget = newTarget;
@@ -387,7 +387,7 @@ public class TargetSelection : NetworkBehaviour
 
     public void Interact()
     {
-        if (IsEnemy(selectedTarget)) return;
+        if (!IsNPC(selectedTarget)) return;
 
         PlayerMovement playerMovement = GetComponentInChildren<PlayerMovement>();
         float distance = Vector3.Distance(selectedTarget.transform.position, playerMovement.transform.position);
