@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Unity.Netcode;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using static GameTests.Start;
 using Object = UnityEngine.Object;
@@ -448,6 +450,42 @@ show EnemyWindow(Clone)");
             sam.UseLieutenantsLitany();
             Assert.Equal(28f, ariaStats.currentHealth.Value); // refused: on its 75 s cooldown
             Assert.InRange(sam.generalCombat.GetRemainingCooldown(sam.LieutenantsLitanySkill), 70, 75);
+        }
+
+        [Fact]
+        public void ATapOnASkillOfThePanelPicksNothingUpAHeldPressTakesItOntoTheMouse()
+        {
+            Skill skill = Resources.Load<SkillDatabase>("SkillDatabase").GetSkillByID(100000);
+            GameObject g = Make("Fighter");
+            g.AddComponent<NetworkObject>();
+            g.AddComponent<Player>().SetPlayerClass(PlayerClass.Fighter);
+            PlayerSkillManager skills = g.AddComponent<PlayerSkillManager>();
+            skills.activeSkills.Add(new ActiveSkillClass(skill, 0));
+            g.AddComponent<PlayerCombatFighter>().generalCombat = skills;
+            foreach (MonoBehaviour script in g.GetComponents<MonoBehaviour>()) script.enabled = false;
+            g.AddComponent<BringToFront>();
+            var mouse = Make("MouseSkill", g).AddComponent<MouseQuickSlotData>();
+            mouse.ItemSprite = mouse.gameObject.AddComponent<Image>();
+            mouse.ItemCount = Make("Count", mouse.gameObject).AddComponent<Text>();
+            var ui = Make("Skill", g).AddComponent<SkillUI>();
+            ui.iconImage = ui.gameObject.AddComponent<Image>();
+            ui.SetSkillData(skill);
+            var down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+            down.callback.AddListener(data => ui.OnPointerDownHold());
+            ui.gameObject.AddComponent<EventTrigger>().triggers.Add(down);
+            Make("EventSystem").AddComponent<EventSystem>();
+            EngineLoop.Step();
+
+            bool picked = false;
+            EventSystem.current.Send(ui.gameObject, "click", PointerEventData.InputButton.Left);
+            for (int i = 0; i < 10; i++, EngineLoop.Step()) picked |= mouse.assignedSkill == skill;
+            Assert.False(picked);
+            Input.SetKey(KeyCode.Mouse0, true);
+            EventSystem.current.Send(ui.gameObject, "down", PointerEventData.InputButton.Left);
+            Run(0.2f);
+            Input.SetKey(KeyCode.Mouse0, false);
+            Assert.Same(skill, mouse.assignedSkill);
+            Assert.True(mouse.isDragging);
         }
 
         [Fact]

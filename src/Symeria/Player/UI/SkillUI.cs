@@ -6,7 +6,7 @@ using Unity.Netcode;
 using System.Collections.Generic;
 
 
-public class SkillUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+public class SkillUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerUpHandler
 {
     public Image iconImage;
     public Text nameText;
@@ -83,6 +83,10 @@ public class SkillUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             mouseQuickSlot.UpdateMouseSlot(skillData, null);
             OnPointerClickHold();
         }
+    }
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        isPointerDown = false;
     }
     public void OnPointerClickHold()
     {
