@@ -86,12 +86,17 @@ drag InventoryWindow/Slot5 Ground
 drag InventoryWindow/Slot7 Ground
 wait 0.5
 show InventoryWindow
+show Quickslot3
+drag Quickslot3 Quickslot1
+show Quickslot1
 show Quickslot3");
                 string output = client.Quit();
 
                 Assert.Equal(new[] { "Slot1 HealthPotion \"8\"", "Slot3 WoodenShield", "Slot4 Greatsword", "Slot7 FamilyHeirloom", "Slot12 IronSword" },
                     Bag(After(output, "show InventoryWindow")));
                 Assert.Contains("Icon sprite HealthPotion", After(output, "show Quickslot3"));
+                Assert.Contains("Icon sprite HealthPotion", After(output, "show Quickslot1")); // swapped with the skill there
+                Assert.Contains("Icon sprite AggressiveStrike", After(output, "show Quickslot3", 1));
             }
         }
 

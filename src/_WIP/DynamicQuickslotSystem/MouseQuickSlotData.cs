@@ -127,9 +127,11 @@ public class MouseQuickSlotData : MonoBehaviour
                 }
                 else if (originalQuickslot != null)
                 {
-                    Item tempItem = originalQuickslot.assignedItem;
+                    Item tempItem = assignedItemdata;
                     originalQuickslot.assignedItem = quickSlot.assignedItem;
+                    originalQuickslot.AssignSkillBySkill(quickSlot.assignedSkill);
                     quickSlot.assignedItem = tempItem;
+                    quickSlot.AssignSkillBySkill(null);
 
                     originalQuickslot.UpdateQuickslotUI();
                     quickSlot.UpdateQuickslotUI();
