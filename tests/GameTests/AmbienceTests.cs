@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static GameTests.Start;
@@ -26,6 +27,19 @@ hold W 1.5");
             Assert.Contains("NamePlate \"Bear\"", After(output, "show Bear"));
             Assert.Contains("TriggerEntered", After(output, "hold S 2.2"));
             Assert.Contains("TriggerLeft", After(output, "hold W 1.5"));
+        }
+
+        [Fact]
+        public void ANamePlateStartsBesideACameraOfNoPlayerAndWaitsForTheLogIn()
+        {
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            var plate = new GameObject("NamePlate").AddComponent<FloatyNames>();
+            EngineLoop.Step();
+            var logIn = (System.Delegate)typeof(Player).GetField("OnLogIn", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            Object.Destroy(camera.gameObject);
+            Object.Destroy(plate.gameObject);
+
+            Assert.Contains(plate, logIn.GetInvocationList().Select(d => d.Target));
         }
 
         [Fact]

@@ -27,7 +27,7 @@ public class FloatyNames : MonoBehaviour
     {
         foreach (Camera c in FindObjectsOfType<Camera>())
         {
-            if (c.GetComponentInParent<Player>().NetworkObject.OwnerClientId == NetworkManager.Singleton.LocalClientId)
+            if (c.GetComponentInParent<Player>() != null && c.GetComponentInParent<Player>().NetworkObject.OwnerClientId == NetworkManager.Singleton.LocalClientId)
             {
                 mainCamera = c;
                 cameraPosition = mainCamera.gameObject;
