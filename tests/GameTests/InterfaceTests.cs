@@ -62,8 +62,16 @@ key I
 hover InventoryWindow/Slot1
 wait 1
 show Tooltips
+hold W 2.3
+key Tab
+key Alpha1
+wait 1
 click InventoryWindow/Slot2 right
 wait 0.5
+key K
+hover SkillsWindow/SkillCategory(Clone)/Skill(Clone)
+wait 1
+key K
 hover EffectBars/Buffs/EffectIcon(Clone)
 wait 1.5
 show Tooltips
@@ -94,7 +102,7 @@ show Tooltips");
                 string effect = After(output, "show Tooltips", 3);
                 Assert.Contains("\"Fast Feet\"", effect);
                 Assert.Contains("Adds 6 to speed.", effect);
-                Assert.Matches("Line10 \"[0-9]+s\"", effect);
+                Assert.Matches("Line10 \"[0-9]+s\"", effect.Substring(effect.LastIndexOf("Tooltip(Clone)"))); // not the struck skill's cooldown, left behind by the closed panel
                 Assert.Contains("\"Strength Of Heart\"", After(output, "show Tooltips", 4));
                 string enemy = After(output, "show Tooltips", 5);
                 Assert.Contains("\"Bear\"", enemy);

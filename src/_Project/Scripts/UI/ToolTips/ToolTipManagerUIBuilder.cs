@@ -603,13 +603,12 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         infoTextArray[i].text = UpdateDamageNumbers(assignedSkill) + "";
         i++;
 
+        infoTextArray.Last().text = "Cooldown:";
         if (effectUpdateCoroutine != null)
         {
             StopCoroutine(effectUpdateCoroutine);
         }
         effectUpdateCoroutine = StartCoroutine(UpdateCooldownInRealTime(assignedSkill));
-
-        infoTextArray.Last().text = "Cooldown:";
 
         // Hide unused text elements
         foreach (Text info in infoTextArray)
@@ -688,7 +687,7 @@ public class ToolTipManagerUIBuilder : ToolTipManager
     private IEnumerator UpdateCooldownInRealTime(Skill assignedSkill)
     {
         yield return new WaitUntil(() => playerCombat.GetSkillInstanceToSkill(assignedSkill) != null);
-        while (assignedSkill != null && playerCombat.GetSkillInstanceToSkill(assignedSkill).GetCooldown() > 0)
+        while (assignedSkill != null && playerCombat.GetSkillInstanceToSkill(assignedSkill).GetCooldownRemaining() > 0)
         {
             UpdateCooldownText(playerCombat.GetSkillInstanceToSkill(assignedSkill).GetCooldownRemaining(), assignedSkill);
 
@@ -775,6 +774,10 @@ public class ToolTipManagerUIBuilder : ToolTipManager
 
     public void CreateNewTooltip()
     {
+        if (effectUpdateCoroutine != null)
+        {
+            StopCoroutine(effectUpdateCoroutine);
+        }
         toolTip = Instantiate(tooltipPrefab, tooltipHolder.transform);
         infoTextArray = toolTip.GetComponent<ToolTipHolder>().infoTextArray;
         icon = toolTip.GetComponent<ToolTipHolder>().icon;
