@@ -12,15 +12,17 @@ public class InputFieldScript : MonoBehaviour
     }
 
     TMPro.TMP_InputField inputField;
+    bool wasFocused;
     private void Update()
     {
         if (inputField.isFocused)
         {
             inputManager.inputFieldSelected = true;
         }
-        else
+        else if (wasFocused)
         {
             inputManager.inputFieldSelected = false;
         }
+        wasFocused = inputField.isFocused;
     }
 }

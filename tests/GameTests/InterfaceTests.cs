@@ -198,6 +198,22 @@ show Quickslot1Keys");
         }
 
         [Fact]
+        public void J3_AnInputFieldWithoutFocusLeavesTheFlagOfAKeyBeingRecorded()
+        {
+            var input = new UnityEngine.GameObject("Player").AddComponent<InputManager>();
+            var field = new UnityEngine.GameObject("NameField");
+            field.transform.SetParent(input.transform);
+            field.AddComponent<TMPro.TMP_InputField>();
+            field.AddComponent<InputFieldScript>();
+            UnityEngine.EngineLoop.Step();
+            input.inputFieldSelected = true; // as Keybind sets it while it records the next key
+            UnityEngine.EngineLoop.Step();
+            UnityEngine.Object.Destroy(input.gameObject);
+
+            Assert.True(input.inputFieldSelected);
+        }
+
+        [Fact]
         public void J3_EscWhileAKeyIsRecordedLeavesTheOldKeyBound()
         {
             string data = NewDataFolder();
