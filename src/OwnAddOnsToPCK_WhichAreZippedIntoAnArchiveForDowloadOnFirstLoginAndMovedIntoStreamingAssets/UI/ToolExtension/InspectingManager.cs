@@ -154,7 +154,7 @@ public class InspectingManager : NetworkBehaviour
     [ClientRpc]
     public void UpdateEnemyOwnStatsClientRpc(int playerID, float ownDps, float ownAggroPoints)
     {
-        if (playerID != ownPlayer.characterStatsBaseClass.BaseClassID || IsServer || !IsOwner)
+        if (playerID != ownPlayer.characterStatsBaseClass.BaseClassID || !IsClient || !IsOwner)
         {
             return;
         }
