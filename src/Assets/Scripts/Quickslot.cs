@@ -208,7 +208,7 @@ public class Quickslot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
     {
         if (skillInstance.GetCooldownRemaining() > 0)
         {
-            if (!skillInstance.isExecuting || !skillInstance.isQueued)
+            if (!skillInstance.isExecuting && !skillInstance.isQueued)
             {
                 button.image.color = new Color(255, 255, 255, 20f / 255f); // Cooldown color
             }
