@@ -69,8 +69,8 @@ public class DraggableUIPanel : MonoBehaviour, IPointerDownHandler, IDragHandler
     {
         if (rectTransform != null)
         {
-            float savedX = PlayerPrefs.GetFloat(this.gameObject.name + "X", 0f);
-            float savedY = PlayerPrefs.GetFloat(this.gameObject.name + "Y", 0f);
+            float savedX = PlayerPrefs.GetFloat(this.gameObject.name + "X", rectTransform.anchoredPosition.x);
+            float savedY = PlayerPrefs.GetFloat(this.gameObject.name + "Y", rectTransform.anchoredPosition.y);
             rectTransform.anchoredPosition = new Vector2(savedX, savedY);
         }
     }
