@@ -44,12 +44,12 @@ static class Commands
     {
         string[] parts = path.Split('/');
         var (name, index) = Part(parts[0]);
+        int skip = index;
         foreach (bool inactive in new[] { false, true })
         {
-            int skip = index;
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>(inactive))
             {
-                Transform found = t.name == name ? t : null;
+                Transform found = t.name == name && !(inactive && t.gameObject.activeInHierarchy) ? t : null;
                 for (int i = 1; i < parts.Length && found != null; i++) found = Child(found, parts[i]);
                 if (found != null && skip-- == 0) return found.gameObject;
             }
