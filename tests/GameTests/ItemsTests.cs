@@ -82,12 +82,12 @@ drag InventoryWindow/Slot2 InventoryWindow/Slot12
 drag InventoryWindow/Slot3 InventoryWindow/Slot4
 drag InventoryWindow/Slot11 InventoryWindow/Slot1
 drag InventoryWindow/Slot1 Quickslot3
+show Quickslot3
+drag Quickslot3 Quickslot1
 drag InventoryWindow/Slot5 Ground
 drag InventoryWindow/Slot7 Ground
 wait 0.5
 show InventoryWindow
-show Quickslot3
-drag Quickslot3 Quickslot1
 show Quickslot1
 show Quickslot3");
                 string output = client.Quit();

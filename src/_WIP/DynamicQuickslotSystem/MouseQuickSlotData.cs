@@ -145,6 +145,7 @@ public class MouseQuickSlotData : MonoBehaviour
 
     public void UpdateMouseSlotItem(Item itemData, Quickslot originalSlot)
     {
+        assignedSkill = null;
         assignedItemdata = itemData;
         originalQuickslot = originalSlot;
         if (assignedItemdata != null)
