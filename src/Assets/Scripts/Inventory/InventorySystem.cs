@@ -89,8 +89,7 @@ public class InventorySystem
 
     public Item ConvertItemGainDataToItem(ItemGainItemData itemGainItemData)
     {
-        Item newItem = new Item(itemGainItemData.ItemData, itemGainItemData.itemLevel, itemGainItemData.stackSize);
-        return newItem;
+        return new Item(itemGainItemData.ItemData, itemGainItemData.itemLevel, itemGainItemData.stackSize);
     }
 
     public List<InventoryItemData> GetInventory()

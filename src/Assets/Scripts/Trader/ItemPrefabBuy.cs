@@ -37,8 +37,7 @@ public class ItemPrefabBuy : MonoBehaviour, IPointerClickHandler, IPointerEnterH
 
     public Item ConvertBuyOptionIntoItem(TraderBuy.BuyOptionData buyOptionData)
     {
-        Item newItem = new Item(buyOptionData.item, buyOptionData.itemLevel, buyOptionData.stackSize);
-        return newItem;
+        return new Item(buyOptionData.item, buyOptionData.itemLevel, buyOptionData.stackSize);
     }
     public void SetItemInfo(Item itemdata, int goldprice, int silverprice, int copperprice, TraderBuy.BuyOptionData buyOption)
     {

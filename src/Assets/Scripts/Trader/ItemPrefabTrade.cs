@@ -141,8 +141,7 @@ public class ItemPrefabTrade : MonoBehaviour, IPointerClickHandler
         if (playerInventory != null && itemToTrade != null)
         {
             // Count the total number of itemToTrade in the inventory
-            int count = playerInventory.CountItem(itemToTrade);
-            return count;
+            return playerInventory.CountItem(itemToTrade);
         }
         return 0;
     }

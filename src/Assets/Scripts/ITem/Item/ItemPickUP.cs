@@ -32,7 +32,6 @@ public class ItemPickUP : MonoBehaviour
 
     public Item ConvertPickUpIntoItem(InventoryItemData inventoryItemData, int itemLevel, int itemCount)
     {
-        Item item = new Item(inventoryItemData, itemLevel, itemCount);
-        return item;
+        return new Item(inventoryItemData, itemLevel, itemCount);
     }
 }
