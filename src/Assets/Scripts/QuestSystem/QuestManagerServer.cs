@@ -23,8 +23,7 @@ public class QuestManagerServer : NetworkBehaviour {
     }
 
     private Quest LoadQuest(QuestInfoSO questInfo) {
-            Quest quest = new Quest(questInfo);
-            return quest;
+            return new Quest(questInfo);
         
     }
 }

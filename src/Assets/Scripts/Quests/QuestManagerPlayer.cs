@@ -476,8 +476,7 @@ public partial class QuestManagerPlayer : NetworkBehaviour
             questsData.Add(questData);
 
         }
-        AllQuestData allQuestData = new AllQuestData(questsData);
-        return allQuestData;
+        return new AllQuestData(questsData);
     }
 
     public void SaveProgressWithDatabase()

@@ -321,8 +321,6 @@ public class TraitPointManager : NetworkBehaviour
     
     public int ReturnTraitPointsNeededToSpec(TraitClass traitClass)
     {
-        int amountToSpec = (traitClass.row - 1) * 5;
-        
-        return amountToSpec;
+        return (traitClass.row - 1) * 5;
     }
 }
