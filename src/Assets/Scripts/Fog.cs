@@ -16,8 +16,7 @@ public class FogController : MonoBehaviour
         distance = Mathf.Clamp(distance, 0, fogCollider.bounds.extents.x);
         float distanceRatio = distance / fogCollider.bounds.extents.x;
 
-        float target = Mathf.Lerp(maxFogDensity, minFogDensity, Mathf.Pow(distanceRatio, 2));
-        targetFogDensity = target;
+        targetFogDensity = Mathf.Lerp(maxFogDensity, minFogDensity, Mathf.Pow(distanceRatio, 2));
         currentFogDensity = Mathf.Lerp(currentFogDensity, targetFogDensity, (Time.deltaTime / transitionDuration));
         RenderSettings.fogDensity = currentFogDensity;
     }
