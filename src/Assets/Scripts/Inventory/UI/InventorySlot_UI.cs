@@ -51,7 +51,7 @@ public class InventorySlot_UI : MonoBehaviour, IPointerClickHandler
     {
         if (assignedInventorySlot.itemScript.itemData != null && assignedInventorySlot.itemScript.itemData.itemType == ItemType.Consumable)
         {
-            itemSprite.fillAmount = 1f - ((float)inventoryDisplay.GetRemainingCooldown(assignedInventorySlot.itemScript.itemData.consumableEffect.cooldownClass.ID) / (float)assignedInventorySlot.itemScript.itemData.consumableEffect.cooldownClass.cooldown);
+            itemSprite.fillAmount = 1f - (inventoryDisplay.GetRemainingCooldown(assignedInventorySlot.itemScript.itemData.consumableEffect.cooldownClass.ID) / assignedInventorySlot.itemScript.itemData.consumableEffect.cooldownClass.cooldown);
         }
         else
             itemSprite.fillAmount = 1f;
