@@ -109,10 +109,10 @@ public class Enemy : CharacterStatsBaseClass
         Player.playerDisconnect += CheckListsForPlayer;
     }
 
-    private void CheckListsForPlayer(int obj)
+    private void CheckListsForPlayer(int playerID)
     {
         // Erhalte das Ziel CharacterStatsBaseClass anhand der BaseClassID
-        CharacterStatsBaseClass targetCharacter = Utility.FindCharacterStatsBaseClassByID(obj);
+        CharacterStatsBaseClass targetCharacter = Utility.FindCharacterStatsBaseClassByID(playerID);
 
         // Entferne das Ziel aus allen Listen und Dictionaries
         RemoveCharacterStatsBaseClass(targetCharacter);
