@@ -28,9 +28,9 @@ public partial class GroupingManager : NetworkBehaviour
         {
             return;
         }
-        int playerCampID = player.characterStatsBaseClass.BaseClassID;
-        int targetCampID = targetPlayer.characterStatsBaseClass.BaseClassID;
-        SendInviteServerRpc(playerCampID, targetCampID);
+        int playerID = player.characterStatsBaseClass.BaseClassID;
+        int targetPlayerID = targetPlayer.characterStatsBaseClass.BaseClassID;
+        SendInviteServerRpc(playerID, targetPlayerID);
     }
 
     [ServerRpc(RequireOwnership = false)]
@@ -151,15 +151,15 @@ public partial class GroupingManager : NetworkBehaviour
 
     public void RemoveGroup(Group group)
     {
-        List<int> indexsToRemove = new List<int>();
+        List<int> memberIDsToRemove = new List<int>();
         foreach (int member in group.memberIDs)
         {
             Utility.FindPlayerScriptByID(member).currentGroup.Value = null;
-            indexsToRemove.Add(member);
+            memberIDsToRemove.Add(member);
             LeaveGroupClientRpc(group, member);
         }
 
-        foreach (int id in indexsToRemove)
+        foreach (int id in memberIDsToRemove)
         {
             group.memberIDs.Remove(id);
         }
