@@ -22,12 +22,12 @@ public partial class GameEventsManager : NetworkBehaviour
         }
         Instance = this;
 
-        QuestPoint[] q = FindObjectsOfType<QuestPoint>(true);
-        foreach (QuestPoint o in q)
+        QuestPoint[] questPointsInScene = FindObjectsOfType<QuestPoint>(true);
+        foreach (QuestPoint questPoint in questPointsInScene)
         {
-            if (!questPoints.Contains(o))
+            if (!questPoints.Contains(questPoint))
             {
-                questPoints.Add(o);
+                questPoints.Add(questPoint);
             }
         }
     }
