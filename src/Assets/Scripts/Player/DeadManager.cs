@@ -68,11 +68,11 @@ public partial class DeadManager : NetworkBehaviour
         deadWindow = Instantiate(deadScreen, GetComponentInChildren<Canvas>().transform);
     }
 
-    public void SetRevive(Player reviversPlayer, PlayerClass playerClass, Skill reviveSkillID)
+    public void SetRevive(Player reviversPlayer, PlayerClass playerClass, Skill reviveSkill)
     {
         this.reviversPlayer = reviversPlayer;
         reviversClass = playerClass;
-        reviveSkill = reviveSkillID;
+        this.reviveSkill = reviveSkill;
 
         SetReviveButtonInteractableClientRpc(GetComponent<Player>().characterStatsBaseClass.BaseClassID, reviversPlayer.characterStatsBaseClass.BaseClassID, reviversClass);
     }
