@@ -4,9 +4,9 @@ using Unity.Netcode;
 public class QuestPoint : NetworkBehaviour {
     public int entityID; 
 
-    public void Interact(PlayerMovement posi){
-        float distance = Vector3.Distance(posi.transform.position, transform.position);
-        QuestManagerPlayer questManager = posi.GetComponentInParent<Player>().GetComponentInChildren<QuestManagerPlayer>(true);
+    public void Interact(PlayerMovement playerMovement){
+        float distance = Vector3.Distance(playerMovement.transform.position, transform.position);
+        QuestManagerPlayer questManager = playerMovement.GetComponentInParent<Player>().GetComponentInChildren<QuestManagerPlayer>(true);
 
         if(distance > 7f)
             return;

@@ -19,9 +19,9 @@ public class EnemyMovement : CharacterMovement
     public EnemyCombat enemyCombat;
 
 
-    public void SetTarget(GameObject posi)
+    public void SetTarget(GameObject newTarget)
     {
-        target = posi;
+        target = newTarget;
     }
 
 
