@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SpawnPoint : NetworkBehaviour {
     public GameObject EnemyPrefab;
-    List<GameObject> spawnPoints = new List<GameObject>();
+    List<GameObject> spawnedEnemies = new List<GameObject>();
     public float remainingSpawnTime;
     float SpawnTime = 10;
     bool inSpawning;
@@ -19,12 +19,12 @@ public class SpawnPoint : NetworkBehaviour {
         if (!NetworkManager.Singleton.IsServer) {
             return;
         }
-        foreach (GameObject spawnPoint in spawnPoints) {
-            if(spawnPoint!= null) {
+        foreach (GameObject spawnedEnemy in spawnedEnemies) {
+            if(spawnedEnemy!= null) {
                 return;
             } else {
                 if(!inSpawning) {
-                    spawnPoints.Clear();
+                    spawnedEnemies.Clear();
                     remainingSpawnTime = SpawnTime;
                     inSpawning= true;
                     break;
@@ -42,7 +42,7 @@ public class SpawnPoint : NetworkBehaviour {
     private void SpawnEnemy() {
         GameObject newSpawn = Instantiate(EnemyPrefab, transform.position, Quaternion.identity, transform);
         newSpawn.GetComponent<NetworkObject>().Spawn();
-        spawnPoints.Add(newSpawn);
+        spawnedEnemies.Add(newSpawn);
         inSpawning = false;
     }
 }
