@@ -77,11 +77,11 @@ public class ItemPrefabBuy : MonoBehaviour, IPointerClickHandler, IPointerEnterH
                 int copperpriceItem = int.Parse(itemCopper.text);
                 int totalpriceitem = goldpriceItem * 10000 + silverpriceItem * 100 + copperpriceItem;
 
-                int taxCostgold = player.GetGold() * 10000 + player.GetSilver() * 100 + player.GetCopper();
+                int playerMoney = player.GetGold() * 10000 + player.GetSilver() * 100 + player.GetCopper();
 
-                if (taxCostgold >= totalpriceitem)
+                if (playerMoney >= totalpriceitem)
                 {
-                    int remainder = (taxCostgold - totalpriceitem);
+                    int remainder = (playerMoney - totalpriceitem);
                     player.SetGold(remainder / 10000);
                     player.SetSilver((remainder % 10000) /100);
                     player.SetCopper((remainder % 100));
