@@ -307,11 +307,11 @@ public class TraitPointManager : NetworkBehaviour
 
     public int ReturnTraitPointsYouHaveInSpec(TraitClass traitClass)
     {
-        var amount = traits.Where(t => t.spec == traitClass.spec && t.row < traitClass.row).ToArray();
+        var traitsInLowerRows = traits.Where(t => t.spec == traitClass.spec && t.row < traitClass.row).ToArray();
 
         int traitPoints = 0;
         
-        foreach (TraitClass trait in amount)
+        foreach (TraitClass trait in traitsInLowerRows)
         {
             traitPoints += trait.traitRank;
         }
