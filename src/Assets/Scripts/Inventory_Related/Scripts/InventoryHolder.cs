@@ -176,11 +176,11 @@ public class InventoryHolder : NetworkBehaviour
     public InventoryData GetInvData()
     {
         List<InventoryItem> data = new List<InventoryItem>();
-        foreach (InventorySlot slots in InventorySystem.InventorySlots)
+        foreach (InventorySlot slot in InventorySystem.InventorySlots)
         {
-            if (slots.itemScript.itemID == 0)
+            if (slot.itemScript.itemID == 0)
                 continue;
-            InventoryItem item = new InventoryItem(slots.Index, new ItemData(slots.itemScript.itemID, slots.itemScript.itemItemLevel, slots.itemScript.stackSize));
+            InventoryItem item = new InventoryItem(slot.Index, new ItemData(slot.itemScript.itemID, slot.itemScript.itemItemLevel, slot.itemScript.stackSize));
             data.Add(item);
         }
         return new InventoryData(data);
