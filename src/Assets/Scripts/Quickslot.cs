@@ -407,11 +407,11 @@ public class Quickslot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
                 primaryHotkey = keyCode;
             }
         }
-        foreach (KeyCode keyCode2 in System.Enum.GetValues(typeof(KeyCode)))
+        foreach (KeyCode keyCode in System.Enum.GetValues(typeof(KeyCode)))
         {
-            if (keyCode2.ToString() == secondaryInputString)
+            if (keyCode.ToString() == secondaryInputString)
             {
-                secondaryHotkey = keyCode2;
+                secondaryHotkey = keyCode;
             }
         }
     }
