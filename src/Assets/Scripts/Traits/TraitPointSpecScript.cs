@@ -224,11 +224,11 @@ public class TraitPointSpecScript : TraitClass
 
     public void ResetTraitsAndSpecsClient()
     {
-        foreach (var item in GetComponentsInChildren<TraitUI>())
+        foreach (var traitUI in GetComponentsInChildren<TraitUI>())
 
         {
-            if (item.TraitClass == null) continue;
-            GetComponentInChildren<TraitPointManager>().TraitResetServerRpc(item.TraitClass.TraitID);
+            if (traitUI.TraitClass == null) continue;
+            GetComponentInChildren<TraitPointManager>().TraitResetServerRpc(traitUI.TraitClass.TraitID);
         }
 
         specSelection.SetActive(true);
