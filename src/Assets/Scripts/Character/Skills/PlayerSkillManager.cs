@@ -266,72 +266,72 @@ public class PlayerSkillManager : NetworkBehaviour
         activeSkills.Find(s => s.skill.SkillID == skillID).cooldownReadyAt += amount;
     }
     
-    public void SetIsExecuting(Skill skill, bool amount)
+    public void SetIsExecuting(Skill skill, bool value)
     {
-        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting == amount)
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting == value)
             return;
-        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting = amount;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isExecuting = value;
         
-        SetIsExecutingClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+        SetIsExecutingClientRpc(characterStats.BaseClassID, skill.SkillID, value);
     }
     [ClientRpc]
-    public void SetIsExecutingClientRpc(int playerID, int skillID, bool amount)
+    public void SetIsExecutingClientRpc(int playerID, int skillID, bool value)
     {
         if (IsServer) return;
         if (playerID != characterStats.BaseClassID)
         {
             return;
         }
-        activeSkills.Find(s => s.skill.SkillID == skillID).isExecuting = amount;
+        activeSkills.Find(s => s.skill.SkillID == skillID).isExecuting = value;
     }
     
-    public void SetIsQueued(Skill skill, bool amount)
+    public void SetIsQueued(Skill skill, bool value)
     {
-        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued == amount)
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued == value)
             return;
-        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued = amount;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).isQueued = value;
 
-        SetIsQueuedClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+        SetIsQueuedClientRpc(characterStats.BaseClassID, skill.SkillID, value);
     }
     [ClientRpc]
-    public void SetIsQueuedClientRpc(int playerID, int skillID, bool amount)
+    public void SetIsQueuedClientRpc(int playerID, int skillID, bool value)
     {
         if (IsServer) return;
         if (playerID != characterStats.BaseClassID)
         {
             return;
         }
-        activeSkills.Find(s => s.skill.SkillID == skillID).isQueued = amount;
+        activeSkills.Find(s => s.skill.SkillID == skillID).isQueued = value;
     }
-    public void SetIsToggled(Skill skill, bool amount)
+    public void SetIsToggled(Skill skill, bool value)
     {
-        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn == amount)
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn == value)
             return;
-        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn = amount;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).ToggleOn = value;
         
-        SetIsToggledClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+        SetIsToggledClientRpc(characterStats.BaseClassID, skill.SkillID, value);
     }
     [ClientRpc]
-    public void SetIsToggledClientRpc(int playerID, int skillID, bool amount)
+    public void SetIsToggledClientRpc(int playerID, int skillID, bool value)
     {
         if (IsServer) return;
         if (playerID != characterStats.BaseClassID)
         {
             return;
         }
-        activeSkills.Find(s => s.skill.SkillID == skillID).ToggleOn = amount;
+        activeSkills.Find(s => s.skill.SkillID == skillID).ToggleOn = value;
     }
 
-    public void SetCanUseOfSkill(Skill skill, bool amount)
+    public void SetCanUseOfSkill(Skill skill, bool value)
     {
-        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse == amount)
+        if (activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse == value)
             return;
-        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse = amount;
+        activeSkills.Find(s => s.skill.SkillID == skill.SkillID).canUse = value;
 
-        SetCanUseOfSkillClientRpc(characterStats.BaseClassID, skill.SkillID, amount);
+        SetCanUseOfSkillClientRpc(characterStats.BaseClassID, skill.SkillID, value);
     }
     [ClientRpc]
-    public void SetCanUseOfSkillClientRpc(int playerID, int skillID, bool amount)
+    public void SetCanUseOfSkillClientRpc(int playerID, int skillID, bool value)
     {
         if (IsServer) return;
         if (characterStats == null)
@@ -342,7 +342,7 @@ public class PlayerSkillManager : NetworkBehaviour
         {
             return;
         }
-        activeSkills.Find(s => s.skill.SkillID == skillID).canUse = amount;
+        activeSkills.Find(s => s.skill.SkillID == skillID).canUse = value;
     }
     [ServerRpc]
     public void ExecuteFunctionServerRpc(int id)
