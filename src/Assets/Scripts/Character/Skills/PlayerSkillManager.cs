@@ -203,9 +203,9 @@ public class PlayerSkillManager : NetworkBehaviour
     {
         return activeSkills.Find(s => s.skill.SkillID == skill.SkillID);
     }
-    public ActiveSkillClass GetSkillInstanceToSkillID(int skill)
+    public ActiveSkillClass GetSkillInstanceToSkillID(int skillID)
     {
-        return activeSkills.Find(s => s.skill.SkillID == skill);
+        return activeSkills.Find(s => s.skill.SkillID == skillID);
     }
 
     
@@ -350,17 +350,17 @@ public class PlayerSkillManager : NetworkBehaviour
         UpdateCombatFunction( id);
     }
 
-    public void UpdateCombatFunction( int skill)
+    public void UpdateCombatFunction( int skillID)
     {
-        if (GetSkillInstanceToSkillID(skill)?.requirementsMet != true || !GetSkillInstanceToSkillID(skill).canUse) return;
-        if (skill == 0) return;
+        if (GetSkillInstanceToSkillID(skillID)?.requirementsMet != true || !GetSkillInstanceToSkillID(skillID).canUse) return;
+        if (skillID == 0) return;
         switch (player.GetPlayerClass())
         {
             case PlayerClass.Fighter:
-                player.GetComponent<PlayerCombatFighter>().ExecuteSkill(skill);
+                player.GetComponent<PlayerCombatFighter>().ExecuteSkill(skillID);
                 break;
             case PlayerClass.Swordmaster:
-                player.GetComponent<PlayerCombatSwordmaster>().ExecuteSkill(skill);
+                player.GetComponent<PlayerCombatSwordmaster>().ExecuteSkill(skillID);
                 break;
             case PlayerClass.None:
                 break;
