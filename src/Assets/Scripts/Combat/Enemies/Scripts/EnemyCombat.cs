@@ -120,9 +120,9 @@ public class EnemyCombat : NetworkBehaviour
         }
 
                 
-        foreach (EnemySkill skillCooldown in enemySkills)
+        foreach (EnemySkill enemySkill in enemySkills)
         {
-            skillCooldown.UpdateCooldown();
+            enemySkill.UpdateCooldown();
         }
 
         if (move.enemyState.Value != EnemyState.Attacking && target != null)
