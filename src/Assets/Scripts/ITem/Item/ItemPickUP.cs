@@ -27,7 +27,6 @@ public class ItemPickUP : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        InventoryHolder inventory = other.GetComponentInParent<InventoryHolder>();
     }
 
     public Item ConvertPickUpIntoItem(InventoryItemData inventoryItemData, int itemLevel, int itemCount)
