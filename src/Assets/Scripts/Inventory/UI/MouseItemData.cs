@@ -184,14 +184,14 @@ public class MouseItemData : MonoBehaviour
             }
             else
             {
-                Item item1 = new Item(itemScriptCopy);
-                Item item2 = new Item(slotToPlaceItem.itemScript);
+                Item draggedItem = new Item(itemScriptCopy);
+                Item slotItem = new Item(slotToPlaceItem.itemScript);
 
-                inventoryHolder.RemoveFromInventorySlotServerRpc(SlotIDFromWhereTaken, item1.itemID, item1.itemItemLevel, item1.stackSize);
-                inventoryHolder.AddToInventoryIntoSlotServerRpc(SlotIDFromWhereTaken, item2.itemID, item2.itemItemLevel, item2.stackSize);
+                inventoryHolder.RemoveFromInventorySlotServerRpc(SlotIDFromWhereTaken, draggedItem.itemID, draggedItem.itemItemLevel, draggedItem.stackSize);
+                inventoryHolder.AddToInventoryIntoSlotServerRpc(SlotIDFromWhereTaken, slotItem.itemID, slotItem.itemItemLevel, slotItem.stackSize);
 
-                inventoryHolder.RemoveFromInventorySlotServerRpc(slotToPlaceItem.Index, item2.itemID, item2.itemItemLevel, item2.stackSize);
-                inventoryHolder.AddToInventoryIntoSlotServerRpc(slotToPlaceItem.Index, item1.itemID, item1.itemItemLevel, item1.stackSize);
+                inventoryHolder.RemoveFromInventorySlotServerRpc(slotToPlaceItem.Index, slotItem.itemID, slotItem.itemItemLevel, slotItem.stackSize);
+                inventoryHolder.AddToInventoryIntoSlotServerRpc(slotToPlaceItem.Index, draggedItem.itemID, draggedItem.itemItemLevel, draggedItem.stackSize);
 
                 ClearSlot();
             }
