@@ -197,27 +197,27 @@ public class MouseItemData : MonoBehaviour
             }
         }
 
-        Quickslot q = null;
+        Quickslot quickslot = null;
 
         // Loop through all raycasted objects to find a quickslot
         foreach (var result in results)
         {
             if (result.gameObject != null)
             {
-                q = result.gameObject.GetComponent<Quickslot>();
+                quickslot = result.gameObject.GetComponent<Quickslot>();
             }
 
-            if( q != null)
+            if( quickslot != null)
             {
                 break; // Found a valid Quickslot, stop searching
             }
         }
 
-        if (q != null && q.assignedItem != itemScriptCopy && itemScriptCopy.itemData != null)
+        if (quickslot != null && quickslot.assignedItem != itemScriptCopy && itemScriptCopy.itemData != null)
         {
-            q.assignedSkill = null;
-            q.assignedItem = null;
-            q.AddItem(itemScriptCopy.itemID);
+            quickslot.assignedSkill = null;
+            quickslot.assignedItem = null;
+            quickslot.AddItem(itemScriptCopy.itemID);
 
             ClearSlot();
         }
