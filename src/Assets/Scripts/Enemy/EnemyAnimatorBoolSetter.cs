@@ -11,7 +11,7 @@ public class EnemyAnimatorBoolSetter : NetworkBehaviour
 
     private EnemyMovement move;
     private EnemyCombat combat;
-    private List<TextMesh> text;
+    private List<TextMesh> textMeshes;
     private UnityEngine.AI.NavMeshAgent agent;
 
     private void Start()
@@ -20,7 +20,7 @@ public class EnemyAnimatorBoolSetter : NetworkBehaviour
         animator = GetComponentInChildren<Animator>();
         move = GetComponent<EnemyMovement>();
         combat = GetComponentInChildren<EnemyCombat>();
-        text = new List<TextMesh>(GetComponentsInChildren<TextMesh>());
+        textMeshes = new List<TextMesh>(GetComponentsInChildren<TextMesh>());
         agent = GetComponent<UnityEngine.AI.NavMeshAgent>();
     }
 
@@ -57,7 +57,7 @@ public class EnemyAnimatorBoolSetter : NetworkBehaviour
         combat.enabled = false;
         move.enabled = false;
 
-        foreach (TextMesh t in text)
+        foreach (TextMesh t in textMeshes)
         {
             t.gameObject.SetActive(false);
         }
