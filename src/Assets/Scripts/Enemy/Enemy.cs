@@ -314,9 +314,9 @@ public class Enemy : CharacterStatsBaseClass
 
         foreach (EffectScript activeEffect in GetComponentInParent<NetworkObject>().GetComponentsInChildren<EffectScript>())
         {
-            var c = activeEffect.GetComponent<NetworkObject>();
-            c.Despawn(true);
-            Destroy(c.gameObject);
+            var effectNetworkObject = activeEffect.GetComponent<NetworkObject>();
+            effectNetworkObject.Despawn(true);
+            Destroy(effectNetworkObject.gameObject);
         }
 
         GameEventsManager.Instance.EnemyDied(damageContributors, statsSO);
@@ -373,10 +373,10 @@ public class Enemy : CharacterStatsBaseClass
     public void OnPlayerLogIn(Player player)
     {
 
-        Transform t = transform.Find("SelectionIndicator");
-        if (t != null)
+        Transform selectionIndicator = transform.Find("SelectionIndicator");
+        if (selectionIndicator != null)
         {
-            t.gameObject.SetActive(false);
+            selectionIndicator.gameObject.SetActive(false);
         }
     }
 }
