@@ -233,11 +233,11 @@ public abstract class EffectScript : NetworkBehaviour
     {
         NetworkObject[] objects = GetComponentsInParent<NetworkObject>();
 
-        foreach (var obj in objects)
+        foreach (var networkObject in objects)
         {
-            if (obj == gameObject.GetComponent<NetworkObject>()) continue;
+            if (networkObject == gameObject.GetComponent<NetworkObject>()) continue;
 
-            target = obj.GetComponentInChildren<CharacterStatsBaseClass>();
+            target = networkObject.GetComponentInChildren<CharacterStatsBaseClass>();
         }
     }
 
@@ -245,11 +245,11 @@ public abstract class EffectScript : NetworkBehaviour
     {
         NetworkObject[] objects = GetComponentsInParent<NetworkObject>();
 
-        foreach (var obj in objects)
+        foreach (var networkObject in objects)
         {
-            if (obj == gameObject.GetComponent<NetworkObject>()) continue;
+            if (networkObject == gameObject.GetComponent<NetworkObject>()) continue;
 
-            return target = obj.GetComponentInChildren<CharacterStatsBaseClass>();
+            return target = networkObject.GetComponentInChildren<CharacterStatsBaseClass>();
         }
         return null;
     }
