@@ -13,9 +13,9 @@ public class CharacterNameLoad : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        CharacterTransport ct = Resources.Load<CharacterTransport>("CharacterTransport/CharacterTransport");
+        CharacterTransport characterTransport = Resources.Load<CharacterTransport>("CharacterTransport/CharacterTransport");
         
-        ct.PlayerLevel = 1;
-        ct.Playername = charName.text;
+        characterTransport.PlayerLevel = 1;
+        characterTransport.Playername = charName.text;
     }
 }
