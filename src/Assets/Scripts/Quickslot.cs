@@ -440,12 +440,12 @@ public class Quickslot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
     }
     public Skill GetSkillByID(int id)
     {
-        foreach (SkillSO s in quickslotManager.skillDatabase.skills)
+        foreach (SkillSO skillSO in quickslotManager.skillDatabase.skills)
         {
 
-            if (id == s.skill.SkillID)
+            if (id == skillSO.skill.SkillID)
             {
-                return s.skill;
+                return skillSO.skill;
             }
         }
         return null;
