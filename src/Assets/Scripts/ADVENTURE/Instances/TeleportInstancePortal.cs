@@ -56,11 +56,11 @@ public class TeleportInstancePortal : PickUpItem
     public Player FindPlayerByID(int id)
     {
         CharacterStatsBaseClass[] baseClassesInScene = GameObject.FindObjectsOfType<CharacterStatsBaseClass>();
-        foreach (CharacterStatsBaseClass c in baseClassesInScene)
+        foreach (CharacterStatsBaseClass baseClass in baseClassesInScene)
         {
-            if (id == c.BaseClassID)
+            if (id == baseClass.BaseClassID)
             {
-                return c.gameObject.GetComponent<Player>();
+                return baseClass.gameObject.GetComponent<Player>();
             }
         }
         return null;
