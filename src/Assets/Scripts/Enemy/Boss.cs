@@ -169,7 +169,7 @@ public class Boss : NetworkBehaviour
     public BossLootTable lootTable;
     public void SetLootTable()
     {
-        LootTable lt = null;
+        LootTable selectedLootTable = null;
 
         switch (CurrentGroupSize)
         {
@@ -178,13 +178,13 @@ public class Boss : NetworkBehaviour
                 switch(BossDifficulty)
                 {
                     case GroupContentDifficultyLevel.Tier1:
-                        lt = lootTable.SoloTier1;
+                        selectedLootTable = lootTable.SoloTier1;
                         break;
                     case GroupContentDifficultyLevel.Tier2:
-                        lt = lootTable.SoloTier2;
+                        selectedLootTable = lootTable.SoloTier2;
                         break;
                     case GroupContentDifficultyLevel.Tier3:
-                        lt = lootTable.SoloTier3;
+                        selectedLootTable = lootTable.SoloTier3;
                         break;
                 }
 
@@ -193,13 +193,13 @@ public class Boss : NetworkBehaviour
                 switch (BossDifficulty)
                 {
                     case GroupContentDifficultyLevel.Tier1:
-                        lt = lootTable.DuoTier1;
+                        selectedLootTable = lootTable.DuoTier1;
                         break;
                     case GroupContentDifficultyLevel.Tier2:
-                        lt = lootTable.DuoTier2;
+                        selectedLootTable = lootTable.DuoTier2;
                         break;
                     case GroupContentDifficultyLevel.Tier3:
-                        lt = lootTable.DuoTier3;
+                        selectedLootTable = lootTable.DuoTier3;
                         break;
                 }
                 break;
@@ -207,13 +207,13 @@ public class Boss : NetworkBehaviour
                 switch (BossDifficulty)
                 {
                     case GroupContentDifficultyLevel.Tier1:
-                        lt = lootTable.TrioTier1;
+                        selectedLootTable = lootTable.TrioTier1;
                         break;
                     case GroupContentDifficultyLevel.Tier2:
-                        lt = lootTable.TrioTier2;
+                        selectedLootTable = lootTable.TrioTier2;
                         break;
                     case GroupContentDifficultyLevel.Tier3:
-                        lt = lootTable.TrioTier3;
+                        selectedLootTable = lootTable.TrioTier3;
                         break;
                 }
                 break;
@@ -221,13 +221,13 @@ public class Boss : NetworkBehaviour
                 switch (BossDifficulty)
                 {
                     case GroupContentDifficultyLevel.Tier1:
-                        lt = lootTable.SmallGroupTier1;
+                        selectedLootTable = lootTable.SmallGroupTier1;
                         break;
                     case GroupContentDifficultyLevel.Tier2:
-                        lt = lootTable.SmallGroupTier2;
+                        selectedLootTable = lootTable.SmallGroupTier2;
                         break;
                     case GroupContentDifficultyLevel.Tier3:
-                        lt = lootTable.SmallGroupTier3;
+                        selectedLootTable = lootTable.SmallGroupTier3;
                         break;
                 }
                 break;
@@ -235,19 +235,19 @@ public class Boss : NetworkBehaviour
                 switch (BossDifficulty)
                 {
                     case GroupContentDifficultyLevel.Tier1:
-                        lt = lootTable.LargeGroupTier1;
+                        selectedLootTable = lootTable.LargeGroupTier1;
                         break;
                     case GroupContentDifficultyLevel.Tier2:
-                        lt = lootTable.LargeGroupTier2;
+                        selectedLootTable = lootTable.LargeGroupTier2;
                         break;
                     case GroupContentDifficultyLevel.Tier3:
-                        lt = lootTable.LargeGroupTier3;
+                        selectedLootTable = lootTable.LargeGroupTier3;
                         break;
                 }
                 break;
         }
 
-        enemy.lootTable = lt;
+        enemy.lootTable = selectedLootTable;
     }
 
     #endregion
