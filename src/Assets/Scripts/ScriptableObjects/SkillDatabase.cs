@@ -6,29 +6,29 @@ public class SkillDatabase : ScriptableObject {
     public List<SkillSO> skills;
 
     public Skill GetSkillByID(int id) {
-        SkillSO tempSkill = skills.Find(s => s.skill.SkillID == id);
-        if (tempSkill != null) {
-            return tempSkill.skill;
+        SkillSO skillSO = skills.Find(s => s.skill.SkillID == id);
+        if (skillSO != null) {
+            return skillSO.skill;
         }
         return null;
     }
 
     public Skill GetSkillCopy(int id) {
-        SkillSO tempSkill = skills.Find(s => s.skill.SkillID == id);
-        if (tempSkill != null) {
+        SkillSO skillSO = skills.Find(s => s.skill.SkillID == id);
+        if (skillSO != null) {
             return new Skill { 
-                SkillID = tempSkill.skill.SkillID,
-                SkillName = tempSkill.skill.SkillName,
-                Icon = tempSkill.skill.Icon,
-                SkillTypes = tempSkill.skill.SkillTypes,
-                SkillEffectTypes = tempSkill.skill.SkillEffectTypes,
-                skillRange = tempSkill.skill.skillRange,
-                skillDuration = tempSkill.skill.skillDuration,
-                IsToggle = tempSkill.skill.IsToggle,
-                Description = tempSkill.skill.Description,
-                Clip = tempSkill.skill.Clip,
-                AnimationSpeed = tempSkill.skill.AnimationSpeed,
-                SkillRequirement = tempSkill.skill.SkillRequirement
+                SkillID = skillSO.skill.SkillID,
+                SkillName = skillSO.skill.SkillName,
+                Icon = skillSO.skill.Icon,
+                SkillTypes = skillSO.skill.SkillTypes,
+                SkillEffectTypes = skillSO.skill.SkillEffectTypes,
+                skillRange = skillSO.skill.skillRange,
+                skillDuration = skillSO.skill.skillDuration,
+                IsToggle = skillSO.skill.IsToggle,
+                Description = skillSO.skill.Description,
+                Clip = skillSO.skill.Clip,
+                AnimationSpeed = skillSO.skill.AnimationSpeed,
+                SkillRequirement = skillSO.skill.SkillRequirement
             };
         }
         return null;
