@@ -87,20 +87,20 @@ public static class Utility
 
     public static List<CharacterStatsBaseClass> GetBaseClassesFromIntList(List<int> ids)
     {
-        List<CharacterStatsBaseClass> characterStatsBaseClass = new List<CharacterStatsBaseClass>();
+        List<CharacterStatsBaseClass> baseClasses = new List<CharacterStatsBaseClass>();
         foreach (int id in ids)
         {
-            characterStatsBaseClass.Add(FindCharacterStatsBaseClassByID(id));
+            baseClasses.Add(FindCharacterStatsBaseClassByID(id));
         };
-        return characterStatsBaseClass;
+        return baseClasses;
     }
     public static List<CharacterStatsBaseClass> GetBaseClassesFromIntArray(int[] ids)
     {
-        List<CharacterStatsBaseClass> characterStatsBaseClass = new List<CharacterStatsBaseClass>();
+        List<CharacterStatsBaseClass> baseClasses = new List<CharacterStatsBaseClass>();
         foreach (int id in ids)
         {
-            characterStatsBaseClass.Add(FindCharacterStatsBaseClassByID(id));
+            baseClasses.Add(FindCharacterStatsBaseClassByID(id));
         };
-        return characterStatsBaseClass;
+        return baseClasses;
     }
 }
