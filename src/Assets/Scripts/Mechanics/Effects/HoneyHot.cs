@@ -17,7 +17,7 @@ public class HoneyHot : EffectScript
         grizzlyCave = FindObjectOfType<InstanceManager>();
         target = ReturnTarget();
         remainingTicks = TickCount;
-        timer = 1f;
+        timer = tickInterval;
         switch (grizzlyCave.difficultyLevel)
         {
             case GroupContentDifficultyLevel.Tier1:
