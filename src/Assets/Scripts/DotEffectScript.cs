@@ -80,14 +80,14 @@ public abstract class DotEffectScript : EffectScript {
     protected virtual void OnTick() {
         float randomValue = Random.Range(0f, 1f);
 
-        float baseDamageRef = baseDamage.Value;
+        float tickDamage = baseDamage.Value;
 
         if(randomValue < critChance)
         {
-            baseDamageRef *= critMultiplier;
+            tickDamage *= critMultiplier;
         }
 
-        target.TakeDamage((int)Mathf.Ceil(baseDamageRef), source);
+        target.TakeDamage((int)Mathf.Ceil(tickDamage), source);
 
         ApplyAdditionalEffects();
     }
