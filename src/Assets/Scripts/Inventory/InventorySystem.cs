@@ -29,9 +29,9 @@ public class InventorySystem
 
     public bool AddToInventory(Item item)
     {
-        if (ContainsItem(item.itemID, out List<InventorySlot> invSlot))
+        if (ContainsItem(item.itemID, out List<InventorySlot> invSlots))
         {
-            foreach(var slot in invSlot)
+            foreach(var slot in invSlots)
             {
                 if (slot.RoomLeftInStack(item.stackSize) && slot.itemScript.itemItemLevel == item.itemItemLevel)
                 {
