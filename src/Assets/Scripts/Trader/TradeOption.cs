@@ -16,13 +16,13 @@ public class TradeOption : MonoBehaviour
             {
                 if (selectedTarget.tradeOptions != null)
                 {
-                    foreach (var item in selectedTarget.tradeOptions)
+                    foreach (var tradeOption in selectedTarget.tradeOptions)
                     {
                         GameObject instantiatedOption = Instantiate(selectedTarget.prefabTemplate, transform);
                         ItemPrefabTrade itemprefab = instantiatedOption.GetComponent<ItemPrefabTrade>();
                         if (itemprefab != null)
                         {
-                            itemprefab.SetItemInfo(item.tradeItem,item.itemToTrade);
+                            itemprefab.SetItemInfo(tradeOption.tradeItem,tradeOption.itemToTrade);
                         }
                     }
                 }
