@@ -73,9 +73,9 @@ public class TargetSelection : NetworkBehaviour
         }
     }
 
-    public void SetSelectedTarget(CharacterStatsBaseClass gameObject)
+    public void SetSelectedTarget(CharacterStatsBaseClass target)
     {
-        selectedTarget = gameObject;
+        selectedTarget = target;
     }
 
     public CharacterStatsBaseClass GetSelectedObject()
