@@ -613,8 +613,8 @@ public class TargetVitalsPlayer : MonoBehaviour
     {
         if (selectedPlayer != null)
         {
-            float hFraction = (float)selectedPlayer.GetComponent<PlayerStats>().GetCurrentHp() /
-                                 (float)selectedPlayer.GetComponent<PlayerStats>().GetMaxHP();
+            float hFraction = selectedPlayer.GetComponent<PlayerStats>().GetCurrentHp() /
+                                 selectedPlayer.GetComponent<PlayerStats>().GetMaxHP();
             if (Mathf.Abs(frontHealthBar.fillAmount - hFraction) > 0.01f)
             {
                 LerpHealthBar(hFraction);
