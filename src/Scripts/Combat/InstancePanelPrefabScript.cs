@@ -33,9 +33,9 @@ public class InstancePanelPrefabScript : MonoBehaviour
         this.groupID = groupID;
         this.level = level;
         instancingManager = FindObjectOfType<InstancingManager>();
-        InstanceSO t = instancingManager.GetInstanceByID(instanceID);
-        instanceNameText.text = t.InstanceName;
-        instanceDescriptionText.text = t.InstanceDescription;
+        InstanceSO instanceSO = instancingManager.GetInstanceByID(instanceID);
+        instanceNameText.text = instanceSO.InstanceName;
+        instanceDescriptionText.text = instanceSO.InstanceDescription;
         InstanceDifficultyText.text = groupContentDifficultyLevel.ToString();
         InstanceGroupSizeText.text = groupSize.ToString();
 
