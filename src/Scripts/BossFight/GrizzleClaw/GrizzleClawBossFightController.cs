@@ -220,7 +220,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
-            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + 1.333f;
+            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
             StartCoroutine(WaitForAnimation(1.633f));
         }
 
@@ -228,14 +228,14 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && (int)grizzlyCave.difficultyLevel >= 1 && firstJumpUsablePhase1 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && firstJumpUsablePhase1 == true && !enemy.isDead.Value))
         {
             grizzleClawSkills.Jump();
-            remainingJumpCooldown = JumpCooldown + 4.5f;
+            remainingJumpCooldown = JumpCooldown + JumpDuration;
         }
 
         // StrongMelee
         else if (remainingStrongMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseStrongMeleeAttack();
-            remainingStrongMeleeCooldown = strongMeleeCooldown + 1.633f;
+            remainingStrongMeleeCooldown = strongMeleeCooldown + strongMeleeDuration;
             StartCoroutine(WaitForAnimation(strongMeleeDuration));
         }
 
@@ -243,7 +243,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingWeakMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseWeakMeleeAttack();
-            remainingWeakMeleeCooldown = weakMeleeCooldown + 1.633f;
+            remainingWeakMeleeCooldown = weakMeleeCooldown + weakMeleeDuration;
             StartCoroutine(WaitForAnimation(weakMeleeDuration));
         }
 
@@ -294,7 +294,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingStrongMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseStrongMeleeAttack();
-            remainingStrongMeleeCooldown = strongMeleeCooldown + 1.633f;
+            remainingStrongMeleeCooldown = strongMeleeCooldown + strongMeleeDuration;
             StartCoroutine(WaitForAnimation(strongMeleeDuration));
         }
 
@@ -302,7 +302,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingWeakMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseWeakMeleeAttack();
-            remainingWeakMeleeCooldown = weakMeleeCooldown + 1.633f;
+            remainingWeakMeleeCooldown = weakMeleeCooldown + weakMeleeDuration;
             StartCoroutine(WaitForAnimation(weakMeleeDuration));
         }
     }
@@ -367,7 +367,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
-            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + 1.333f;
+            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
             StartCoroutine(WaitForAnimation(1.633f));
         }
 
@@ -383,7 +383,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
-            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + 1.333f;
+            remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
             StartCoroutine(WaitForAnimation(1.633f));
         }
 
@@ -391,14 +391,14 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && (int)grizzlyCave.difficultyLevel >= 1 && firstJumpUsablePhase3 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && firstJumpUsablePhase3 == true && !enemy.isDead.Value))
         {
             grizzleClawSkills.Jump();
-            remainingJumpCooldown = JumpCooldown + 4.5f;
+            remainingJumpCooldown = JumpCooldown + JumpDuration;
         }
 
         // StrongMelee
         else if (remainingStrongMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseStrongMeleeAttack();
-            remainingStrongMeleeCooldown = strongMeleeCooldown + 1.633f;
+            remainingStrongMeleeCooldown = strongMeleeCooldown + strongMeleeDuration;
             StartCoroutine(WaitForAnimation(strongMeleeDuration));
         }
 
@@ -406,7 +406,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         else if (remainingWeakMeleeCooldown <= 0 && !isAnimating && InPlayerRange() && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseWeakMeleeAttack();
-            remainingWeakMeleeCooldown = weakMeleeCooldown + 1.633f;
+            remainingWeakMeleeCooldown = weakMeleeCooldown + weakMeleeDuration;
             StartCoroutine(WaitForAnimation(weakMeleeDuration));
         }
     }
