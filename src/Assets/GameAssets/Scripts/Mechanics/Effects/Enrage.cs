@@ -47,7 +47,7 @@ public class Enrage : EffectScript
         if (!TierUpPhaseDone)
         {
             return $"<color=#00FF00>Every {timerTillUpgrade} seconds: \n" +
-               $"+2% Outgoing Damage\n" +
+               $"+{DmgIncreasePerUpgrade}% Outgoing Damage\n" +
                $"Gained Damage: {currentDMGBonus}%</color>";
         }
         else
