@@ -262,7 +262,6 @@ public class TargetSelection : NetworkBehaviour
                     effectManager.ClearEffects();
                     targetVitalsNPC.SetSelectedNPC(null); // NPC entfernen
                     targetVitalsNPC.VerbergeUIPanel();
-                    PlayerMovement playerMovement = GetComponentInChildren<PlayerMovement>();
                 }
             }
             else if (IsPlayer(selectedTarget))
@@ -272,7 +271,6 @@ public class TargetSelection : NetworkBehaviour
                     effectManager.ClearEffects();
                     targetVitalsPlayer.SetSelectedPlayer(null);
                     targetVitalsPlayer.VerbergeUIPanel();
-                    PlayerMovement playerMovement = GetComponentInChildren<PlayerMovement>();
                 }
             }
             selectedTarget = null;
