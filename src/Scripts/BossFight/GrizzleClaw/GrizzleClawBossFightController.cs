@@ -217,7 +217,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         }
       
         // Bees Lockout/Carry
-        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
+        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= GroupSize.Duo && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
             remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
@@ -225,7 +225,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         }
 
         // Jump
-        else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && (int)grizzlyCave.difficultyLevel >= 1 && firstJumpUsablePhase1 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && firstJumpUsablePhase1 == true && !enemy.isDead.Value))
+        else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && grizzlyCave.difficultyLevel >= GroupContentDifficultyLevel.Tier2 && firstJumpUsablePhase1 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= GroupSize.Duo && firstJumpUsablePhase1 == true && !enemy.isDead.Value))
         {
             grizzleClawSkills.Jump();
             remainingJumpCooldown = JumpCooldown + JumpDuration;
@@ -364,7 +364,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         }
 
         // Bees Lockout/Carry
-        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
+        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= GroupSize.Duo && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
             remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
@@ -380,7 +380,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         }
 
         // Bees Lockout/Carry
-        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && !isJumping && !enemy.isDead.Value)
+        else if (remainingBeesLockoutCarryCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= GroupSize.Duo && !isJumping && !enemy.isDead.Value)
         {
             grizzleClawSkills.UseBeeHiveLockout();
             remainingBeesLockoutCarryCooldown = BeesLockoutCarryCooldown + BeesLockoutCarryDuration;
@@ -388,7 +388,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
         }
 
         // Jump
-        else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && (int)grizzlyCave.difficultyLevel >= 1 && firstJumpUsablePhase3 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && (int)grizzlyCave.groupSize >= 1 && firstJumpUsablePhase3 == true && !enemy.isDead.Value))
+        else if ((remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= 0 && grizzlyCave.difficultyLevel >= GroupContentDifficultyLevel.Tier2 && firstJumpUsablePhase3 == true && !enemy.isDead.Value) || (remainingJumpCooldown <= 0 && !isAnimating && InPlayerRange() && grizzlyCave.groupSize >= GroupSize.Duo && firstJumpUsablePhase3 == true && !enemy.isDead.Value))
         {
             grizzleClawSkills.Jump();
             remainingJumpCooldown = JumpCooldown + JumpDuration;
