@@ -412,8 +412,7 @@ public class GrizzleClawBossFightController : NetworkBehaviour
     }
     public bool InPlayerRange()
     {
-        var transform = GetComponent<Transform>();
-        if (Vector3.Distance(transform.position, enemyCombat.GetTarget().GetComponentInChildren<CharacterMovement>().transform.position) > 8)
+        if (Vector3.Distance(GetComponent<Transform>().position, enemyCombat.GetTarget().GetComponentInChildren<CharacterMovement>().transform.position) > 8)
         {
             return false;
         }
