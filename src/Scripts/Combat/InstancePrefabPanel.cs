@@ -39,11 +39,11 @@ public class InstancePrefabPanel : MonoBehaviour
 
     public Instance GetInstanceByID(int id)
     {
-        foreach (Instance i in FindObjectsOfType<Instance>())
+        foreach (Instance instance in FindObjectsOfType<Instance>())
         {
-            if (id == i.instanceSO.InstanceID)
+            if (id == instance.instanceSO.InstanceID)
             {
-                return i;
+                return instance;
             }
 
         }

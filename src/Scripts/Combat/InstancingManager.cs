@@ -99,11 +99,11 @@ public partial class InstancingManager : NetworkBehaviour
 
     public Group GetGroupFromPlayer(int id)
     {
-        foreach (Group g in groupingManager.groups)
+        foreach (Group group in groupingManager.groups)
         {
-            if (g.memberIDs.Contains(id))
+            if (group.memberIDs.Contains(id))
             {
-                return g;
+                return group;
             }
         }
         return null;
