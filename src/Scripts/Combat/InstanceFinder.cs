@@ -59,9 +59,9 @@ public class InstanceFinder : MonoBehaviour
     {
         selectedInstance = instance;
 
-        foreach (GameObject obj in instances)
+        foreach (GameObject instanceObj in instances)
         {
-            InstancePrefabPanel instanceButton = obj.GetComponentInChildren<InstancePrefabPanel>();
+            InstancePrefabPanel instanceButton = instanceObj.GetComponentInChildren<InstancePrefabPanel>();
             if (instanceButton.instanceSO.InstanceID != selectedInstance)
             {
                 ColorBlock colors = instanceButton.SelectButton.colors;
@@ -69,9 +69,9 @@ public class InstanceFinder : MonoBehaviour
                 instanceButton.SelectButton.colors = colors;
             }
         }
-        foreach (GameObject obj in instances)
+        foreach (GameObject instanceObj in instances)
         {
-            InstancePrefabPanel instanceButton = obj.GetComponentInChildren<InstancePrefabPanel>();
+            InstancePrefabPanel instanceButton = instanceObj.GetComponentInChildren<InstancePrefabPanel>();
             if (instanceButton.instanceSO.InstanceID == selectedInstance)
             {
                 ColorBlock colors = instanceButton.SelectButton.colors;
