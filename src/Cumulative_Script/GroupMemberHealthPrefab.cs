@@ -111,14 +111,14 @@ public class GroupMemberHealthPrefab : MonoBehaviour
             return;
         }
         
-        HealthBar.fillAmount = (float)playerStats.currentHealth.Value / (float)playerStats.maxHealth.Value;
+        HealthBar.fillAmount = playerStats.currentHealth.Value / playerStats.maxHealth.Value;
         // Calculate the percentage and interpolate the color
-        float healthPercentage = (float)(playerStats.currentHealth.Value) / (float)playerStats.maxHealth.Value;
+        float healthPercentage = (playerStats.currentHealth.Value) / playerStats.maxHealth.Value;
         Color targetColor = Color.Lerp(Color.green, Color.red, 1 - healthPercentage);
         HealthBar.color = targetColor;
         HealthText.text = playerStats.currentHealth.Value + "HP - " + Mathf.Round(healthPercentage * 100) + "%";
 
-        if ((float)playerStats.currentHealth.Value == 0)
+        if (playerStats.currentHealth.Value == 0)
         {
             HealthText.gameObject.SetActive(false);
             HealthBar.fillAmount = 1;

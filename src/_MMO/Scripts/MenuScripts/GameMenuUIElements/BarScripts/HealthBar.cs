@@ -27,7 +27,7 @@ public class HealthBar : MonoBehaviour
     {
         float fillFront = frontHealthBar.fillAmount;
         float fillBack = backHealthBar.fillAmount;
-        float hPFraction = ((float)playerStats.GetCurrentHp() / (float)playerStats.GetMaxHP());
+        float hPFraction = (playerStats.GetCurrentHp() / playerStats.GetMaxHP());
         if(fillBack > hPFraction)
         {
             frontHealthBar.fillAmount = hPFraction;
