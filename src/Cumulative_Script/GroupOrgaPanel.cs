@@ -17,45 +17,45 @@ public class GroupOrgaPanel : MonoBehaviour
     public void UpdateGroup(Group currentGroup)
     {
         
-        List<GameObject> groupsToDelete = new List<GameObject>();
+        List<GameObject> groupPlayersToDelete = new List<GameObject>();
 
         
         if (currentGroup is null || currentGroup.memberIDs is null) //Clear group if no player is in Group
         {
-            foreach (GameObject x in groupPlayers)
+            foreach (GameObject groupPlayer in groupPlayers)
             {
-                groupsToDelete.Add(x);
+                groupPlayersToDelete.Add(groupPlayer);
             }
             
-            foreach(GameObject x in groupsToDelete)
+            foreach(GameObject groupPlayer in groupPlayersToDelete)
             {
-                Destroy(x);
-                groupPlayers.Remove(x);
+                Destroy(groupPlayer);
+                groupPlayers.Remove(groupPlayer);
             }
         }
         else
         {
-            foreach (GameObject x in groupPlayers)
+            foreach (GameObject groupPlayer in groupPlayers)
             {
                 if (!currentGroup.memberIDs.Contains(
-                        x.GetComponent<GroupPlayerOrgaPrefab>().assignedPlayer.characterStatsBaseClass
+                        groupPlayer.GetComponent<GroupPlayerOrgaPrefab>().assignedPlayer.characterStatsBaseClass
                             .BaseClassID))
                 {
-                    groupsToDelete.Add(x); //Avoid List mutation 
+                    groupPlayersToDelete.Add(groupPlayer); //Avoid List mutation 
                 }
             }
 
-            foreach (GameObject x in groupsToDelete)
+            foreach (GameObject groupPlayer in groupPlayersToDelete)
             {
-                Destroy(x);
-                groupPlayers.Remove(x);
+                Destroy(groupPlayer);
+                groupPlayers.Remove(groupPlayer);
             }
         }
         
         
-        foreach (GameObject x in groupPlayers)
+        foreach (GameObject groupPlayer in groupPlayers)
         {
-            x.GetComponent<GroupPlayerOrgaPrefab>().UpdateUi();
+            groupPlayer.GetComponent<GroupPlayerOrgaPrefab>().UpdateUi();
         }
     }
  
