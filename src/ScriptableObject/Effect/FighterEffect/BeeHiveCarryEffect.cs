@@ -33,8 +33,8 @@ public class BeeHiveCarryEffect : EffectScript
 
 		movement = grizzleClawBossFightController.GetComponentInParent<EnemyMovement>();
 
-		GrizzleClawFightManager bombWorms = FindObjectOfType<GrizzleClawFightManager>();
-		puddlePrefab = bombWorms.beeHiveDropPuddle;
+		GrizzleClawFightManager fightManager = FindObjectOfType<GrizzleClawFightManager>();
+		puddlePrefab = fightManager.beeHiveDropPuddle;
 
 		if (!IsServer || initialized.Value)
 		{
