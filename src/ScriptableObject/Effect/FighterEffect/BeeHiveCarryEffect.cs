@@ -107,7 +107,7 @@ public class BeeHiveCarryEffect : EffectScript
             {
                 tickCount--;
                 
-				if ((int)grizzleClawBossFightController.GetHealthZone() == 0)
+				if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone100_70)
 				{
 					target.RestoreHealth(heal.Value, source);
 				}
@@ -129,7 +129,7 @@ public class BeeHiveCarryEffect : EffectScript
 			playerMovement.AddSpeedServerRpc(4);
 		}
 
-		if ((int)grizzleClawBossFightController.GetHealthZone() == 0)
+		if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone100_70)
 		{
 			SpawnPuddleUnderPlayer();
 		}
@@ -153,7 +153,7 @@ public class BeeHiveCarryEffect : EffectScript
 
 	public override string GetEffectEffect()
 	{
-		if ((int)grizzleClawBossFightController.GetHealthZone() == 0)
+		if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone100_70)
 		{
 			return $"<color=#00FF00>Heals yourself by {(Mathf.Round(heal.Value))} every second for {totalTicks * tickInterval} seconds.</color>";
 		}
