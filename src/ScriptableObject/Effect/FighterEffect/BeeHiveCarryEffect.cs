@@ -78,7 +78,7 @@ public class BeeHiveCarryEffect : EffectScript
 
 		heal.Value = target.GetMaxHP() * healAmount * healMultiplier;
 
-		if ((int)grizzlyCave.difficultyLevel >= 1 && (int)grizzlyCave.groupSize >= 3)
+		if (grizzlyCave.difficultyLevel >= GroupContentDifficultyLevel.Tier2 && grizzlyCave.groupSize >= GroupSize.SmallGroup)
 		{
 			EffectEventManager effectEventManager = FindObjectOfType<EffectEventManager>();
 
@@ -112,7 +112,7 @@ public class BeeHiveCarryEffect : EffectScript
 					target.RestoreHealth(heal.Value, source);
 				}
 
-				if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone29_0 && (int)grizzlyCave.groupSize < 1)
+				if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone29_0 && grizzlyCave.groupSize < GroupSize.Duo)
 				{
 					target.RestoreHealth(heal.Value, source);
 				}
@@ -158,7 +158,7 @@ public class BeeHiveCarryEffect : EffectScript
 			return $"<color=#00FF00>Heals yourself by {(Mathf.Round(heal.Value))} every second for {totalTicks * tickInterval} seconds.</color>";
 		}
 
-		if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone29_0 && (int)grizzlyCave.groupSize < 1)
+		if (grizzleClawBossFightController.GetHealthZone() == GrizzleClawBossFightController.HealthZone.HealthZone29_0 && grizzlyCave.groupSize < GroupSize.Duo)
 		{
 			return $"<color=#00FF00>Heals yourself by {(Mathf.Round(heal.Value))} every second for {totalTicks * tickInterval} seconds.</color>";
 		}
