@@ -4,24 +4,24 @@ using UnityEngine;
 
 public class AThousandMistakes : EffectScript
 {
-    int value = 8;
+    int damageIncrease = 8;
     public override void Initialize()
     {
         target = ReturnTarget();
         if (!IsServer) return;
 
-        target.incomingDamageIncrease.Value += value;
+        target.incomingDamageIncrease.Value += damageIncrease;
         base.Initialize();
     }
 
     public override string GetEffectEffect()
     {
-        return $"<color=#FF0000>Increases Incoming Damage by {value}%.</color>";
+        return $"<color=#FF0000>Increases Incoming Damage by {damageIncrease}%.</color>";
     }
 
     public override void DoBeforeDestroy()
     {
-        target.incomingDamageIncrease.Value -= value;
+        target.incomingDamageIncrease.Value -= damageIncrease;
     }
 
 }

@@ -3,22 +3,22 @@ using UnityEngine;
 public class ArmourBreak : EffectScript
 {
 
-    int value = 5;
+    int damageIncrease = 5;
 
     public override void Initialize()
     {
         target = ReturnTarget();
         base.Initialize();
-        target.incomingDamageIncrease.Value += value;
+        target.incomingDamageIncrease.Value += damageIncrease;
     }
 
     public override string GetEffectEffect()
     {
-        return $"<color=#FF0000>Increases Incoming Damage by {value}%.</color>";
+        return $"<color=#FF0000>Increases Incoming Damage by {damageIncrease}%.</color>";
     }
 
     public override void DoBeforeDestroy()
     {
-        target.incomingDamageIncrease.Value -= value;
+        target.incomingDamageIncrease.Value -= damageIncrease;
     }
 }
