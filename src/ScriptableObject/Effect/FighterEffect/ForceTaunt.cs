@@ -33,12 +33,12 @@ public class ForceTaunt : EffectScript
             SetRemainingDuration();
         }
 
-        Enemy e = target as Enemy;
-        e.enemyMovement.SetTarget(((PlayerMovement)source.GetComponentInChildren(typeof(PlayerMovement))).gameObject);
-        e.AggroComponent.ForcedAggro = true;
-        int highestAggro = (int)(e.AggroComponent.aggroPoints[source] * 1.5f);
-        e.AggroComponent.aggroPoints.Clear();
-        e.AggroComponent.aggroPoints.Add(source, highestAggro);
+        Enemy enemy = target as Enemy;
+        enemy.enemyMovement.SetTarget(((PlayerMovement)source.GetComponentInChildren(typeof(PlayerMovement))).gameObject);
+        enemy.AggroComponent.ForcedAggro = true;
+        int highestAggro = (int)(enemy.AggroComponent.aggroPoints[source] * 1.5f);
+        enemy.AggroComponent.aggroPoints.Clear();
+        enemy.AggroComponent.aggroPoints.Add(source, highestAggro);
         initialized.Value = true;
     }
 }
