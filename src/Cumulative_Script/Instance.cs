@@ -67,11 +67,11 @@ public class Instance : NetworkBehaviour
         isUsed.Value = false;
         isLaunched.Value = false;
         instancingManager.EndInstance(this);
-        foreach (NetworkObject go in GetComponentsInChildren<NetworkObject>())
+        foreach (NetworkObject networkObject in GetComponentsInChildren<NetworkObject>())
         {
-            if (go != GetComponent<NetworkObject>())
+            if (networkObject != GetComponent<NetworkObject>())
             {
-                go.Despawn();
+                networkObject.Despawn();
             }
         }
     }
