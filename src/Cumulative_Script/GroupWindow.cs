@@ -71,7 +71,7 @@ public class GroupWindow : NetworkBehaviour
         }
     }
 
-    public void ChangeSelected(GameObject gameObject)
+    public void ChangeSelected(GameObject prefab)
     {
         SelectedPrefab = null;
         foreach (PlayerInGroupWindowPrefab p in GetComponentsInChildren<PlayerInGroupWindowPrefab>(true))
@@ -79,8 +79,8 @@ public class GroupWindow : NetworkBehaviour
             p.SetSelected(false);
         }
 
-        SelectedPrefab = gameObject;
-        gameObject.GetComponent<PlayerInGroupWindowPrefab>().SetSelected(true);
+        SelectedPrefab = prefab;
+        prefab.GetComponent<PlayerInGroupWindowPrefab>().SetSelected(true);
     }
 
     public Player ReturnSelectedPlayer()
