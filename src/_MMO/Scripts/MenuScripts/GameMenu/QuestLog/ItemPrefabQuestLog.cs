@@ -6,7 +6,7 @@ public class ItemPrefabQuestLog : MonoBehaviour
     public Text itemName;       
     public Text itemAmount;    
     public Image itemIcon;      
-    private Item itemData;      
+    private Item item;      
     private ToolTipManagerUIBuilder itemToolTipManager; 
 
     public void SetItemReward(QuestReward reward)
@@ -24,7 +24,7 @@ public class ItemPrefabQuestLog : MonoBehaviour
 
         itemIcon.sprite = reward.item.itemData.Icon;
 
-        itemData = reward.item;
+        item = reward.item;
 
         itemToolTipManager = FindObjectOfType<ToolTipManagerUIBuilder>();
     }
@@ -32,9 +32,9 @@ public class ItemPrefabQuestLog : MonoBehaviour
     public void OnPointerEnter()
     {
         StopAllCoroutines();
-        if (itemData != null)
+        if (item != null)
         {
-            itemToolTipManager.ShowItemToolTip(itemData);
+            itemToolTipManager.ShowItemToolTip(item);
         }
     }
     public void OnPointerExit()
