@@ -44,8 +44,8 @@ public class QuestLogQuestPrefab : MonoBehaviour
         //Rewards
         foreach (QuestReward reward in quest.info.questRewards)
         {
-            GameObject gameObject = Instantiate(questLog.itemRewards, questLog.rewardsPanel);
-            ItemPrefabQuestLog itemPrefabQL = gameObject.GetComponent<ItemPrefabQuestLog>();
+            GameObject rewardObject = Instantiate(questLog.itemRewards, questLog.rewardsPanel);
+            ItemPrefabQuestLog itemPrefabQL = rewardObject.GetComponent<ItemPrefabQuestLog>();
             instantiatedPrefabs.Add(reward.item, itemPrefabQL);
             itemPrefabQL.SetItemReward(reward);
         }
