@@ -55,8 +55,8 @@ public class QuestLog : MonoBehaviour
 
     public void ClearAndDestroyQuestLogPrefabs()
     {
-        ItemPrefabQuestLog[] itempPrefabQuestLog = rewardsPanel.GetComponentsInChildren<ItemPrefabQuestLog>();
-        foreach (var itemQuestLog in itempPrefabQuestLog)
+        ItemPrefabQuestLog[] itemPrefabsQuestLog = rewardsPanel.GetComponentsInChildren<ItemPrefabQuestLog>();
+        foreach (var itemQuestLog in itemPrefabsQuestLog)
         {
             Destroy(itemQuestLog.gameObject);
         }
