@@ -261,22 +261,22 @@ public class EnemySkill
 
         if (effectsRequiredOnTarget.Length > 0)
         {
-            int equalEffects2 = 0;
-            EffectScript[] enemyEffectScripts = target.GetComponentsInChildren<EffectScript>();
+            int equalEffects = 0;
+            EffectScript[] targetEffectScripts = target.GetComponentsInChildren<EffectScript>();
             foreach (var effectData in effectsRequiredOnTarget)
             {
-                foreach (var effectScript in enemyEffectScripts)
+                foreach (var effectScript in targetEffectScripts)
                 {
                     if (effectScript.defaultEffectData == effectData)
                     {
-                        equalEffects2++;
+                        equalEffects++;
                         break;
                     }
                 }
 
             }
 
-            if (equalEffects2 == effectsRequiredOnTarget.Length)
+            if (equalEffects == effectsRequiredOnTarget.Length)
             {
                 isTargetRequirementMet = true;
             }
