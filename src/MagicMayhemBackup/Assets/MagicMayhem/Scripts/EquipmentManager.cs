@@ -210,16 +210,16 @@ public partial class EquipmentManager : NetworkBehaviour
                     playerStats.AddIncomingHealingIncrease((int)stat.GetStatValue());
                     break;
                 case Stat.StatType.CritRating:
-                    playerStats.AddCritRating((float)stat.GetStatValue());
+                    playerStats.AddCritRating(stat.GetStatValue());
                     break;
                 case Stat.StatType.OutgoingDamageRating:
-                    playerStats.AddOutgoingDamageRating((float)stat.GetStatValue());
+                    playerStats.AddOutgoingDamageRating(stat.GetStatValue());
                     break;
                 case Stat.StatType.IncomingDamageRating:
-                    playerStats.AddIncomingDamageRating((float)stat.GetStatValue());
+                    playerStats.AddIncomingDamageRating(stat.GetStatValue());
                     break;
                 case Stat.StatType.IncomingHealingRating:
-                    playerStats.AddIncomingHealingRating((float)stat.GetStatValue());
+                    playerStats.AddIncomingHealingRating(stat.GetStatValue());
                     break;
 
             }
