@@ -297,7 +297,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
         float zoneProgress = (float)(playerLevel - lowerBound) / (float)(upperBound - lowerBound);
         int zoneBaseHealth = Mathf.RoundToInt(Mathf.Lerp(lowerHealth, upperHealth, zoneProgress));
 
-        maxHealth.Value = (float)Mathf.RoundToInt((zoneBaseHealth + healthIncrease.Value) * GetBuffMultiplier(Stat.StatType.Health));
+        maxHealth.Value = Mathf.RoundToInt((zoneBaseHealth + healthIncrease.Value) * GetBuffMultiplier(Stat.StatType.Health));
         currentHealth.Value = Mathf.Ceil(currentHealth.Value);
 
         currentHealth.Value = Mathf.Clamp(currentHealth.Value, 0f, maxHealth.Value);
@@ -372,7 +372,7 @@ public abstract class CharacterStatsBaseClass : NetworkBehaviour
         }
 
         fightDuration.Value += Time.deltaTime;
-        incomingDps.Value = (float)Math.Round((double)(TotalDamageGotten.Value / fightDuration.Value), 1);
+        incomingDps.Value = (float)Math.Round(TotalDamageGotten.Value / fightDuration.Value, 1);
     } 
     public virtual void TakeDamage(float damage, CharacterStatsBaseClass source)
     {
