@@ -26,7 +26,7 @@ public class XPBar : MonoBehaviour
 
     public void UpdateXpUI()
     {
-        float xpFraction = playerLevel.GetCurrentXP() / (float)playerLevel.GetXpToNextLevel();
+        float xpFraction = playerLevel.GetCurrentXP() / playerLevel.GetXpToNextLevel();
         if(backXpBar.fillAmount != xpFraction)
         {
             backXpBar.fillAmount = xpFraction;
