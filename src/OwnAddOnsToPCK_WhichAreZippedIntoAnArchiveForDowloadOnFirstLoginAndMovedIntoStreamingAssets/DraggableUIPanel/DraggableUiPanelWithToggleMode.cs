@@ -7,8 +7,7 @@ public class DraggableUiPanelWithToggleMode : DraggableUIPanel
     {
         if (GetComponentInParent<Player>().GetComponentInChildren<UiToggleMode>().UiMoveMode && rectTransform != null)
         {
-            var rectTransformPosition = rectTransform.position;
-            Vector2 screenPos = rectTransformPosition;
+            Vector2 screenPos = rectTransform.position;
             offset = eventData.position - screenPos;
         }
     }
