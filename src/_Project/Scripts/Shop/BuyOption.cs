@@ -32,8 +32,7 @@ public class BuyOption : MonoBehaviour //The empty object which you have to crea
     }
     public Item ConvertBuyOptionIntoItem(TraderBuy.BuyOptionData buyOptionData)
     {
-        Item item = new Item(buyOptionData.item, buyOptionData.itemLevel, buyOptionData.stackSize);
-        return item;
+        return new Item(buyOptionData.item, buyOptionData.itemLevel, buyOptionData.stackSize);
     }
 
     private void OnDisable() //Deletes all Options
