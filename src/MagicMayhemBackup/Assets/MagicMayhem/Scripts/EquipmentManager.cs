@@ -453,8 +453,7 @@ public partial class EquipmentManager : NetworkBehaviour
             Item item = currentEquipment[i];
             if (item != null && item.itemData != null)
             {
-                EquipmentItem equipmentItem = new EquipmentItem(i, (new ItemData(item.itemID, item.itemItemLevel, item.stackSize)));
-                equipmentDataList.Add(equipmentItem);
+                equipmentDataList.Add(new EquipmentItem(i, new ItemData(item.itemID, item.itemItemLevel, item.stackSize)));
             }
         }
 
