@@ -65,14 +65,12 @@ public abstract class PlayerStatsClass : NetworkBehaviour
     // Function to get the skill damage
     public float GetSkillDamage(Skill assignedSkill)
     {
-        var skillParams = GetSkillParameters(assignedSkill);
-        return CalculateEffects(skillParams);
+        return CalculateEffects(GetSkillParameters(assignedSkill));
     }
 
     public float GetSkillDamageTooltip(Skill assignedSkill)
     {
-        var skillParams = GetSkillParameters(assignedSkill);
-        return CalculateDamageForToolTip(skillParams);
+        return CalculateDamageForToolTip(GetSkillParameters(assignedSkill));
     }
 
     public float CalculateEffects(SkillParameters skillParams, bool isHealing = false)
