@@ -249,8 +249,7 @@ public class ToolTipManagerUIBuilder : ToolTipManager
                 Stat stat = itemData.stats.FirstOrDefault(stat => stat.statType == statType);
                 if (stat != null)
                 {
-                    string statText = GetFormattedStatText(stat);
-                    statTexts.Add(statText);
+                    statTexts.Add(GetFormattedStatText(stat));
                 }
             }
 
