@@ -409,11 +409,11 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         {
             if (effectScript.GetComponent<EffectPrefabScript>())
             {
-                float time2 = Mathf.Round(effectScript.GetComponent<EffectPrefabScript>().remainingDuration);
-                infoTextArray.Last().text = time2.ToString() + "s";
+                float time = Mathf.Round(effectScript.GetComponent<EffectPrefabScript>().remainingDuration);
+                infoTextArray.Last().text = time.ToString() + "s";
 
                 // Calculate the time until the next second
-                float timeUntilNextSecond = 1f - (time2 - Mathf.Floor(time2));
+                float timeUntilNextSecond = 1f - (time - Mathf.Floor(time));
 
                 // Wait until the next second
                 yield return new WaitForSeconds(timeUntilNextSecond);
@@ -658,11 +658,11 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         
     }
 
-    public string GetSkillEffectFromOtherSources(int assignedSkill)
+    public string GetSkillEffectFromOtherSources(int skillID)
     {
         var modifiedTexts = GetComponentInParent<Player>().GetComponentsInChildren<IToolTipSkillAddition>(true)
-                                    .Where(listener => listener.skills.Any(s => s.SkillID == assignedSkill)) // Filter listeners with matching skill
-                                    .Select(listener => listener.ModifyTooltip(assignedSkill)) // Select the modified text
+                                    .Where(listener => listener.skills.Any(s => s.SkillID == skillID)) // Filter listeners with matching skill
+                                    .Select(listener => listener.ModifyTooltip(skillID)) // Select the modified text
                                     .Where(modText => !string.IsNullOrEmpty(modText)); // Filter out empty strings
 
         return string.Join("\n", modifiedTexts);
