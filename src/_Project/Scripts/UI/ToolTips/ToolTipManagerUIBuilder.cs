@@ -700,7 +700,7 @@ public class ToolTipManagerUIBuilder : ToolTipManager
 
     #endregion
 
-    #region REGION
+    #region ENEMIES
     public void ShowToolTipForObject(GameObject gameObject)
     {
         if (gameObject.GetComponentInParent<Enemy>() != null)
