@@ -19,7 +19,7 @@ public class FloatyNames : MonoBehaviour
         transform.position, // from
         cameraPosition.transform.position, // to
         out hit, // hit info
-        layerMask);; // Layers to look in
+        layerMask); // Layers to look in
 
     }
 
