@@ -7,8 +7,8 @@ public class Vulnerable : EffectScript
     public override void Initialize()
     {
         target = ReturnTarget();
-        StrongPosture SP = GetComponentInParent<Player>().GetComponentInChildren<StrongPosture>(true);
-        if (SP.StrongPostureTrait) //Effect: 5% more Crit Multiplier
+        StrongPosture strongPosture = GetComponentInParent<Player>().GetComponentInChildren<StrongPosture>(true);
+        if (strongPosture.StrongPostureTrait) //Effect: 5% more Crit Multiplier
         {
             target.AddCritMultiIncrease(0.05f);
             numberSave = 0.05f;
