@@ -58,13 +58,13 @@ public class DroppingBeeHive : NetworkBehaviour
 
         yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length - 0.1f);
 
-        var transforms = transform;
+        var hiveTransform = transform;
         // Raycast to find the ground level
         RaycastHit hit;
-        if (Physics.Raycast(new Ray(transforms.position + Vector3.up * 3f, Vector3.down), out hit, Mathf.Infinity, LayerMask.GetMask("Instance")))
+        if (Physics.Raycast(new Ray(hiveTransform.position + Vector3.up * 3f, Vector3.down), out hit, Mathf.Infinity, LayerMask.GetMask("Instance")))
         {
             // Calculate the ground position by combining the hive's XZ position with the hit's Y position
-            Vector3 spawnPosition = new Vector3(transforms.position.x, hit.point.y, transforms.position.z);
+            Vector3 spawnPosition = new Vector3(hiveTransform.position.x, hit.point.y, hiveTransform.position.z);
 
             // Instantiate your honeyPuddle at the correct position
 
