@@ -111,8 +111,8 @@ public abstract class PlayerCombatClass : NetworkBehaviour
             isAnimating.Value = true;
             PlayAnimationClientRpc(animationTrigger);
             generalCombat.SetIsExecuting(assignedSkill, true);
-            List<CharacterType> charactersInAOE = new List<CharacterType> { CharacterType.Enemy };
-            List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOE(GetComponentInChildren<PlayerMovement>().transform.position, GetComponentInChildren<PlayerMovement>().transform.forward, 5f, 180, charactersInAOE);
+            List<CharacterType> validTargets = new List<CharacterType> { CharacterType.Enemy };
+            List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOE(GetComponentInChildren<PlayerMovement>().transform.position, GetComponentInChildren<PlayerMovement>().transform.forward, 5f, 180, validTargets);
 
             foreach (CharacterStatsBaseClass enemy in nearbyEnemies)
             {
@@ -254,8 +254,8 @@ public abstract class PlayerCombatClass : NetworkBehaviour
             {
                 playerStats.attackState.Value = AttackStates.Attacking;
                 generalCombat.SetIsExecuting(assignedSkill, true);
-                List<CharacterType> charactersInAOE = new List<CharacterType> { CharacterType.Enemy };
-                List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOEFromTarget(GetComponentInChildren<PlayerMovement>().transform.position, target.transform.position, assignedSkill.skillRange / 1.5f, 360, charactersInAOE);
+                List<CharacterType> validTargets = new List<CharacterType> { CharacterType.Enemy };
+                List<CharacterStatsBaseClass> nearbyEnemies = BaseGameMechanics.GetCharactersInAOEFromTarget(GetComponentInChildren<PlayerMovement>().transform.position, target.transform.position, assignedSkill.skillRange / 1.5f, 360, validTargets);
 
                 isAnimating.Value = true;
                 PlayAnimationClientRpc(animationTrigger);
