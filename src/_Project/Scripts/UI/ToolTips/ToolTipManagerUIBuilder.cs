@@ -83,11 +83,11 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         UpdateItemTooltip(item);
     }
 
-    public void UpdateItemTooltip(Item itemData)
+    public void UpdateItemTooltip(Item item)
     {
-        if (itemData.itemData == null)
+        if (item.itemData == null)
         {
-            itemData.itemData = itemData.GetInventoryItemData(itemData.itemID);
+            item.itemData = item.GetInventoryItemData(item.itemID);
         }
 
         CreateNewTooltip();
@@ -100,33 +100,33 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         int i = 0;
         //First Layer
         icon.color = new Color(255, 255, 255, 255); // Make it show
-        icon.sprite = itemData.itemData.Icon;
-        infoTextArray[i].text = itemData.itemData.DisplayName + "";
+        icon.sprite = item.itemData.Icon;
+        infoTextArray[i].text = item.itemData.DisplayName + "";
         i++;
 
-        infoTextArray[i].text = itemData.itemData.itemRarety.ToString();
+        infoTextArray[i].text = item.itemData.itemRarety.ToString();
         i++;
 
-        infoTextArray[i].text = string.Format("Itemlevel: {0}", itemData.itemItemLevel);
+        infoTextArray[i].text = string.Format("Itemlevel: {0}", item.itemItemLevel);
         i++;
 
-        if(itemData.itemData.consumedOnUse == true) 
+        if(item.itemData.consumedOnUse == true) 
         {
             infoTextArray[i].text = EffectColors.errorColor + "Consumed on Use" + EffectColors.endColor;
         }
         i++;
 
-        if (itemData.itemData.minLevel > 0)
+        if (item.itemData.minLevel > 0)
         {
-            if (playerLevel.GetCurrentLevel() < itemData.itemData.minLevel)
+            if (playerLevel.GetCurrentLevel() < item.itemData.minLevel)
             {
-                infoTextArray[i].text = string.Format("<color=#FF0000>Minimum Level:  {0}</color>", itemData.itemData.minLevel);
+                infoTextArray[i].text = string.Format("<color=#FF0000>Minimum Level:  {0}</color>", item.itemData.minLevel);
                 i++;
 
             }
             else
             {
-                infoTextArray[i].text = string.Format("<color=#FFFFFF>Minimum Level:  {0}</color>", itemData.itemData.minLevel);
+                infoTextArray[i].text = string.Format("<color=#FFFFFF>Minimum Level:  {0}</color>", item.itemData.minLevel);
                 i++;
             }
         }
@@ -135,33 +135,33 @@ public class ToolTipManagerUIBuilder : ToolTipManager
             i++;
         }
         
-        if (itemData.itemData.NotDestroyable == true)
+        if (item.itemData.NotDestroyable == true)
         {
             infoTextArray[i].text = "<color=#FF0000>Not Destroyable</color>";
             i++;
         }
 
-        if (itemData.itemData.requiredClass != PlayerClass.None && player.GetPlayerClass() != itemData.itemData.requiredClass) // Check only if required class
+        if (item.itemData.requiredClass != PlayerClass.None && player.GetPlayerClass() != item.itemData.requiredClass) // Check only if required class
         {
-            infoTextArray[i].text = string.Format("<color=#FF0000>Required Class: {0}</color>", itemData.itemData.requiredClass);
+            infoTextArray[i].text = string.Format("<color=#FF0000>Required Class: {0}</color>", item.itemData.requiredClass);
             i++;
         }
 
-        infoTextArray[i].text = itemData.itemData.Description + "";
+        infoTextArray[i].text = item.itemData.Description + "";
         i++;
 
-        infoTextArray[i].text = GetItemEffect(itemData);
+        infoTextArray[i].text = GetItemEffect(item);
         i++;
 
-        if(itemData.itemData.itemType == ItemType.Consumable)
+        if(item.itemData.itemType == ItemType.Consumable)
         {
-            baseCooldown = itemData.itemData.consumableEffect.cooldownClass.cooldown;
+            baseCooldown = item.itemData.consumableEffect.cooldownClass.cooldown;
         }
         
 
-        if (itemData.itemData.itemType == ItemType.Consumable)
+        if (item.itemData.itemType == ItemType.Consumable)
         {
-            infoTextArray.Last().text = UpdateCooldownText(itemData);
+            infoTextArray.Last().text = UpdateCooldownText(item);
         }
 
         foreach (Text info in infoTextArray)
@@ -179,9 +179,9 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         StartCoroutine(UpdateLayoutDelayed());
     }
 
-    public string UpdateCooldownText(Item itemData)
+    public string UpdateCooldownText(Item item)
     {
-        float remainingCooldown = inventoryDisplay.GetRemainingCooldown(itemData.itemData.consumableEffect.cooldownClass.ID);
+        float remainingCooldown = inventoryDisplay.GetRemainingCooldown(item.itemData.consumableEffect.cooldownClass.ID);
         if (remainingCooldown > 0)
         {
             return string.Format("Cooldown: {0}s", Mathf.RoundToInt(remainingCooldown));
@@ -196,18 +196,18 @@ public class ToolTipManagerUIBuilder : ToolTipManager
         }
     }
 
-    public string GetItemEffect(Item itemData)
+    public string GetItemEffect(Item item)
     {
-        if (itemData.itemData.itemType == ItemType.Consumable)
+        if (item.itemData.itemType == ItemType.Consumable)
         {
-            switch (itemData.itemData.consumableEffect.effectType)
+            switch (item.itemData.consumableEffect.effectType)
             {
                 case ConsumableType.healPotion:
-                    return string.Format("+{0}% of Maximum Health", itemData.itemData.consumableEffect.effectValue);
+                    return string.Format("+{0}% of Maximum Health", item.itemData.consumableEffect.effectValue);
 
                 case ConsumableType.ItemGain:
                     var itemNames = new List<string>();
-                    foreach (ItemGainItemData itemGainData in itemData.itemData.consumableEffect.items)
+                    foreach (ItemGainItemData itemGainData in item.itemData.consumableEffect.items)
                     {
                         itemNames.Add(itemGainData.ItemData.DisplayName); // Collect the item names
                     }
@@ -221,7 +221,7 @@ public class ToolTipManagerUIBuilder : ToolTipManager
                     return "";
             }
         }
-        else if (itemData.itemData.itemType == ItemType.Equipment)
+        else if (item.itemData.itemType == ItemType.Equipment)
         {
             Stat.StatType[] statOrder = new Stat.StatType[]
             {
@@ -245,8 +245,8 @@ public class ToolTipManagerUIBuilder : ToolTipManager
             // Iterate through the predefined statOrder to ensure the correct sequence
             foreach (Stat.StatType statType in statOrder)
             {
-                // Find the matching stat in itemData.stats
-                Stat stat = itemData.stats.FirstOrDefault(stat => stat.statType == statType);
+                // Find the matching stat in item.stats
+                Stat stat = item.stats.FirstOrDefault(stat => stat.statType == statType);
                 if (stat != null)
                 {
                     statTexts.Add(GetFormattedStatText(stat));
