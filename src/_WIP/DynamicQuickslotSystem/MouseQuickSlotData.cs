@@ -10,7 +10,7 @@ public class MouseQuickSlotData : MonoBehaviour
     public Skill assignedSkill;
     public bool isDragging;
     private Quickslot originalQuickslot;
-    private Item assignedItemdata;
+    private Item assignedItem;
     private BringToFront toFront;
     private void Start()
     {
@@ -20,7 +20,7 @@ public class MouseQuickSlotData : MonoBehaviour
     private void ClearAssignedSkill()
     {
         assignedSkill = null;
-        assignedItemdata = null;
+        assignedItem = null;
         ItemSprite.sprite = null;
         ItemCount.text = string.Empty;
         ItemSprite.color = Color.clear;
@@ -115,11 +115,11 @@ public class MouseQuickSlotData : MonoBehaviour
                 }
             }
             //Insert Item
-            else if (assignedItemdata != null)
+            else if (assignedItem != null)
             {
                 if (quickSlot.assignedSkill == null && quickSlot.assignedItem == null)
                 {
-                    quickSlot.assignedItem = assignedItemdata;
+                    quickSlot.assignedItem = assignedItem;
                     quickSlot.UpdateQuickslotUI();
                     originalQuickslot.assignedItem = null;
                     UpdateMouseSlot(null, null);
@@ -127,7 +127,7 @@ public class MouseQuickSlotData : MonoBehaviour
                 }
                 else if (originalQuickslot != null)
                 {
-                    Item tempItem = assignedItemdata;
+                    Item tempItem = assignedItem;
                     originalQuickslot.assignedItem = quickSlot.assignedItem;
                     originalQuickslot.AssignSkillBySkill(quickSlot.assignedSkill);
                     quickSlot.assignedItem = tempItem;
@@ -143,14 +143,14 @@ public class MouseQuickSlotData : MonoBehaviour
         }
     }
 
-    public void UpdateMouseSlotItem(Item itemData, Quickslot originalSlot)
+    public void UpdateMouseSlotItem(Item item, Quickslot originalSlot)
     {
         assignedSkill = null;
-        assignedItemdata = itemData;
+        assignedItem = item;
         originalQuickslot = originalSlot;
-        if (assignedItemdata != null)
+        if (assignedItem != null)
         {
-            ItemSprite.sprite = assignedItemdata.itemData.Icon;
+            ItemSprite.sprite = assignedItem.itemData.Icon;
             ItemCount.text = "";
             ItemSprite.color = Color.white;
         }
