@@ -106,9 +106,9 @@ public class InspectingManager : NetworkBehaviour
     }
 
     
-    public GameObject OpenPanel(GameObject gameObject)
+    public GameObject OpenPanel(GameObject panelPrefab)
     {
-        return Instantiate(gameObject, GetComponentInChildren<Canvas>().transform);
+        return Instantiate(panelPrefab, GetComponentInChildren<Canvas>().transform);
     }
 
     [ServerRpc(RequireOwnership = false)]

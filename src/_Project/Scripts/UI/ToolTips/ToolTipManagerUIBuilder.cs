@@ -701,15 +701,15 @@ public class ToolTipManagerUIBuilder : ToolTipManager
     #endregion
 
     #region ENEMIES
-    public void ShowToolTipForObject(GameObject gameObject)
+    public void ShowToolTipForObject(GameObject hoveredObject)
     {
-        if (gameObject.GetComponentInParent<Enemy>() != null)
+        if (hoveredObject.GetComponentInParent<Enemy>() != null)
         {
             if (hoverCoroutine != null)
             {
                 StopCoroutine(hoverCoroutine);
             }
-            hoverCoroutine = StartCoroutine(BuildEnemyCoroutine(gameObject.GetComponentInParent<Enemy>()));
+            hoverCoroutine = StartCoroutine(BuildEnemyCoroutine(hoveredObject.GetComponentInParent<Enemy>()));
         }
     }
 
