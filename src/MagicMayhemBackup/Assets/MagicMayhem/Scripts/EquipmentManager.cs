@@ -250,7 +250,7 @@ public partial class EquipmentManager : NetworkBehaviour
     }
     public bool RelicEquipped()
     {
-        if (currentEquipment[6] != null && currentEquipment[6].itemData != null)
+        if (currentEquipment[(int)EquipmentSlot.Relic] != null && currentEquipment[(int)EquipmentSlot.Relic].itemData != null)
         {
             return true;
         }
@@ -289,21 +289,21 @@ public partial class EquipmentManager : NetworkBehaviour
             if (item.itemData.weaponType == WeaponType.TwoHanded)
             {
 
-                Unequip(0);
-                Unequip(1);
+                Unequip((int)EquipmentSlot.Mainhand);
+                Unequip((int)EquipmentSlot.Offhand);
                 EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
 
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[(int)EquipmentSlot.Mainhand] != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData.weaponType == WeaponType.TwoHanded)
                 {
-                    Unequip(0);
+                    Unequip((int)EquipmentSlot.Mainhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
                 else
                 {
-                    Unequip(1);
+                    Unequip((int)EquipmentSlot.Offhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
 
@@ -319,20 +319,20 @@ public partial class EquipmentManager : NetworkBehaviour
 
             if (item.itemData.weaponType == WeaponType.TwoHanded)
             {
-                Unequip(0);
-                Unequip(1);
+                Unequip((int)EquipmentSlot.Mainhand);
+                Unequip((int)EquipmentSlot.Offhand);
                 EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[(int)EquipmentSlot.Mainhand] != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData.weaponType == WeaponType.TwoHanded)
                 {
-                    Unequip(0);
+                    Unequip((int)EquipmentSlot.Mainhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
                 else
                 {
-                    Unequip(1);
+                    Unequip((int)EquipmentSlot.Offhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
 
@@ -373,21 +373,21 @@ public partial class EquipmentManager : NetworkBehaviour
             if (item.itemData.weaponType == WeaponType.TwoHanded)
             {
 
-                Unequip(0);
-                Unequip(1);
+                Unequip((int)EquipmentSlot.Mainhand);
+                Unequip((int)EquipmentSlot.Offhand);
                 EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
 
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[(int)EquipmentSlot.Mainhand] != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData.weaponType == WeaponType.TwoHanded)
                 {
-                    Unequip(0);
+                    Unequip((int)EquipmentSlot.Mainhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
                 else
                 {
-                    Unequip(1);
+                    Unequip((int)EquipmentSlot.Offhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
 
@@ -403,20 +403,20 @@ public partial class EquipmentManager : NetworkBehaviour
 
             if (item.itemData.weaponType == WeaponType.TwoHanded)
             {
-                Unequip(0);
-                Unequip(1);
+                Unequip((int)EquipmentSlot.Mainhand);
+                Unequip((int)EquipmentSlot.Offhand);
                 EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
             }
             else if (item.itemData.equipmentSlot == EquipmentSlot.Offhand)
             {
-                if (currentEquipment[0] != null && currentEquipment[0].itemData != null && currentEquipment[0].itemData.weaponType == WeaponType.TwoHanded)
+                if (currentEquipment[(int)EquipmentSlot.Mainhand] != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData != null && currentEquipment[(int)EquipmentSlot.Mainhand].itemData.weaponType == WeaponType.TwoHanded)
                 {
-                    Unequip(0);
+                    Unequip((int)EquipmentSlot.Mainhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
                 else
                 {
-                    Unequip(1);
+                    Unequip((int)EquipmentSlot.Offhand);
                     EquipInSlot(item.itemID, item.itemItemLevel, item.stackSize, equipmentSlot);
                 }
 
