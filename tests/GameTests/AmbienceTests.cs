@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Job K2 through the start, then the fog zone's rule in-process.
+    // Through the start, then the fog zone's rule in-process.
     public class AmbienceTests
     {
         [Fact]

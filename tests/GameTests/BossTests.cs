@@ -146,7 +146,7 @@ namespace GameTests
 {
     using static Start;
 
-    // Job I1 through the start: Aria and Bobo, Fighters with a Greatsword of item level 1800, go into the Grizzly Cave as a
+    // Through the start: Aria and Bobo, Fighters with a Greatsword of item level 1800, go into the Grizzly Cave as a
     // group and fight GrizzleClaw.
     public class BossTests
     {

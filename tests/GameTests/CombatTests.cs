@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Jobs D1-D5 through the start: a Fighter (Aria) or a Swordmaster (Bob) with a Greatsword fights the bear north of
+    // Through the start: a Fighter (Aria) or a Swordmaster (Bob) with a Greatsword fights the bear north of
     // the spawn or the brute to the west, whose crushing blow is a cast that stuns.
     public class CombatTests
     {
@@ -294,7 +294,7 @@ show EnemyWindow(Clone)");
         }
     }
 
-    // The rules the combat jobs rest on, on a server in this process, through the scene's effect managers and the
+    // The rules the combat tests rest on, on a server in this process, through the scene's effect managers and the
     // start's effect prefabs: the damage and crit formula, stacking, a damage-over-time's count, CC immunity.
     public class CombatRulesTests : OnServer
     {

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Jobs D6, D7, D8 and K1 through the start: the bear north of the start fights Aria, she kills it or dies and retreats;
+    // Through the start: the bear north of the start fights Aria, she kills it or dies and retreats;
     // spawners fill the Bear Den when a group launches it.
     public class EnemiesTests
     {
@@ -121,7 +121,7 @@ namespace GameTests
         }
     }
 
-    // The rules the enemy jobs rest on, on a server in this process: skill choice, leash and reset, death.
+    // The rules the enemy tests rest on, on a server in this process: skill choice, leash and reset, death.
     public class EnemiesRulesTests : OnServer
     {
         // The bear of the game scene (its prefab and data, or the skills given), spawned at position and run for a frame.

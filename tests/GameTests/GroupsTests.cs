@@ -6,7 +6,7 @@ using static GameTests.Start;
 
 namespace GameTests
 {
-    // Jobs H1-H2 through the start: Aria and Bobo, two clients of one server, group up and go into the Bear Den.
+    // Through the start: Aria and Bobo, two clients of one server, group up and go into the Bear Den.
     public class GroupsTests
     {
         // A server, and Aria and Bobo in the game, each on a client of their own.

@@ -6,7 +6,7 @@ using static GameTests.Start;
 
 namespace GameTests
 {
-    // Jobs J1-J5 through the start: tooltips, window keys, rebinding, moving and scaling panels, the HUD.
+    // Through the start: tooltips, window keys, rebinding, moving and scaling panels, the HUD.
     public class InterfaceTests
     {
         // A server, and a client that created name (a Fighter, or a Swordmaster) with the items (slot, ID, level,

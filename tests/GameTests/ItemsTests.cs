@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Jobs F1-F6 through the start: Aria plays with items saved in her inventory.
+    // Through the start: Aria plays with items saved in her inventory.
     public class ItemsTests
     {
         // A server, and a client playing Aria with the items (slot, ID, level, count) saved in her inventory.

@@ -6,7 +6,7 @@ using static GameTests.Start;
 
 namespace GameTests
 {
-    // Jobs E1-E4 through the start (trait slots by creation order: [0] Strength of Heart, [4] Rage Frenzy,
+    // Through the start (trait slots by creation order: [0] Strength of Heart, [4] Rage Frenzy,
     // [6] Finding Gaps, [11] Fast Base), then the rules of levels and traits they rest on.
     public class ProgressionTests
     {

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Jobs G1-G2 through the start: the Elder's quests, the bears and the Scout, the quest window and the quest log.
+    // Through the start: the Elder's quests, the bears and the Scout, the quest window and the quest log.
     public class QuestsTests
     {
         const string Elder = "point Elder\nkey Mouse0\nkey M\nwait 1";

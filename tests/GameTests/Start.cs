@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameTests
 {
-    // The start as the jobs' tests drive it: the host's server and clients as processes fed typed commands.
+    // The start as the tests drive it: the host's server and clients as processes fed typed commands.
     public static class Start
     {
         // One running host program (server or client) with its own data folder.

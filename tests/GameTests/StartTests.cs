@@ -4,7 +4,7 @@ using static GameTests.Start;
 
 namespace GameTests
 {
-    // Jobs A1-A4 through the start: the host's server and client as two processes driven by typed commands.
+    // Through the start: the host's server and client as two processes driven by typed commands.
     public class StartTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using static GameTests.Start;
 
 namespace GameTests
 {
-    // Jobs B1, B2, C1, C2 and C3 through the start: move, camera, select a target, interact, inspect.
+    // Through the start: move, camera, select a target, interact, inspect.
     public class WorldTests
     {
         // Where the output of the nth run of command shows the object name.
