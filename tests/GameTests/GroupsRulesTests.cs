@@ -7,8 +7,8 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-    // Server-side rules of the written partial halves: group roles and instance launch.
-    public class PartialHalvesTests : OnServer
+    // Server-side rules of groups: group roles and instance launch.
+    public class GroupsRulesTests : OnServer
     {
         Player MakePlayer(int id)
         {
