@@ -43,8 +43,7 @@ static class Commands
     public static GameObject Find(string path)
     {
         string[] parts = path.Split('/');
-        var (name, index) = Part(parts[0]);
-        int skip = index;
+        var (name, skip) = Part(parts[0]);
         foreach (bool inactive in new[] { false, true })
         {
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>(inactive))
