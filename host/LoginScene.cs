@@ -50,10 +50,10 @@ static class LoginScene
         Ui.Button("CancelButton", deletePanel.transform, "Cancel", () => deletePanel.SetActive(false));
 
         Text count = Ui.Text("SlotCount", panel);
-        var slots = count.gameObject.AddComponent<CharacterSlotCount>();
-        slots.CharacterCount = count;
-        slots.createButton = create.GetComponent<Button>();
-        slots.deleteButton = openDelete;
+        var slotCount = count.gameObject.AddComponent<CharacterSlotCount>();
+        slotCount.CharacterCount = count;
+        slotCount.createButton = create.GetComponent<Button>();
+        slotCount.deleteButton = openDelete;
 
         Ui.Button<PlayButton>("PlayButton", panel, "Play", b => b.OnClick).sceneName = GameScene.Name;
         Ui.Button<QuitButton>("QuitButton", panel, "Quit", b => b.OnClick);
