@@ -87,12 +87,12 @@ namespace Unity.Netcode
             IsServer = IsListening = true;
             LocalClientId = ServerClientId;
             Debug.Log($"Server listening on {m_Listener.LocalEndpoint}");
-            foreach (KeyValuePair<string, NetworkObject> scene in SceneObjects())
+            foreach (KeyValuePair<string, NetworkObject> sceneObject in SceneObjects())
             {
-                if (!scene.Value.isActiveAndEnabled) continue;
-                scene.Value.IsSceneObject = true;
-                scene.Value.m_SceneKey = scene.Key;
-                scene.Value.SpawnLocally(this, NextNetworkObjectId(), ServerClientId, false);
+                if (!sceneObject.Value.isActiveAndEnabled) continue;
+                sceneObject.Value.IsSceneObject = true;
+                sceneObject.Value.m_SceneKey = sceneObject.Key;
+                sceneObject.Value.SpawnLocally(this, NextNetworkObjectId(), ServerClientId, false);
             }
             TcpListener listener = m_Listener;
             Run(() =>
