@@ -352,7 +352,7 @@ namespace Unity.Netcode
             w.Write(networkObject.IsPlayerObject);
             w.Write(networkObject.m_SceneKey ?? "");
             w.Write(networkObject.name.Replace("(Clone)", ""));
-            w.Write(networkObject.m_SentParent = ParentId(networkObject));
+            w.Write(networkObject.m_SentParentId = ParentId(networkObject));
             Wire.Write(w, networkObject.transform.position, typeof(Vector3));
             Wire.Write(w, networkObject.transform.rotation, typeof(Quaternion));
             foreach (NetworkBehaviour behaviour in networkObject.Behaviours)
@@ -377,13 +377,13 @@ namespace Unity.Netcode
 
         private void SendParent(NetworkObject networkObject)
         {
-            ulong parent = ParentId(networkObject);
-            if (parent == networkObject.m_SentParent) return;
-            networkObject.m_SentParent = parent;
+            ulong parentId = ParentId(networkObject);
+            if (parentId == networkObject.m_SentParentId) return;
+            networkObject.m_SentParentId = parentId;
             Send(Message.Parent, w =>
             {
                 w.Write(networkObject.NetworkObjectId);
-                w.Write(parent);
+                w.Write(parentId);
                 Wire.Write(w, networkObject.transform.localPosition, typeof(Vector3));
                 Wire.Write(w, networkObject.transform.localRotation, typeof(Quaternion));
             });

@@ -22,7 +22,7 @@ namespace Unity.Netcode
         private List<NetworkBehaviour> m_Behaviours;
         internal List<NetworkBehaviour> Behaviours => m_Behaviours ??= ChildNetworkBehaviours();
         // The parent last sent to the clients.
-        internal ulong m_SentParent;
+        internal ulong m_SentParentId;
 
         public void Spawn(bool destroyWithScene = false)
         {
