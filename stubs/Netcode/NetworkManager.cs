@@ -257,7 +257,7 @@ namespace Unity.Netcode
         // Spawn on a client: an in-scene object is found by its key, a runtime one made from its prefab; values come before OnNetworkSpawn.
         private void ReceiveSpawn(BinaryReader r)
         {
-            ulong id = r.ReadUInt64(), owner = r.ReadUInt64();
+            ulong id = r.ReadUInt64(), ownerClientId = r.ReadUInt64();
             bool playerObject = r.ReadBoolean();
             string sceneKey = r.ReadString(), prefabName = r.ReadString();
             Transform parent = Find(r.ReadUInt64());
@@ -287,7 +287,7 @@ namespace Unity.Netcode
                     if (bytes.Length > 0) variables[v].Read(new BinaryReader(new MemoryStream(bytes)));
                 }
             }
-            networkObject.SpawnLocally(this, id, owner, playerObject);
+            networkObject.SpawnLocally(this, id, ownerClientId, playerObject);
         }
 
         private void ReceiveRpc(Peer peer, BinaryReader r)
