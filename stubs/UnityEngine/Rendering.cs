@@ -53,9 +53,9 @@ namespace UnityEngine
         // The inverse of ScreenPointToRay; z is the depth along the camera's view direction.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            double yaw = Math.Atan2(l.x, l.z) * Mathf.Rad2Deg, pitch = Math.Atan2(l.y, Math.Sqrt(l.x * l.x + l.z * l.z)) * Mathf.Rad2Deg;
-            return new Vector3(Screen.width / 2f + (float)yaw * PixelsPerDegree, Screen.height / 2f + (float)pitch * PixelsPerDegree, l.z);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            double yaw = Math.Atan2(local.x, local.z) * Mathf.Rad2Deg, pitch = Math.Atan2(local.y, Math.Sqrt(local.x * local.x + local.z * local.z)) * Mathf.Rad2Deg;
+            return new Vector3(Screen.width / 2f + (float)yaw * PixelsPerDegree, Screen.height / 2f + (float)pitch * PixelsPerDegree, local.z);
         }
     }
 
