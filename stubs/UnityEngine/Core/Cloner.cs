@@ -27,11 +27,11 @@ namespace UnityEngine
             map[source] = copy;
             foreach (Component c in source.components)
             {
-                Component n = c.GetType() == typeof(Transform) ? copy.transform : copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
-                map[c] = n;
-                if (c is Transform t) ((Transform)n).CopyFrom(t);
-                else pairs.Add((c, n));
-                if (c is Behaviour b) ((Behaviour)n).isEnabled = b.isEnabled;
+                Component componentCopy = c.GetType() == typeof(Transform) ? copy.transform : copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
+                map[c] = componentCopy;
+                if (c is Transform t) ((Transform)componentCopy).CopyFrom(t);
+                else pairs.Add((c, componentCopy));
+                if (c is Behaviour b) ((Behaviour)componentCopy).isEnabled = b.isEnabled;
             }
             if (parent != null)
             {
